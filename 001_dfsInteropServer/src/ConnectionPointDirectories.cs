@@ -1,0 +1,13 @@
+namespace dfsInterop.Server
+{
+	/// <summary>
+	/// Holds no state. Constructing it only makes sure the CRT is initialized.
+	/// </summary>
+	public class ConnectionPointDirectories
+	{
+		public ConnectionPointDirectories()
+		{
+			Class.InitCRT();
+		}
+	}
+}

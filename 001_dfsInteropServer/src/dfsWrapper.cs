@@ -1,0 +1,12 @@
+namespace dfsInterop.Server
+{
+	/// <summary>
+	/// The private constructor prevents instances.
+	/// </summary>
+	public class DfsWrapper
+	{
+		private DfsWrapper()
+		{
+		}
+	}
+}

@@ -1,0 +1,115 @@
+using renvaTix.Server.DataCollector;
+
+namespace renvaTix.Server.DataCollector
+{
+    public interface IWindowsDomainObject : IBaseObject, IMachineObjectContainer, IWindowsDomainGroupObjectContainer, IWindowsDomainUserObjectContainer, IActiveDirectoryGroupObjectContainer, IBaseContainer
+    {
+        [PropertyGroup("WindowsDomain")]
+        string DnsName
+        {
+            get;
+        }
+
+        [PropertyGroup("WindowsDomain")]
+        string FlatName
+        {
+            get;
+        }
+        [PropertyGroup("WindowsDomain")]
+        string ForestName
+        {
+            get;
+        }
+        [PropertyGroup("WindowsDomain")]
+        System.Guid Guid
+        {
+            get;
+        }
+        [PropertyGroup("WindowsDomain")]
+        uint Flags
+        {
+            get;
+        }
+        [PropertyGroup("WindowsDomain")]
+        bool ActiveDirectory
+        {
+            get;
+        }
+    }
+    // ************************************************
+    //  WindowsShareObject.
+    // ************************************************
+    public interface IWindowsShareObject : IBaseObject, IDirectoryObjectContainer, IFileObjectContainer, IBaseContainer
+    {
+        [PropertyGroup("WindowsShare")]
+        bool Hidden
+        {
+            get;
+        }
+    }
+
+
+
+
+    // ************************************************
+    //  NamespaceRootObject.
+    // ************************************************    
+    public interface INamespaceRootsObject : IBaseObject, INamespaceRootObjectContainer, IBaseContainer
+    {
+        INamespaceRootObject AddRoot(string rootName);
+    }
+
+    public interface INamespaceRootObject : IBaseObject, INamespaceFolderObjectContainer, IBaseContainer
+    {
+        INamespaceFolderObject RootFolder
+        {
+            get;
+        }
+
+        string RootName
+        {
+            get;
+            set;
+        }
+    }
+
+    public interface INamespaceTargetObject : IBaseObject
+    {
+        string Path
+        {
+            get;
+            set;
+        }
+
+        bool Online
+        {
+            get;
+            set;
+        }
+    }
+
+    public interface INamespaceLinkObject : IBaseObject, INamespaceTargetObjectContainer, IBaseContainer
+    {
+        INamespaceTargetObject AddTarget(string path);
+
+        string LinkName 
+        {
+            get;
+            set;
+        }
+    }
+
+    public interface INamespaceFolderObject : IBaseObject, INamespaceFolderObjectContainer, INamespaceLinkObjectContainer, IBaseContainer
+    {
+        INamespaceFolderObject AddSubFolder(string folderName);
+        int AddSubFolder(string[] folders);
+        INamespaceLinkObject AddLink(string linkName, string[] targets);
+        int AddLink(string[] foldersAndLink, string[] targets);
+
+        string FolderName 
+        {
+            get;
+            set;
+        }
+    }
+}

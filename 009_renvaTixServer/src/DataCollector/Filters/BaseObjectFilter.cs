@@ -1,0 +1,19 @@
+namespace renvaTix.Server.DataCollector.Filters
+{
+    // **
+    //  Constraint operators
+    // **
+    public enum ConstraintOperations
+    {
+        Equals
+    }
+
+    // **
+    //  ConstraintTypes
+    // **
+    public enum ConstraintTypes
+    {
+        Include
+        , Exclude
+    }
+}

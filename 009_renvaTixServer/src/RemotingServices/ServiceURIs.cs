@@ -1,0 +1,7 @@
+namespace renvaTix.Server.RemotingServices
+{
+    public struct ServiceURIs
+    {
+        public const string ObjectFactory = "ObjectFactory";
+    }
+}
