@@ -1,5 +1,3 @@
-using talsaTro.Win32;
-
 namespace talsaTro {
 	#region Enums and constants
 

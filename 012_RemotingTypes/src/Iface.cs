@@ -315,3 +315,16 @@ namespace RemotingTypes
         void CleanUpRoutine();
     }
 }
+
+namespace RemotingTypes
+{
+    // Containers: I<X>Container collects children of type I<X>
+    // (see BaseObject.GetContainedTypesFor).
+    public interface IAgentObjectContainer : IBaseContainer { }
+    public interface ICredentialsManagerObjectContainer : IBaseContainer { }
+    public interface IMachineConfigObjectContainer : IBaseContainer { }
+    public interface IReportFolderObjectContainer : IBaseContainer { }
+    public interface IReportDefinitionObjectContainer : IBaseContainer { }
+    public interface IReportScopeGroupObjectContainer : IBaseContainer { }
+    public interface IReportScheduleGroupObjectContainer : IBaseContainer { }
+}

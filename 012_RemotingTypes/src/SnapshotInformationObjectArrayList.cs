@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 
 using talsaTro;
-using talsaTro.Threading;
 using talsaTro.ErrorHandling;
 
 using renvaTix.Server.DataCollector;

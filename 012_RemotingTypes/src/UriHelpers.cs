@@ -2,7 +2,6 @@ using System;
 
 using talsaTro;
 using talsaTro.ErrorHandling;
-using talsaTro.Threading;
 
 using renvaTix.Server;
 using renvaTix.Server.DataCollector;

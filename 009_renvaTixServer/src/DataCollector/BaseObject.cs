@@ -3,7 +3,6 @@ namespace renvaTix.Server.DataCollector
 	using System;
 	using System.Collections;
 	using System.Reflection;
-	using solveRa;
 	using renvaTix.Server.DataCollector.Filters;
 
 	//

@@ -113,3 +113,20 @@ namespace renvaTix.Server.DataCollector
         }
     }
 }
+
+namespace renvaTix.Server.DataCollector
+{
+    // ************************************************
+    //  Containers: I<X>Container collects children of type I<X>.
+    // ************************************************
+    public interface IMachineObjectContainer : IBaseContainer { }
+    public interface IWindowsDomainGroupObjectContainer : IBaseContainer { }
+    public interface IWindowsDomainUserObjectContainer : IBaseContainer { }
+    public interface IActiveDirectoryGroupObjectContainer : IBaseContainer { }
+    public interface IDirectoryObjectContainer : IBaseContainer { }
+    public interface IFileObjectContainer : IBaseContainer { }
+    public interface INamespaceRootObjectContainer : IBaseContainer { }
+    public interface INamespaceFolderObjectContainer : IBaseContainer { }
+    public interface INamespaceLinkObjectContainer : IBaseContainer { }
+    public interface INamespaceTargetObjectContainer : IBaseContainer { }
+}

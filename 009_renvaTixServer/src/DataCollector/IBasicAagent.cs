@@ -4,9 +4,6 @@ namespace renvaTix.Server.DataCollector
 {
     public delegate IBaseObject RemotedObjectReconnector(Uri objectUri);
 
-    // RMS ObjectFactory client events.
-    public delegate void MessageArrivedHandler(Message msg);
-
     public enum TypeHint
     {
         Unknown

@@ -221,8 +221,10 @@ namespace renvaTix.Server.DataCollector
 		{
 			get
 			{
-				IRemotingTypeInfo info = (IRemotingTypeInfo)InnerObject;
-				return (info.TypeName);
+				// Mono asks for the type name when it makes the proxy; a remote object that is
+				// not IRemotingTypeInfo gives none, and the proxied type's name is used.
+				IRemotingTypeInfo info = InnerObject as IRemotingTypeInfo;
+				return (info == null ? null : info.TypeName);
 			}
 			set
 			{

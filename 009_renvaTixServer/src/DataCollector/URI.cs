@@ -3,7 +3,6 @@ namespace renvaTix.Server.DataCollector
 	using System;
 	using System.Runtime.Serialization;
 	using System.Runtime.Serialization.Formatters.Binary;
-	using solveRa;
 	using talsaTro;
 
 	/// <summary>
@@ -15,6 +14,19 @@ namespace renvaTix.Server.DataCollector
 		public UriException() { }
 		public UriException(string message) : base(message) { }
 		public UriException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+			: base(info, context) { }
+	}
+
+
+	/// <summary>
+	/// InvalidUriStringException: the string is not of the form of:type:instance.
+	/// </summary>
+	[Serializable]
+	public class InvalidUriStringException : UriException
+	{
+		public InvalidUriStringException() : base("Invalid object URI string") { }
+		public InvalidUriStringException(string message) : base(message) { }
+		public InvalidUriStringException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
 			: base(info, context) { }
 	}
 

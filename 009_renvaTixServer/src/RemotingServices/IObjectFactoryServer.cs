@@ -1,5 +1,6 @@
 using System;
 using renvaTix.Server.DataCollector;
+using Uri = renvaTix.Server.DataCollector.Uri;
 
 namespace renvaTix.Server.RemotingServices
 {

@@ -150,6 +150,28 @@ namespace talsaTro.ErrorHandling
 	} 
 	#endregion
 
+	#region XRecoverable
+	/// <summary>
+	/// An error after which the caller may go on: the request failed, the process is sound.
+	/// </summary>
+	[Serializable()]
+	public class XRecoverable: AllatorApplicationException 
+	{
+		/* A simple serializable exception */ 
+		public XRecoverable () {}
+
+		public XRecoverable( string message ) : base( message ) {} 
+
+		public XRecoverable( string message, UInt32 hr ) : base( message, hr ) {} 
+
+		public XRecoverable( string message, Exception inner ) : base( message, inner ) {} 
+
+		public XRecoverable( Exception ex ) : base( ex ) {}
+
+		public XRecoverable( SerializationInfo info, StreamingContext context ) : base( info, context ) {}
+	} 
+	#endregion // XRecoverable
+
 	#region GetMachineSharesException
 	[Serializable()]
 	public class GetMachineSharesException: AllatorApplicationException 

@@ -1,0 +1,100 @@
+using System;
+using System.Collections;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Remoting;
+using renvaTix.Server.DataCollector;
+using renvaTix.Server.DataCollector.Filters;
+using renvaTix.Server.RemotingServices;
+using Xunit;
+using Uri = renvaTix.Server.DataCollector.Uri;
+
+namespace dfsSharp.Tests
+{
+	/// <summary>
+	/// The remoting channel of RemotingServer and ObjectFactoryClient, compression sinks on both ends.
+	/// </summary>
+	public class RemotingTests
+	{
+		[Fact]
+		public void CallOverLoopbackThroughCompressedChannelComesBackWhole()
+		{
+			int iPort = TestPorts.Free();
+			RemotingServer server = new RemotingServer();
+			server.ListenPort = iPort;
+			server.RegisterServiceType( typeof( EchoFactory ), "Echo" + iPort, WellKnownObjectMode.Singleton );
+			server.Start();
+			AppDomain domain = AppDomain.CreateDomain( "client", null, AppDomain.CurrentDomain.SetupInformation );
+			try
+			{
+				EchoClientSide client = (EchoClientSide)domain.CreateInstanceAndUnwrap( typeof( EchoClientSide ).Assembly.FullName, typeof( EchoClientSide ).FullName );
+				string strName = "\\\\machine\\share\\" + new string( 'x', 200000 ) + "\u00fc\u4e2d end";
+
+				Assert.Equal( strName, client.NameOf( iPort, "Echo" + iPort, strName ) );
+			}
+			finally
+			{
+				AppDomain.Unload( domain );
+				server.Stop();
+			}
+		}
+	}
+
+	/// <summary>Runs ObjectFactoryClient in an application domain of its own, as a client program would.</summary>
+	public class EchoClientSide : MarshalByRefObject
+	{
+		public string NameOf( int iPort, string strServiceUri, string strName )
+		{
+			ObjectFactoryClient client = new ObjectFactoryClient();
+			client.ServerName = "127.0.0.1";
+			client.ServerPort = iPort;
+			client.RemoteServiceUri = strServiceUri;
+			IBaseObject obj = client.GetObjectByName( strName );
+			return obj.Name;
+		}
+	}
+
+	/// <summary>The test's own served object: names each object after the name asked for.</summary>
+	public class EchoFactory : MarshalByRefObject, IObjectFactoryServer
+	{
+		public IBaseObject RootObject { get { return null; } }
+		public IBaseObject RefreshObject( Uri uri ) { return null; }
+		public IBaseObject GetObject( Uri uri, TimeSpan tsMaxAge ) { return null; }
+		public IBaseObject GetObject( Uri uri ) { return null; }
+		public IBaseObject GetObjectByName( string strFullName, TypeHint eTypeHint ) { return new EchoObject( strFullName ); }
+		public event MessageArrivedHandler MessageArrived { add { } remove { } }
+	}
+
+	public class EchoObject : MarshalByRefObject, IBaseObject
+	{
+		private string m_strName;
+		public EchoObject( string strName ) { m_strName = strName; }
+		public Uri Id { get { return new Uri( typeof( EchoObject ), m_strName ); } }
+		public string Name { get { return m_strName; } }
+		public Uri ParentId { get { return null; } }
+		public BaseObjectBasicProperties BasicProperties { get { return null; } }
+		public ArrayList GetChildren( BaseObjectFilter filter ) { return new ArrayList(); }
+		public BaseObjectBasicProperties[] GetBasicPropertiesOfChildren( BaseObjectFilter filter ) { return null; }
+		public ArrayList GetContainedTypes( bool bRecursive ) { return new ArrayList(); }
+		public IBaseObject NewChildObjectOfType( Type type, BaseProperty[] props ) { return null; }
+		public void DeleteResource() { }
+		public void RemoveChildReference( Uri childID ) { }
+		public string[] PropertyGroups { get { return new string[ 0 ]; } }
+		public BaseProperty[] GetProperties( string[] arrPropertyGroupNames ) { return null; }
+		public void SetProperties( BaseProperty[] arrProperties ) { }
+		public string AssemblyVersion { get { return GetType().Assembly.FullName; } }
+	}
+
+	public static class TestPorts
+	{
+		/// <summary>A TCP port on the loopback that nothing listens on now.</summary>
+		public static int Free()
+		{
+			TcpListener listener = new TcpListener( IPAddress.Loopback, 0 );
+			listener.Start();
+			int iPort = ( (IPEndPoint)listener.LocalEndpoint ).Port;
+			listener.Stop();
+			return iPort;
+		}
+	}
+}
