@@ -491,7 +491,7 @@ namespace dfsSharpClient
 				// For example, the first ".txt" file gets index 16 and later ".txt" files reuse
 				// it. If loading fails, nothing is cached, the index stays 0, and the next file
 				// retries.
-				String sExtension = Path.GetExtension(uri.InstanceData);
+				String sExtension = System.IO.Path.GetExtension(uri.InstanceData);
 				if (!fileTypesIconIndexes.ContainsKey(sExtension))
 				{
 					Win32Api.SHFILEINFO fileInfo = new Win32Api.SHFILEINFO();

@@ -39,7 +39,7 @@ namespace renvaTix.Server.DataCollector
 				m_strParentPath = uri.InstanceData.Substring(0,iPos);
 				m_bUNC = false;
 			}
-			m_strName = Path.GetFileName(m_strName);
+			m_strName = System.IO.Path.GetFileName(m_strName);
 		}
 
 		public string ParentPath
@@ -67,7 +67,7 @@ namespace renvaTix.Server.DataCollector
 							// When the second argument of Path.Combine is rooted, Combine returns
 							// it unchanged. Directory.GetDirectories returns full paths here, so
 							// the result is the child's own full path.
-							string strPath = Path.Combine(this.Name,arrDirectories[ii]);
+							string strPath = System.IO.Path.Combine(this.Name,arrDirectories[ii]);
 
 							baseObject = factory.GetObject(new Uri(typeof(DirectoryObject),strPath));
 
@@ -91,7 +91,7 @@ namespace renvaTix.Server.DataCollector
 					{
 						for(int ii = 0; ii < arrFiles.Length; ii++)
 						{
-							string strPath = Path.Combine(this.Name,arrFiles[ii]);
+							string strPath = System.IO.Path.Combine(this.Name,arrFiles[ii]);
 
 							baseObject = factory.GetObject(new Uri(typeof(FileObject),strPath));
 

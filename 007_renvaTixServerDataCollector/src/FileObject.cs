@@ -35,7 +35,7 @@ namespace renvaTix.Server.DataCollector
 				m_strParentPath = uri.InstanceData.Substring(0,iPos);
 				m_bUNC = false;
 			}
-			m_strName = Path.GetFileName(m_strName);
+			m_strName = System.IO.Path.GetFileName(m_strName);
 		}
 
 		public string ParentPath

@@ -255,7 +255,7 @@ namespace renvaTix.Server.DataCollector
 				IntPtr infoPtr;
 				if (Win32API.NetServerGetInfo(Name, 101, out infoPtr) == 0)
 				{
-					m_Win32ServerInfo101 = (Win32API.SERVER_INFO_101)Marshal.PtrToStructure(infoPtr, typeof(Win32API.SERVER_INFO_102));
+					m_Win32ServerInfo101 = (Win32API.SERVER_INFO_101)Marshal.PtrToStructure(infoPtr, typeof(Win32API.SERVER_INFO_101));
 
 					// The buffer comes from the network API and must be freed with
 					// NetApiBufferFree once it has been copied.

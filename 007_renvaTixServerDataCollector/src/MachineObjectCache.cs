@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 
-using renvaTix.Types;
 using renvaTix.Server.NetworkManagement;
-using renvaTix.Server.MC.BroadcastAgents;
 using talsaTro.Collections;
 
 namespace renvaTix.Server.DataCollector
@@ -46,7 +44,7 @@ namespace renvaTix.Server.DataCollector
 					{
 						// Goes through the factory so the same NetworkNamesObject is returned that
 						// GetSingletonObject hands out.
-						m_oNetworkNames = (NetworkNamesObject)Factory.GetObject(new renvaTix.Types.Uri(typeof( NetworkNamesObject ), NetworkNamesObject.ms_ObjectName ));
+						m_oNetworkNames = (NetworkNamesObject)Factory.GetObject(new renvaTix.Server.DataCollector.Uri(typeof( NetworkNamesObject ), NetworkNamesObject.ms_ObjectName ));
 					}
 
 					return m_oNetworkNames;
@@ -75,7 +73,7 @@ namespace renvaTix.Server.DataCollector
 		/// </summary>
 		/// <param name="uri"></param>
 		/// <returns></returns>
-		private string GetNameFromUri( renvaTix.Types.Uri uri )
+		private string GetNameFromUri( renvaTix.Server.DataCollector.Uri uri )
 		{
 			// Look for the \ at the front of the path name
 			char[] locs = "\\".ToCharArray();
@@ -99,7 +97,7 @@ namespace renvaTix.Server.DataCollector
 		/// </summary>
 		private void OnNameResolved( object result, object context )
 		{
-			renvaTix.Types.Uri  newUri = (renvaTix.Types.Uri)context;
+			renvaTix.Server.DataCollector.Uri  newUri = (renvaTix.Server.DataCollector.Uri)context;
 			string newName = (string)result;
 			string oldName = GetNameFromUri( newUri );
 
@@ -120,7 +118,7 @@ namespace renvaTix.Server.DataCollector
 
 
 				// The names are diferent esay enough, but we now need to actually fix up the URI.
-				renvaTix.Types.Uri resolvedUri = new renvaTix.Types.Uri( newUri.TypeName, newName );
+				renvaTix.Server.DataCollector.Uri resolvedUri = new renvaTix.Server.DataCollector.Uri( newUri.TypeName, newName );
 
 				// Add it to the hashtable so that the caller will use this version of the Uri the next time
 				lock (((IDictionary)m_resolvedUris).SyncRoot)
@@ -140,13 +138,13 @@ namespace renvaTix.Server.DataCollector
 		/// </summary>
 		/// <param name="uri"></param>
 		/// <returns></returns>
-		internal override renvaTix.Types.Uri ResolveUri( renvaTix.Types.Uri uri )
+		internal override renvaTix.Server.DataCollector.Uri ResolveUri( renvaTix.Server.DataCollector.Uri uri )
 		{
 			// Lock so no duplicate lookups happen at one time.
 			lock (((IDictionary)m_resolvedUris).SyncRoot)
 			{
 				// See if we've already resolved this Uri.
-				renvaTix.Types.Uri resolvedUri = (renvaTix.Types.Uri)m_resolvedUris[ uri.ToString() ];
+				renvaTix.Server.DataCollector.Uri resolvedUri = (renvaTix.Server.DataCollector.Uri)m_resolvedUris[ uri.ToString() ];
 				// A stored value is either the resolved Uri or the requested Uri itself, recorded
 				// as a placeholder; either one is returned as is.
 				if ( resolvedUri != null )

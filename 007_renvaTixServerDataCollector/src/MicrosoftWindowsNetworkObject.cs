@@ -1,6 +1,5 @@
 using System;
 using System.DirectoryServices;
-using renvaTix.MC;
 using talsaTro;
 using talsaTro.ErrorHandling;
 

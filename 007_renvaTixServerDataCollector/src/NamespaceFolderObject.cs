@@ -256,6 +256,7 @@ namespace renvaTix.Server.DataCollector
                     else
                         throw new ApplicationException("Error searching NamespaceFolders for id " + Id);
                 }
+                m_bHavePropertiesBeenCollected = true;
             }
 
             return m_bHavePropertiesBeenCollected;

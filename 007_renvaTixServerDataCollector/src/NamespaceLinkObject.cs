@@ -161,6 +161,7 @@ namespace renvaTix.Server.DataCollector
                     else
                         throw new ApplicationException("Error searching NamespaceLinks for key " + Id);
                 }
+                m_bHavePropertiesBeenCollected = true;
             }
 
             return m_bHavePropertiesBeenCollected;

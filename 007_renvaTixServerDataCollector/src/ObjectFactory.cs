@@ -5,10 +5,8 @@ using System.Runtime.CompilerServices;
 using renvaTix.Server.NetworkManagement;
 using talsaTro;
 using talsaTro.Remoting;
-using talsaTro.Proxy;
 using talsaTro.Collections;
 
-using renvaTix.Server.TagSupport;
 
 namespace renvaTix.Server.DataCollector
 {
@@ -276,7 +274,7 @@ namespace renvaTix.Server.DataCollector
 			// Determine if it's a share or a machine
 			switch (eTypeHint)
 			{
-				case TypeHint.Computer:
+				case TypeHint.Path:
 				{
 					talsaTro.Path path = new talsaTro.Path( strFullName );
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.DirectoryServices;
 
-using renvaTix.Server.MC;
 using talsaTro;
 
 namespace renvaTix.Server.DataCollector

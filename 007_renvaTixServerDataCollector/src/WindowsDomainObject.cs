@@ -4,8 +4,6 @@ using System.Collections.Specialized;
 using System.DirectoryServices;
 using System.Runtime.InteropServices;
 using renvaTix.Server.NetworkManagement;
-using renvaTix.Server.MC;
-using renvaTix.Server.SysUtils;
 
 using talsaTro;
 using talsaTro.NetUtils;
@@ -518,7 +516,7 @@ namespace renvaTix.Server.DataCollector
                             ref iTotalEntries,
                             Win32API.SV_TYPES.SV_TYPE_ALL,
                             Name,
-                            0);
+                            IntPtr.Zero);
 
                         // NetServerEnum returns 234 (ERROR_MORE_DATA) when not every entry fit in
                         // the buffer. Those entries are still processed, as is any call that read
@@ -526,7 +524,7 @@ namespace renvaTix.Server.DataCollector
                         if(result == 0 || result == 234 || iTotalRead > 0) {
 
                             // calculate where the enumerated structures end and pData begins
-                            int iter = ptr_Info.ToInt32();
+                            long iter = ptr_Info.ToInt64();
 
                             // iterate over the number we were returned creating structures
                             // and then pointing to the next array member

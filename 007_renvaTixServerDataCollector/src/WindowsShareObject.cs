@@ -37,7 +37,7 @@ namespace renvaTix.Server.DataCollector
 			// in one call.
 			if (typeToCollect.IsAssignableFrom(typeof(DirectoryObject)))
 			{
-				talsaTro.Path	pathDir		= new talsaTro.Path(ePathFormat.Uncpath);
+				talsaTro.Path	pathDir		= new talsaTro.Path(ePathFormat.Unc);
 				pathDir.SetUncPathParts(ParentName, Name, null);
 
 				// Directory.GetDirectories returns full paths, so Path.Combine below returns them
@@ -65,7 +65,7 @@ namespace renvaTix.Server.DataCollector
 
 			if (typeToCollect.IsAssignableFrom(typeof(FileObject)))
 			{
-				talsaTro.Path	pathFile	= new talsaTro.Path(ePathFormat.Uncpath);
+				talsaTro.Path	pathFile	= new talsaTro.Path(ePathFormat.Unc);
 				pathFile.SetUncPathParts(ParentName, Name, null);
 
 				string[]	arrFiles	= Directory.GetFiles(pathFile.ToString(), @"*");

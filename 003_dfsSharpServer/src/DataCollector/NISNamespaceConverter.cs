@@ -40,7 +40,7 @@ namespace dfsSharp.Server.DataCollector
 			ePathFormat eFormat = Path.GetFormat(pathIn);
 
 			// if it's NFS, parse it out
-			if(ePathFormat.eNFS == eFormat)
+			if(ePathFormat.UnixFQ == eFormat)
 			{
 				Path path = new Path(pathIn);
 				Uri uriMachineName = new Uri(typeof(MachineConfigObject), path.Server);	
@@ -50,13 +50,13 @@ namespace dfsSharp.Server.DataCollector
 					throw new System.ApplicationException("Error getting MachineConfigObject for server " + path.Server);
 				}
 				// write the generated file out to machine
-				if(false == NetUtilWrapper.WriteRemoteFile(path.Server,path.GetPath(ePathFormat.eUNC),machineConfig.ShellUser,machineConfig.ShellPassword,machineConfig.PPKFile,machineConfig.ShellType,machineConfig.PlatformId,hashStringsFromNamespace))
+				if(false == NetUtilWrapper.WriteRemoteFile(path.Server,path.GetPath(ePathFormat.Unc),machineConfig.ShellUser,machineConfig.ShellPassword,machineConfig.PPKFile,machineConfig.ShellType,machineConfig.PlatformId,hashStringsFromNamespace))
 				{
 					throw new System.ApplicationException("Error writing remote file " + pathIn);
 				}
 
 			}
-			else if(ePathFormat.eUNC != eFormat && ePathFormat.eNone != eFormat) // local file
+			else if(ePathFormat.Unc != eFormat && ePathFormat.Unknown != eFormat) // local file
 			{
 				// Create for a new file, Truncate for an existing one, so an older, longer file
 				// leaves no trailing lines.
@@ -127,11 +127,11 @@ namespace dfsSharp.Server.DataCollector
 			ePathFormat eFormat = Path.GetFormat(pathIn);
 
 			// if it's NFS, parse it out
-			if(ePathFormat.eNFS == eFormat)
+			if(ePathFormat.UnixFQ == eFormat)
 			{
 				throw new System.ApplicationException("NFS names not supported yet");
 			}
-			if(ePathFormat.eUNC != eFormat && ePathFormat.eNone != eFormat) // otherwise, it's a local file
+			if(ePathFormat.Unc != eFormat && ePathFormat.Unknown != eFormat) // otherwise, it's a local file
 			{
 				// grab the entire file into a hashtable
 				using(StreamReader reader = new StreamReader(File.Open(pathIn,FileMode.Open)))

@@ -804,9 +804,9 @@ namespace dfsSharp.Server.DataCollector
 				Path pPath = new Path(strInputPath);
 				ePathFormat eFormat = Path.GetFormat(strInputPath);
 				
-				if(eFormat == ePathFormat.DriveWithoutLeadingSlash ||
-					eFormat == ePathFormat.DriveWithLeadingSlash ||
-					eFormat == ePathFormat.DriveWithLeadingSlashAndTrailingSlash)
+				if(eFormat == ePathFormat.WindowsLocal ||
+					eFormat == ePathFormat.WindowsLocalFQ ||
+					eFormat == ePathFormat.WindowsLocalLongFQ)
 				{
 					// A drive-letter path is already local, so its drive letter without the
 					// backslash is the volume. The platform stays NONE in this case, and no
@@ -850,7 +850,7 @@ namespace dfsSharp.Server.DataCollector
 
 
 				// If we have a share, turn it into a local path
-				if(eFormat == ePathFormat.UNC)
+				if(eFormat == ePathFormat.Unc)
 				{
 					string strLocalPath;
 					// A share is resolved to its local path on the server before the volume can be
@@ -874,8 +874,8 @@ namespace dfsSharp.Server.DataCollector
 					}
 					return pPath.Drive.Replace("\\","");
 				}
-				else if(eFormat == ePathFormat.UnixRelative ||
-					eFormat == ePathFormat.UnixAbsolute)
+				else if(eFormat == ePathFormat.Unix ||
+					eFormat == ePathFormat.UnixFQ)
 				{
 					if(eMachinePlatformType == PlatformType.NETAPPFILER ||
 						eMachinePlatformType == PlatformType.NETAPPFILER_V9)

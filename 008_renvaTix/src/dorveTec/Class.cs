@@ -1,4 +1,3 @@
-using renvaTix.Base;
 
 namespace dorveTec
 {

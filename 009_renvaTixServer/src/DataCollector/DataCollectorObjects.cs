@@ -112,6 +112,60 @@ namespace renvaTix.Server.DataCollector
             set;
         }
     }
+
+    // ************************************************
+    //  The network: entire network, Microsoft Windows network, machines, users and groups.
+    // ************************************************
+    public interface IEntireNetworkObject : IBaseObject, IMicrosoftWindowsNetworkObjectContainer, IBaseContainer
+    {
+    }
+
+    public interface IMicrosoftWindowsNetworkObject : IBaseObject, IWindowsDomainObjectContainer, IBaseContainer
+    {
+    }
+
+    public interface IMachineObject : IBaseObject, IWindowsShareObjectContainer, IWindowsLocalGroupObjectContainer, IWindowsLocalUserObjectContainer, INFSExportObjectContainer, IBaseContainer
+    {
+        bool IsWorkstation
+        {
+            get;
+        }
+    }
+
+    public interface IWindowsDomainGroupObject : IBaseObject, IWindowsDomainGroupObjectContainer, IWindowsDomainUserObjectContainer, IMachineObjectContainer, IBaseContainer
+    {
+    }
+
+    public interface IWindowsDomainUserObject : IBaseObject
+    {
+    }
+
+    public interface IActiveDirectoryGroupObject : IBaseObject, IMachineObjectContainer, IWindowsDomainGroupObjectContainer, IWindowsDomainUserObjectContainer, IActiveDirectoryGroupObjectContainer, IBaseContainer
+    {
+    }
+
+    public interface IWindowsLocalGroupObject : IBaseObject
+    {
+    }
+
+    public interface IWindowsLocalUserObject : IBaseObject
+    {
+    }
+
+    // ************************************************
+    //  Connection points: NFS exports, directories, files.
+    // ************************************************
+    public interface INFSExportObject : IBaseObject, IDirectoryObjectContainer, IFileObjectContainer, IBaseContainer
+    {
+    }
+
+    public interface IDirectoryObject : IBaseObject, IDirectoryObjectContainer, IFileObjectContainer, IBaseContainer
+    {
+    }
+
+    public interface IFileObject : IBaseObject
+    {
+    }
 }
 
 namespace renvaTix.Server.DataCollector
@@ -129,4 +183,12 @@ namespace renvaTix.Server.DataCollector
     public interface INamespaceFolderObjectContainer : IBaseContainer { }
     public interface INamespaceLinkObjectContainer : IBaseContainer { }
     public interface INamespaceTargetObjectContainer : IBaseContainer { }
+    public interface IMicrosoftWindowsNetworkObjectContainer : IBaseContainer { }
+    public interface IWindowsDomainObjectContainer : IBaseContainer { }
+    public interface IWindowsShareObjectContainer : IBaseContainer { }
+    public interface IWindowsLocalGroupObjectContainer : IBaseContainer { }
+    public interface IWindowsLocalUserObjectContainer : IBaseContainer { }
+    public interface INFSExportObjectContainer : IBaseContainer { }
+    public interface INamespaceRootsObjectContainer : IBaseContainer { }
+    public interface INetworkNamesObjectContainer : IBaseContainer { }
 }

@@ -37,5 +37,93 @@ namespace talsaTro.NetUtils
 		public static extern bool SetConsoleCtrlHandler( SetConsoleCtrlHandlerCallback HandlerRoutine, bool Add );
 
 		#endregion
+
+		#region netapi32
+
+		/// <summary>Server types for NetServerEnum (the sv101_type bits).</summary>
+		public enum SV_TYPES : uint
+		{
+			SV_TYPE_ALL = 0xFFFFFFFF
+		}
+
+		[StructLayout( LayoutKind.Sequential, CharSet = CharSet.Unicode )]
+		public struct SERVER_INFO_101
+		{
+			public int sv101_platform_id;
+			[MarshalAs( UnmanagedType.LPWStr )] public string sv101_name;
+			public int sv101_version_major;
+			public int sv101_version_minor;
+			public uint sv101_type;
+			[MarshalAs( UnmanagedType.LPWStr )] public string sv101_comment;
+		}
+
+		[StructLayout( LayoutKind.Sequential, CharSet = CharSet.Unicode )]
+		public struct SERVER_INFO_102
+		{
+			public int sv102_platform_id;
+			[MarshalAs( UnmanagedType.LPWStr )] public string sv102_name;
+			public int sv102_version_major;
+			public int sv102_version_minor;
+			public uint sv102_type;
+			[MarshalAs( UnmanagedType.LPWStr )] public string sv102_comment;
+			public int sv102_users;
+			public int sv102_disc;
+			public bool sv102_hidden;
+			public int sv102_announce;
+			public int sv102_anndelta;
+			public int sv102_licenses;
+			[MarshalAs( UnmanagedType.LPWStr )] public string sv102_userpath;
+		}
+
+		/// <summary>Share type of a disk share (shi1_type without the special bit).</summary>
+		public const uint STYPE_DISKTREE = 0;
+
+		[StructLayout( LayoutKind.Sequential, CharSet = CharSet.Unicode )]
+		public struct SHARE_INFO_1
+		{
+			[MarshalAs( UnmanagedType.LPWStr )] public string shi1_netname;
+			public uint shi1_type;
+			[MarshalAs( UnmanagedType.LPWStr )] public string shi1_remark;
+		}
+
+		/// <summary>DsGetDcName flags.</summary>
+		public const uint DS_RETURN_DNS_NAME = 0x40000000;
+		public const uint DS_RETURN_FLAT_NAME = 0x80000000;
+		/// <summary>DOMAIN_CONTROLLER_INFO.Flags: the controller runs the directory service.</summary>
+		public const uint DS_DS_FLAG = 0x00000010;
+
+		[StructLayout( LayoutKind.Sequential, CharSet = CharSet.Unicode )]
+		public struct DOMAIN_CONTROLLER_INFO
+		{
+			[MarshalAs( UnmanagedType.LPWStr )] public string DomainControllerName;
+			[MarshalAs( UnmanagedType.LPWStr )] public string DomainControllerAddress;
+			public uint DomainControllerAddressType;
+			public Guid DomainGuid;
+			[MarshalAs( UnmanagedType.LPWStr )] public string DomainName;
+			[MarshalAs( UnmanagedType.LPWStr )] public string DnsForestName;
+			public uint Flags;
+			[MarshalAs( UnmanagedType.LPWStr )] public string DcSiteName;
+			[MarshalAs( UnmanagedType.LPWStr )] public string ClientSiteName;
+		}
+
+		[DllImport( "netapi32.dll", CharSet = CharSet.Unicode )]
+		public static extern int NetServerEnum( string servername, int level, out IntPtr bufptr, int prefmaxlen,
+			ref int entriesread, ref int totalentries, SV_TYPES servertype, string domain, IntPtr resume_handle );
+
+		[DllImport( "netapi32.dll", CharSet = CharSet.Unicode )]
+		public static extern int NetServerGetInfo( string servername, int level, out IntPtr bufptr );
+
+		[DllImport( "netapi32.dll", CharSet = CharSet.Unicode )]
+		public static extern int NetShareEnum( string servername, int level, out IntPtr bufptr, int prefmaxlen,
+			out int entriesread, out int totalentries, ref int resume_handle );
+
+		[DllImport( "netapi32.dll", CharSet = CharSet.Unicode, EntryPoint = "DsGetDcNameW" )]
+		public static extern int DsGetDcName( string ComputerName, string DomainName, IntPtr DomainGuid, string SiteName,
+			uint Flags, out IntPtr pDOMAIN_CONTROLLER_INFO );
+
+		[DllImport( "netapi32.dll" )]
+		public static extern int NetApiBufferFree( IntPtr Buffer );
+
+		#endregion
 	}
 }

@@ -1,16 +1,16 @@
 using System;
 using System.Runtime.InteropServices;
+using talsaTro.ErrorHandling;
+using talsaTro.NetUtils;
 
 using renvaTix.Server.NetworkManagement;
-using renvaTix.Configuration.Ini;
 
 namespace renvaTix.Server.NetworkManagement
 {
     public class DomainInfo
     {
         /// <summary>
-        /// Fields are protected and never set here, so values come only from derived types; until
-        /// then strings are null.
+        /// Fields are protected and set by GetInfo; until then strings are null.
         /// </summary>
         protected string m_strName;
         protected string m_strDnsName;
@@ -25,6 +25,40 @@ namespace renvaTix.Server.NetworkManagement
 
         public DomainInfo()
         {
+        }
+
+        /// <summary>
+        /// Reads the domain's names, GUID and flags from a controller of the domain (DsGetDcName,
+        /// once for the DNS names and once for the flat name).
+        /// </summary>
+        public void GetInfo(String strDomainName)
+        {
+            Win32API.DOMAIN_CONTROLLER_INFO dci = GetControllerInfo(strDomainName, Win32API.DS_RETURN_DNS_NAME);
+            m_strName = strDomainName;
+            m_strDnsName = dci.DomainName;
+            m_strForestName = dci.DnsForestName;
+            m_guid = dci.DomainGuid;
+            m_flags = dci.Flags;
+            m_bActiveDirectory = (dci.Flags & Win32API.DS_DS_FLAG) != 0;
+            m_strFlatName = GetControllerInfo(strDomainName, Win32API.DS_RETURN_FLAT_NAME).DomainName;
+        }
+
+        private static Win32API.DOMAIN_CONTROLLER_INFO GetControllerInfo(String strDomainName, UInt32 uiFlags)
+        {
+            IntPtr pInfo;
+            int iResult = Win32API.DsGetDcName(null, strDomainName, IntPtr.Zero, null, uiFlags, out pInfo);
+            if (iResult != 0)
+            {
+                throw new GetDomainInfoException(String.Format("DsGetDcName failed for domain {0}", strDomainName), (UInt32)iResult);
+            }
+            try
+            {
+                return (Win32API.DOMAIN_CONTROLLER_INFO)Marshal.PtrToStructure(pInfo, typeof(Win32API.DOMAIN_CONTROLLER_INFO));
+            }
+            finally
+            {
+                Win32API.NetApiBufferFree(pInfo);
+            }
         }
 
         public String GetDNSName()

@@ -1,4 +1,6 @@
-using renvaTix.Configuration.Wrapper;
+using System;
+using System.Net;
+using System.Net.Sockets;
 using renvaTix.Server.NetworkManagement;
 
 namespace renvaTix.Server.NetworkManagement
@@ -10,6 +12,22 @@ namespace renvaTix.Server.NetworkManagement
         /// </summary>
         public NetworkUtils()
         {
+        }
+
+        /// <summary>
+        /// The canonical (fully qualified DNS) name of a machine; a name that DNS does not know
+        /// comes back as given.
+        /// </summary>
+        public String CanonicalizeNetworkName(String strName)
+        {
+            try
+            {
+                return Dns.GetHostEntry(strName).HostName;
+            }
+            catch (SocketException)
+            {
+                return strName;
+            }
         }
     }
 }
