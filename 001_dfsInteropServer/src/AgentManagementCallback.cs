@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using RemotingTypes.Enums;
+using static RemotingTypes.Enums;
 
 namespace dfsInterop.Server
 {

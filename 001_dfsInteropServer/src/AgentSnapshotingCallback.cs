@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Runtime.InteropServices;
-using RemotingTypes.Enums;
+using static RemotingTypes.Enums;
 
 namespace dfsInterop.Server
 {

@@ -1,5 +1,5 @@
 using System;
-using RemotingTypes.Enums;
+using static RemotingTypes.Enums;
 using System.Runtime.InteropServices;
 using talsaTro.ErrorHandling;
 using RemotingTypes.ErrorHandling;

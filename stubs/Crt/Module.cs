@@ -3,7 +3,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-internal static unsafe class Module
+internal static unsafe partial class Module
 {
 	internal static void __crt_dll_initialize()
 	{
