@@ -1,7 +1,7 @@
 namespace renvaTix.Server.DataCollector
 {
     using System;
-    using System.Data.SqlClient;
+    using Stubs.SqlClient;
     using System.DirectoryServices;
 
     using talsaTro;

@@ -1,5 +1,5 @@
 using System;
-using System.Data.SqlClient;
+using Stubs.SqlClient;
 
 namespace renvaTix.Server.DataCollector
 {

@@ -1,7 +1,7 @@
 using System;
 
 using System.Data;
-using System.Data.SqlClient;
+using Stubs.SqlClient;
 using talsaTro.ADO;
 
 namespace renvaTix.Server.DataCollector

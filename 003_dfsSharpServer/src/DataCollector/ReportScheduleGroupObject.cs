@@ -5,7 +5,7 @@ using renvaTix.Server.DataCollector;
 using dfsSharp.Server.ADO;
 using dfsSharp.Server.ADO.Tables;
 using RemotingTypes;
-using System.Data.SqlClient;
+using Stubs.SqlClient;
 using talsaTro.ErrorHandling;
 using Uri = renvaTix.Server.DataCollector.Uri;
 namespace dfsSharp.Server.DataCollector

@@ -5,7 +5,7 @@ using renvaTix.Server.DataCollector;
 using dfsSharp.Server.ADO;
 using dfsSharp.Server.ADO.Tables;
 using RemotingTypes;
-using System.Data.SqlClient;
+using Stubs.SqlClient;
 using talsaTro.ErrorHandling;
 using System.IO;
 using Uri = renvaTix.Server.DataCollector.Uri;

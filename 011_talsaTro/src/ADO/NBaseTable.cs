@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
-using System.Data.SqlClient;
+using Stubs.SqlClient;
 using System.Runtime.InteropServices; 
 using talsaTro;
 
@@ -153,7 +153,7 @@ namespace talsaTro.ADO{
 				m_oIEnumerator = m_oDataTable.Rows.GetEnumerator();
 				ClearReadInfo();
 				MoveNext();
-			}catch( System.Data.SqlClient.SqlException e ){
+			}catch( SqlException e ){
 				Logging.LogSQLException( e );
 				throw e;
 			}catch( Exception e ){

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
+using Stubs.SqlClient;
 using talsaTro.ErrorHandling;
 using raltaVio;
 

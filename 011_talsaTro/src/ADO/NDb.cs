@@ -1,6 +1,6 @@
 using System;
 using System.Configuration;
-using System.Data.SqlClient;
+using Stubs.SqlClient;
 using talsaTro.ErrorHandling;
 
 namespace talsaTro.ADO

@@ -1,5 +1,5 @@
 using System.Data;
-using System.Data.SqlClient;
+using Stubs.SqlClient;
 
 namespace talsaTro.ADO
 {

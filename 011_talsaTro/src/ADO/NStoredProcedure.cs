@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
-using System.Data.SqlClient;
+using Stubs.SqlClient;
 
 namespace talsaTro.ADO
 {

@@ -1,13 +1,13 @@
 namespace dfsSharp.Server.ADO.StoredProcedures
 {
 	using System;
-	using System.Data.SqlClient;
+	using Stubs.SqlClient;
 	using System.Data.Sql;
 	using System.Data.SqlTypes;
 	using System.Data;
 	using talsaTro;
 	using talsaTro.ADO;
-	using RemotingTypes.Enums;
+	using static RemotingTypes.Enums;
 	using RemotingTypes;
 	using ADO.Tables;
 
