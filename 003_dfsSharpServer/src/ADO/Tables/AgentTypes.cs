@@ -28,6 +28,14 @@ namespace dfsSharp.Server.ADO.Tables
 		public const string ms_fld_AgentTypes_PlatformType = "PlatformType";
 		[ColumnAttributes (ms_fld_AgentTypes_PlatformType)]
 		public Int32 PlatformType;
+		/// <summary>
+		/// The column names that criteria and select lists are built from.
+		/// </summary>
+		public sealed class Fields
+		{
+			public const string Type = ms_fld_type;
+			public const string PlatformType = ms_fld_AgentTypes_PlatformType;
+		}
 
 		// -------------------------------
 		// -------------------------------

@@ -69,6 +69,14 @@ namespace dfsSharp.Server.ADO.Tables
 		public const string ms_fld_agents_platformtype = "agents_platformtype";
 		[ColumnAttributes (ms_fld_agents_platformtype)]
 		public int agents_platformtype;
+		/// <summary>
+		/// The column names that criteria and select lists are built from.
+		/// </summary>
+		public sealed class Fields
+		{
+			public const string type = ms_fld_type;
+			public const string agents_machine = ms_fld_agents_machine;
+		}
         
 
 		// -------------------------------

@@ -8,6 +8,7 @@ namespace dfsSharp.Server.ADO.Tables
 	{
 		//variables
 		public const string ms_fld_report_schedule_group_id = "report_schedule_group_id";
+		public const string xcs_COL_REPORT_SCHEDULE_GROUP_ID = ms_fld_report_schedule_group_id;
 		/// <summary>
 		/// Both columns are ints holding ids, one per side of the link between the two group kinds.
 		/// </summary>

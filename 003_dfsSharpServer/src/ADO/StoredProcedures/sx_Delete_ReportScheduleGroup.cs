@@ -1,0 +1,62 @@
+using System;
+using System.Data;
+using Stubs.SqlClient;
+using talsaTro;
+using talsaTro.ADO;
+
+namespace dfsSharp.Server.ADO.StoredProcedures 
+{
+	/// <summary>
+	/// Deletes one report schedule group.
+	/// </summary>
+	public sealed class sx_Delete_ReportScheduleGroup
+	{
+		/// <summary>
+		/// Name of the stored procedure that Execute calls; the parameter names below must match
+		/// that procedure's declared parameters.
+		/// </summary>
+		const string ms_strProcedureName = "sx_Delete_ReportScheduleGroup";
+
+		private sx_Delete_ReportScheduleGroup()
+		{
+		}
+		/// <summary>
+		/// Deletes one report schedule group with its schedule groups and links. Returns false when the procedure reports a nonzero result
+		/// (no such row) or any exception is thrown.
+		/// </summary>
+		public static bool Execute(int iReportScheduleGroupId)
+		{
+			int iRet;
+			SqlParameterArray outputParameters;
+			SqlParameterArray parameters = new SqlParameterArray();
+
+			try
+			{
+				SqlParameter parameter;
+
+				parameter = new SqlParameter();
+				parameter.ParameterName = "report_schedule_group_id";
+				parameter.DbType = DbType.Int32;
+				parameter.Direction = ParameterDirection.Input;
+				parameter.Value = iReportScheduleGroupId;
+				parameters.Add(parameter);
+
+				iRet = NStoredProcedure.Execute(NDb.GetConnectionString(),
+					ms_strProcedureName,
+					parameters,
+					out outputParameters);
+				if (iRet != 0)
+				{
+					return false;
+				}
+			}
+			catch (Exception exception)
+			{
+				Logging.LogException(exception, string.Format("Error executing stored procedure {0} ", ms_strProcedureName));
+				return false;
+			}
+
+			return true;
+		} 
+	}
+}
