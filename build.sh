@@ -9,7 +9,8 @@ if [ "${1:-}" = "test" ]; then
 	XUNIT="$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)"
 	cd bin
 	set +e
-	mono "$XUNIT" dfsSharp.Tests.dll -noappdomain -parallel none -xml ../bin/test-results.xml | tee ../bin/test-output.txt
+	# The tests run in an app domain of their own, which reads their settings from dfsSharp.Tests.dll.config.
+	mono "$XUNIT" dfsSharp.Tests.dll -parallel none -xml ../bin/test-results.xml | tee ../bin/test-output.txt
 	RC=${PIPESTATUS[0]}
 	set -e
 	SUMMARY=$(grep -E 'Total: [0-9]+' ../bin/test-output.txt | tail -1)
