@@ -62,7 +62,8 @@ namespace talsaTro.ADO
 
 		/// <summary>
 		/// Calls the procedure with the given parameters and returns its result code;
-		/// arrOutputParameters gets the output parameters with the values the procedure set.
+		/// arrOutputParameters gets the call's parameters, the output ones with the values the
+		/// procedure set (sx_Update_ReportDefinition reads its input report_id back from it).
 		/// </summary>
 		public static int Execute(string strConnectionString, string strProcedureName, SqlParameterArray arrInputParameters, out SqlParameterArray arrOutputParameters)
 		{
@@ -88,10 +89,7 @@ namespace talsaTro.ADO
 
 					foreach (SqlParameter parameter in oCommand.Parameters)
 					{
-						if (parameter.Direction != ParameterDirection.Input)
-						{
-							arrOutputParameters.Add(parameter);
-						}
+						arrOutputParameters.Add(parameter);
 					}
 					// The command's parameters go back to their callers' hands.
 					oCommand.Parameters.Clear();
