@@ -35,7 +35,7 @@ internal partial class ServerDelegates
                 throw new AgentManagementException(str, 
                                                   strServername, 
                                                   eAgentType, 
-                                                  AgentOperation.CANCELJOB, 
+                                                  AgentOperation.CancelJob, 
                                                   (uint)handlingError);
         }
         catch (AllatorApplicationException)
