@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Threading;
 using renvaTix.Server.DataCollector;
+using talsaTro.ADO;
 using Xunit;
 using Uri = renvaTix.Server.DataCollector.Uri;
 
@@ -53,6 +55,55 @@ namespace dfsSharp.Tests
 
 			Assert.IsType<WindowsShareObject>( bo );
 			Assert.Null( factory.GetObjectByName( @"\\server\share\dir", TypeHint.Path ) );
+		}
+
+		static INamespaceRootObject RootNamed( ObjectFactory factory, string strName )
+		{
+			IBaseObject roots = factory.GetObject( new Uri( typeof( NamespaceRootsObject ), "Namespace Roots" ) );
+			foreach ( INamespaceRootObject root in roots.GetChildren( null ) )
+			{
+				if ( root.RootName == strName )
+				{
+					return root;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>The namespace roots store in the database sx (db/setup.sh makes it).</summary>
+		[Fact]
+		public void NamespaceStoreCreatesRenamesReadsBackAndDeletes()
+		{
+			string strName = "root-" + Guid.NewGuid().ToString( "N" );
+			ObjectFactory factory = new ObjectFactory();
+			INamespaceRootsObject roots = (INamespaceRootsObject)factory.GetObject( new Uri( typeof( NamespaceRootsObject ), "Namespace Roots" ) );
+			INamespaceRootObject root = roots.AddRoot( strName );
+			Assert.Throws<NStoredProcedureException>( () => roots.AddRoot( strName ) );
+
+			INamespaceFolderObject folder = root.RootFolder.AddSubFolder( "folder" );
+			INamespaceLinkObject link = folder.AddLink( "link", new string[] { @"\\server\share" } );
+			link.AddTarget( @"\\other\share" );
+			root.RootName = strName + "-renamed";
+			( (BaseObject)root ).Commit();
+
+			// A second factory reads everything back from the database.
+			INamespaceRootObject rootBack = RootNamed( new ObjectFactory(), strName + "-renamed" );
+			INamespaceFolderObject folderBack = (INamespaceFolderObject)Assert.Single( rootBack.RootFolder.GetChildren( null ) );
+			Assert.Equal( "folder", folderBack.FolderName );
+			INamespaceLinkObject linkBack = (INamespaceLinkObject)Assert.Single( folderBack.GetChildren( null ) );
+			Assert.Equal( "link", linkBack.LinkName );
+			ArrayList alTargets = linkBack.GetChildren( null );
+			Assert.Equal( 2, alTargets.Count );
+			Assert.Contains( @"\\other\share", new string[] { ( (INamespaceTargetObject)alTargets[0] ).Path, ( (INamespaceTargetObject)alTargets[1] ).Path } );
+
+			rootBack.DeleteResource();
+			Assert.Null( RootNamed( new ObjectFactory(), strName + "-renamed" ) );
+			using ( NamespaceTargetsTable targets = new NamespaceTargetsTable() )
+			{
+				targets.Criteria = string.Format( "{0} = {1}", NamespaceTargetsTable.ms_fld_namespacefolders_id, int.Parse( linkBack.Id.InstanceData ) );
+				targets.Query();
+				Assert.Equal( 0, targets.RecordCount );
+			}
 		}
 
 		[Fact]
