@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.Resources;
 using RemotingTypes;
-using RemotingTypes.Enums;
+using static RemotingTypes.Enums;
 using RemotingTypes.ErrorHandling;
 using renvaTix.Server.DataCollector;
 using renvaTix.Server.DataCollector.Filters;
@@ -46,7 +46,7 @@ namespace dfsSharpClient
 				m_ListeningPort = 6001;
 				m_PlatformType = platType;
 				m_ServerName = "Unknown";
-				m_Brand = Brand.NONE;
+				m_Brand = Brand.Unknown;
 				m_LastHealthCheckTime = "Unknown";
 				m_LastEventRecordId = -1;
 				m_AppSnapSaveLoc = "";
@@ -1089,7 +1089,7 @@ namespace dfsSharpClient
 			
 			// Add the filter for the requested type
 			BaseObjectFilter filter = new BaseObjectFilter();
-			filter.AddTypeConstraint(type, ConstraintTypes.MatchTypes);
+			filter.AddTypeConstraint(type, ConstraintTypes.Include);
 			childBasicProps = iObject.GetBasicPropertiesOfChildren(filter);
 			return childBasicProps;
 		}
@@ -1219,10 +1219,10 @@ namespace dfsSharpClient
 							platformType = iAgent.Platform;
 
 							// Determine the type of Agent we are creating.
-							if (agentType == RemotingTypes.Enums.AgentType.MONITORING)
+							if (agentType == RemotingTypes.Enums.AgentType.Server)
 							{
 								// Determine if this is the server or a monitoring agent.
-								if ( (AgentRole.PRIMARY & agentRole) == AgentRole.PRIMARY )
+								if ( (AgentRole.Primary & agentRole) == AgentRole.Primary )
 								{
 									// AgentRole is tested as a bit flag. A monitoring agent whose
 									// role includes PRIMARY is shown as the server, which the
@@ -1235,7 +1235,7 @@ namespace dfsSharpClient
 									itemArray[cnt] = new TagItem(childBasicProp, AgentMgmtForm.AgentType.MonitoringAgent, platformType);
 								}
 							}
-							else if (agentType == RemotingTypes.Enums.AgentType.REPLICATION)
+							else if (agentType == RemotingTypes.Enums.AgentType.Replication)
 							{
 								itemArray[cnt] = new TagItem(childBasicProp, AgentMgmtForm.AgentType.ReplicationAgent, platformType);
 							}
@@ -1933,8 +1933,8 @@ namespace dfsSharpClient
 						else if (tag.Type == AgentType.ReplicationAgent)
 						{
 							bNotSetSaveLoc = true;
-							if ( (tag.PlatformType != PlatformType.DFSWIN) &&
-								 (tag.PlatformType != PlatformType.DFSRA) )
+							if ( (tag.PlatformType != PlatformType.PlatformIdNT) &&
+								 (tag.PlatformType != PlatformType.PlatformIdRA) )
 							{
 								bNotFirewall = true;
 							}
@@ -2149,9 +2149,9 @@ namespace dfsSharpClient
 		{
 			switch (type)
 			{
-				case RemotingTypes.Enums.AgentType.MONITORING:
+				case RemotingTypes.Enums.AgentType.Server:
                     return "Monitoring Agent";
-                case RemotingTypes.Enums.AgentType.REPLICATION:
+                case RemotingTypes.Enums.AgentType.Replication:
 					return "Replication Agent";
 				default:
 					return "Unknown";
@@ -2168,12 +2168,12 @@ namespace dfsSharpClient
 			{
 				case AgentType.MonitoringAgent:
 				case AgentType.PrimaryServer:
-					return RemotingTypes.Enums.AgentType.MONITORING;
+					return RemotingTypes.Enums.AgentType.Server;
 				case AgentType.ReplicationAgent:
-					return RemotingTypes.Enums.AgentType.REPLICATION;
+					return RemotingTypes.Enums.AgentType.Replication;
 				case AgentType.Invalid:
 				default:
-					return RemotingTypes.Enums.AgentType.INVALID;
+					return RemotingTypes.Enums.AgentType.Unknown;
 			}
 		}
 		
@@ -2183,17 +2183,17 @@ namespace dfsSharpClient
 			// The Status column sorts by these texts, not by the AgentStatus value.
 			switch (stat)
 			{
-				case AgentStatus.STOPPED:
+				case AgentStatus.NotStarted:
 					return "Stopped";
-				case AgentStatus.NOT_RESPONDING:
+				case AgentStatus.NotResponding:
 					return "Not Responding";
-				case AgentStatus.RUNNING:
+				case AgentStatus.Running:
 					return "Running";
-				case AgentStatus.MGMT_OP_INPROCESS:
+				case AgentStatus.ManagementOperationInProcess:
 					return "Management Operation In Process";
-				case AgentStatus.PAUSED:
+				case AgentStatus.Paused:
 					return "Paused";
-				case AgentStatus.UNKNOWN:
+				case AgentStatus.Unknown:
 					return "Unknown Status!";
 				default:
 					return "Invalid Status!";
@@ -2206,50 +2206,50 @@ namespace dfsSharpClient
 			// Every value without its own text, listed or not, shows as "Unknown".
 			switch (type)
 			{
-				case PlatformType.UNKNOWN:
+				case PlatformType.PlatformIdUnknown:
 				// Unused Windows Modes
-				case PlatformType.UNKNOWN1:
-				case PlatformType.UNKNOWN2:
-				case PlatformType.UNKNOWN3:
+				case PlatformType.PlatformUndecided:
+				case PlatformType.PlatformIdUnused1:
+				case PlatformType.PlatformIdUnused2:
 					return "Unknown";
 	
 				// Known Windows Types.
-				case PlatformType.DOSWIN:
+				case PlatformType.PlatformIdDOS:
 					return "Microsoft DOS";
-				case PlatformType.OS2WIN:
+				case PlatformType.PlatformIdOS2:
 					return "OS/2";
-				case PlatformType.MSWIN:
+				case PlatformType.PlatformIdNT:
 					return "Windows";
-				case PlatformType.OSFWIN:
+				case PlatformType.PlatformIdOSF:
 					return "OSF";
-				case PlatformType.VMSWIN:
+				case PlatformType.PlatformIdVMS:
 					return "VMS";
 
 				// Unused MS Definitions
-				case PlatformType.UNKNOWN9:
-				case PlatformType.UNKNOWN10:
+				case PlatformType.PlatformIdUnused8:
+				case PlatformType.PlatformIdUnused9:
 					return "Unknown";
 
 				// Windows 9x and ME Types
-				case PlatformType.DFS9XWIN:
+				case PlatformType.PlatformIdWin:
 					return "Windows 9x/ME";
 
 				// Unknown Unix Types
-				case PlatformType.DFSUNIXV:
+				case PlatformType.PlatformIdUnix:
 					return "Unix variant";
 				
 				// Filer and Unix Types
-				case PlatformType.DFSNTAP:
+				case PlatformType.PlatformIdNetAppVFiler:
 					return "NetApp VFiler";
-				case PlatformType.DFSNTAPFILER:
+				case PlatformType.PlatformIdNetAppFiler:
 					return "NetApp Filer";
-				case PlatformType.DFSNTBLU:
+				case PlatformType.PlatformIdBlueArcFiler:
 					return "BlueArc Filer";
-				case PlatformType.DFSNTSOL:
+				case PlatformType.PlatformIdSolaris:
 					return "Solaris";
-				case PlatformType.DFSNTLNX:
+				case PlatformType.PlatformIdLinux:
 					return "Linux";
-				case PlatformType.DFSNTCEL:
+				case PlatformType.PlatformIdEMCCelerra:
 					return "EMC Celerra";
 				default:
 					return "Unknown";
@@ -2276,7 +2276,7 @@ namespace dfsSharpClient
 			{
 				// Get the agent type.  Only if it is replication do we add the type.
 				RemotingTypes.Enums.AgentType type = RemotingTypes.UriHelpers.GetAgentTypeFromAgentUri(uri);
-				if (type == RemotingTypes.Enums.AgentType.REPLICATION)
+				if (type == RemotingTypes.Enums.AgentType.Replication)
 				{
                     sRetVal += " (";
 					sRetVal += "Replication Agent";
@@ -2319,7 +2319,7 @@ namespace dfsSharpClient
 				{
 					Uri uri = new Uri(target);
 					RemotingTypes.Enums.AgentType type = RemotingTypes.UriHelpers.GetAgentTypeFromAgentUri(uri);
-					if (type == RemotingTypes.Enums.AgentType.REPLICATION)
+					if (type == RemotingTypes.Enums.AgentType.Replication)
 					{
 						targetType = "Replication Agent";
 					}
@@ -4646,8 +4646,8 @@ namespace dfsSharpClient
 					{
 						bEnableSetSaveLoc = true;
 						// Not allowed on NetApp, NT4, Solaris.
-						if ( (tag.PlatformType != PlatformType.DFSWIN) &&
-							 (tag.PlatformType != PlatformType.DFSRA) )
+						if ( (tag.PlatformType != PlatformType.PlatformIdNT) &&
+							 (tag.PlatformType != PlatformType.PlatformIdRA) )
 						{
 							bEnableSetCredentials = true;
 						}
@@ -4658,24 +4658,24 @@ namespace dfsSharpClient
 					// Resume. Unknown or any other status grays all five.
 					switch (tag.StatusCode)
 					{
-						case AgentStatus.STOPPED:
+						case AgentStatus.NotStarted:
                             bEnableStop = true;
                             bEnablePause = true;
 							bEnableResume = true;
 							break;
-						case AgentStatus.NOT_RESPONDING:
+						case AgentStatus.NotResponding:
                             bEnablePause = true;
 							bEnableResume = true;
 							break;
-						case AgentStatus.RUNNING:
+						case AgentStatus.Running:
                             bEnableStart = true;
 							bEnableResume = true;
 							break;
-						case AgentStatus.PAUSED:
+						case AgentStatus.Paused:
                             bEnableStart = true;
 							bEnablePause = true;
 							break;
-						case AgentStatus.UNKNOWN:
+						case AgentStatus.Unknown:
 						default:
                             bEnableStart = true;
                             bEnableStop = true;

@@ -402,7 +402,7 @@ namespace dfsSharpClient
 					BasePropertyFilter bpf = new BasePropertyFilter();
 					bpf.PropertyName = "Hidden";
 					bpf.PropertyValue = true;
-					bpf.ConstraintType = ConstraintTypes.MustNotMatch;
+					bpf.ConstraintType = ConstraintTypes.Exclude;
 					filter.AddPropertyConstraint(typeof(IWindowsShareObject), bpf);
 				}
 				if (!menuItemShowWorkstations.Checked)
@@ -410,7 +410,7 @@ namespace dfsSharpClient
 					BasePropertyFilter bpf = new BasePropertyFilter();
 					bpf.PropertyName = "IsWorkstation";
 					bpf.PropertyValue = true;
-					bpf.ConstraintType = ConstraintTypes.MustNotMatch;
+					bpf.ConstraintType = ConstraintTypes.Exclude;
 					filter.AddPropertyConstraint(typeof(IMachineObject), bpf);
 				}
 			}

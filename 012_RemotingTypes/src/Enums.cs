@@ -111,12 +111,16 @@ namespace RemotingTypes
 		public enum PlatformType : int
 		{
 			PlatformUndecided					= 0,
+			PlatformIdUnused1					= 1,	// placeholders that keep the unused numbers unused
+			PlatformIdUnused2					= 2,
 
 			PlatformIdDOS						= 3,
 			PlatformIdOS2						= 4,
 			PlatformIdNT						= 5,
 			PlatformIdOSF						= 6,
 			PlatformIdVMS						= 7,
+			PlatformIdUnused8					= 8,
+			PlatformIdUnused9					= 9,
 
 			PlatformIdWin						= 10,
 			PlatformIdUnix						= 11,
@@ -127,6 +131,11 @@ namespace RemotingTypes
 			PlatformIdSolaris					= 15,
 			PlatformIdLinux						= 16,
 			PlatformIdEMCCelerra				= 17,
+			/// <summary>
+			/// The client's DFSRA: besides Windows, the platform on which a replication agent's
+			/// credentials can be set.
+			/// </summary>
+			PlatformIdRA						= 18,
 			/// <summary>
 			/// Returned by UriHelpers when an agent type address holds no separator.
 			/// </summary>
