@@ -1,0 +1,1 @@
+logon script
