@@ -11,7 +11,7 @@ if [ "${1:-}" = "test" ]; then
 	set +e
 	# The tests run in an app domain of their own, which reads their settings from dfsSharp.Tests.dll.config.
 	# SMB paths (\\machine\share) reach the network stand-in's share folders through MONO_IOMAP (see README).
-	MONO_IOMAP=all mono "$XUNIT" dfsSharp.Tests.dll -parallel none -xml ../bin/test-results.xml | tee ../bin/test-output.txt
+	MONO_IOMAP=all mono "$XUNIT" dfsSharp.Tests.dll -noshadow -parallel none -xml ../bin/test-results.xml | tee ../bin/test-output.txt
 	RC=${PIPESTATUS[0]}
 	set -e
 	SUMMARY=$(grep -E 'Total: [0-9]+' ../bin/test-output.txt | tail -1)

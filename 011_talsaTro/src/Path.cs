@@ -142,6 +142,10 @@ namespace talsaTro {
 		/// Puts the parts together in the given format: a UNC format gives \\server\share\subpath, an
 		/// NFS format server:/subpath, a local format the drive and subpath.
 		/// </summary>
+		public string GetPath() {
+			return GetPath( m_eFormat );
+		}
+
 		public string GetPath( ePathFormat eFormat ) {
 			switch ( eFormat ) {
 				case ePathFormat.Unc:

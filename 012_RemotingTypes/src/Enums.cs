@@ -153,7 +153,8 @@ namespace RemotingTypes
 		{
 			Default	= 0,
 			MSShadowCopy = 1,
-			NetApp  = 2
+			NetApp  = 2,
+			LVM = 3		// Linux logical volume snapshots, of NFS exports
 		}
 
 		public enum SnapshotState: int	// snapshot state

@@ -327,4 +327,38 @@ namespace RemotingTypes
     public interface IReportDefinitionObjectContainer : IBaseContainer { }
     public interface IReportScopeGroupObjectContainer : IBaseContainer { }
     public interface IReportScheduleGroupObjectContainer : IBaseContainer { }
+    public interface IAgentsObjectContainer : IBaseContainer { }
+    public interface IAgentTypeObjectContainer : IBaseContainer { }
+    public interface IAgentTypesObjectContainer : IBaseContainer { }
+    public interface IConfigurationObjectContainer : IBaseContainer { }
+    public interface IDFSFolderObjectContainer : IBaseContainer { }
+    public interface IDFSLinkObjectContainer : IBaseContainer { }
+    public interface IDFSRootObjectContainer : IBaseContainer { }
+    public interface IInfrastructureObjectContainer : IBaseContainer { }
+    public interface ILogicalNamespaceObjectContainer : IBaseContainer { }
+    public interface IMachinesConfigObjectContainer : IBaseContainer { }
+    public interface IReferencedResourcesObjectContainer : IBaseContainer { }
+    public interface IReportsObjectContainer : IBaseContainer { }
+    public interface IRuntimeObjectContainer : IBaseContainer { }
+    public interface IServerObjectContainer : IBaseContainer { }
+    public interface ISnapshotsInUseObjectContainer : IBaseContainer { }
+    public interface ISxEntireNetworkObjectContainer : IBaseContainer { }
+    public interface IUserDefinedFolderObjectContainer : IBaseContainer { }
+
+    // Objects of the server's tree: each extends the containers of the children its class collects.
+    public interface ISxRootObject : IBaseObject, ISxEntireNetworkObjectContainer, ILogicalNamespaceObjectContainer,
+        IReportsObjectContainer, IServerObjectContainer { }
+    public interface ISxEntireNetworkObject : IBaseObject, IMicrosoftWindowsNetworkObjectContainer,
+        IReferencedResourcesObjectContainer { }
+    public interface IReferencedResourcesObject : IBaseObject, IUserDefinedFolderObjectContainer { }
+    public interface IUserDefinedFolderObject : IBaseObject, IUserDefinedFolderObjectContainer, IMachineObjectContainer { }
+    public interface ILogicalNamespaceObject : IBaseObject, IDFSRootObjectContainer { }
+    public interface IDFSRootObject : IBaseObject, IDFSFolderObjectContainer, IDFSLinkObjectContainer { }
+    public interface IDFSFolderObject : IBaseObject, IDFSFolderObjectContainer, IDFSLinkObjectContainer { }
+    public interface IServerObject : IBaseObject, INetworkNamesObjectContainer, IReportsObjectContainer,
+        IInfrastructureObjectContainer, IConfigurationObjectContainer, IRuntimeObjectContainer, INamespaceRootsObjectContainer { }
+    public interface IInfrastructureObject : IBaseObject, IAgentsObjectContainer, IAgentTypesObjectContainer,
+        IMachinesConfigObjectContainer, ICredentialsManagerObjectContainer { }
+    public interface IRuntimeObject : IBaseObject, ISnapshotsInUseObjectContainer { }
+    public interface IAgentTypesObject : IBaseObject, IAgentTypeObjectContainer { }
 }

@@ -33,6 +33,22 @@ internal static class NativeNetwork
 	/// <summary>The names of the directories and of the files in a directory that lies in an export.</summary>
 	internal static void ListDirectory(string strServer, string strPath, out StringCollection scDirectories, out StringCollection scFiles)
 	{
+		string strLocal = LocalPathOf(strServer, strPath);
+		scDirectories = new StringCollection();
+		scFiles = new StringCollection();
+		foreach (string strDirectory in Directory.GetDirectories(strLocal))
+		{
+			scDirectories.Add(Path.GetFileName(strDirectory));
+		}
+		foreach (string strFile in Directory.GetFiles(strLocal))
+		{
+			scFiles.Add(Path.GetFileName(strFile));
+		}
+	}
+
+	/// <summary>The local place of a path that lies in one of the machine's exports.</summary>
+	internal static string LocalPathOf(string strServer, string strPath)
+	{
 		// The export that holds the path most closely.
 		Export exportFound = null;
 		foreach (Export export in GetExports(strServer))
@@ -49,17 +65,7 @@ internal static class NativeNetwork
 			throw new IOException(string.Format("{0}:{1} is not exported", strServer, strPath));
 		}
 		string strBelow = strPath.TrimEnd('/').Substring(exportFound.m_strPath.TrimEnd('/').Length).TrimStart('/');
-		string strLocal = strBelow.Length == 0 ? exportFound.m_strFolder : Path.Combine(exportFound.m_strFolder, strBelow);
-		scDirectories = new StringCollection();
-		scFiles = new StringCollection();
-		foreach (string strDirectory in Directory.GetDirectories(strLocal))
-		{
-			scDirectories.Add(Path.GetFileName(strDirectory));
-		}
-		foreach (string strFile in Directory.GetFiles(strLocal))
-		{
-			scFiles.Add(Path.GetFileName(strFile));
-		}
+		return strBelow.Length == 0 ? exportFound.m_strFolder : Path.Combine(exportFound.m_strFolder, strBelow);
 	}
 
 	/// <summary>The table's exports of a machine; an IOException when the table holds no such machine.</summary>

@@ -96,5 +96,25 @@ namespace dfsSharp.Tests
 			listener.Stop();
 			return iPort;
 		}
+
+		/// <summary>Waits up to 30 seconds for something to listen on the loopback port.</summary>
+		public static bool WaitListening( int iPort )
+		{
+			for ( int i = 0; i < 300; i++ )
+			{
+				try
+				{
+					using ( TcpClient client = new TcpClient( "127.0.0.1", iPort ) )
+					{
+						return true;
+					}
+				}
+				catch ( SocketException )
+				{
+					System.Threading.Thread.Sleep( 100 );
+				}
+			}
+			return false;
+		}
 	}
 }

@@ -4,10 +4,10 @@ using System.Collections;
 
 
 using renvaTix;
-using renvaTix.Types;
 
 using talsaTro.ErrorHandling;
-using talsaTro.Logging;
+using talsaTro;
+using static talsaTro.Logging;
 
 using renvaTix.Server.DataCollector;
 
@@ -232,7 +232,7 @@ namespace dfsSharp.Server.DataCollector
 			{
 				// The listen port default comes from the agent type record; 6001 is used only when
 				// that record cannot be found.
-				Uri agentTypeObjUri = new Uri( typeof(AgentTypeObject), Convert.ToInt32( RemotingTypes.Enums.AgentType.ALLATOR_AGENT ).ToString() );
+				Uri agentTypeObjUri = new Uri( typeof(AgentTypeObject), Convert.ToInt32( RemotingTypes.Enums.AgentType.Server ).ToString() );
 				RemotingTypes.IAgentTypeObject agentTypeObj = (RemotingTypes.IAgentTypeObject)(base.Factory.GetObject( agentTypeObjUri ));
 
 				if( agentTypeObj == null )
@@ -242,7 +242,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			else if( strValueName.Equals( ConfigurationObject.ReplicationAgentListenPort ) )
 			{
-				Uri agentTypeObjUri = new Uri( typeof(AgentTypeObject), Convert.ToInt32( RemotingTypes.Enums.AgentType.REPLICATION_AGENT ).ToString() );
+				Uri agentTypeObjUri = new Uri( typeof(AgentTypeObject), Convert.ToInt32( RemotingTypes.Enums.AgentType.Replication ).ToString() );
 				RemotingTypes.IAgentTypeObject agentTypeObj = (RemotingTypes.IAgentTypeObject)(base.Factory.GetObject( agentTypeObjUri ));
 
 				if( agentTypeObj == null )

@@ -4,7 +4,8 @@ using renvaTix;
 using renvaTix.Server.DataCollector;
 
 using talsaTro.ErrorHandling;
-using talsaTro.Logging;
+using talsaTro;
+using static talsaTro.Logging;
 
 using dfsInterop.Server;
 

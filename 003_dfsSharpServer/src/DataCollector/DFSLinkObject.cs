@@ -8,10 +8,9 @@ using dfsInterop.Server;
 
 using talsaTro;
 using talsaTro.ErrorHandling;
-using talsaTro.Logging;
+using static talsaTro.Logging;
 
 using renvaTix;
-using renvaTix.Types;
 
 using Uri = renvaTix.Server.DataCollector.Uri;
 

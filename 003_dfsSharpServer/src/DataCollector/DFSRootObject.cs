@@ -7,7 +7,7 @@ using dfsInterop.Server;
 
 using talsaTro;
 using talsaTro.ErrorHandling;
-using talsaTro.Logging;
+using static talsaTro.Logging;
 
 using Uri = renvaTix.Server.DataCollector.Uri;
 

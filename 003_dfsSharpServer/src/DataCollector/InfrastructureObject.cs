@@ -1,10 +1,10 @@
 using System;
 
 using renvaTix;
-using renvaTix.Types;
 
 using talsaTro.ErrorHandling;
-using talsaTro.Logging;
+using talsaTro;
+using static talsaTro.Logging;
 
 using renvaTix.Server.DataCollector;
 

@@ -235,11 +235,11 @@ namespace dfsSharp.Server.DataCollector
 					string password = null;
 					switch(type)
 					{
-						case Enums.ShellType.dfsShellRSH:
+						case Enums.ShellType.RSH:
 						default:
 							password = (string)config.GetValue(ConfigurationObject.DefaultRSHPassword);
 							break;
-						case Enums.ShellType.dfsShellSSH:
+						case Enums.ShellType.SSL:
 							password = (string)config.GetValue(ConfigurationObject.DefaultSSHPassword);
 							break;
 					}
@@ -279,11 +279,11 @@ namespace dfsSharp.Server.DataCollector
 					string user = null;
 					switch(type)
 					{
-						case Enums.ShellType.dfsShellRSH:
+						case Enums.ShellType.RSH:
 						default:
 							user = (string)config.GetValue(ConfigurationObject.DefaultRSHUsername);
 							break;
-						case Enums.ShellType.dfsShellSSH:
+						case Enums.ShellType.SSL:
 							user = (string)config.GetValue(ConfigurationObject.DefaultSSHUsername);
 							break;
 					}
@@ -840,7 +840,7 @@ namespace dfsSharp.Server.DataCollector
 							// in with the agent user's password from the credentials manager. If
 							// either object is missing the push is skipped silently, but the
 							// throttle flag is still cleared.
-							Uri agentUri = new Uri(typeof(AgentObject), UriHelpers.CreateAgentUriInstanceData(Enums.AgentType.dfsAgentDataCollector, this.m_strName));
+							Uri agentUri = new Uri(typeof(AgentObject), UriHelpers.CreateAgentUriInstanceData(Enums.AgentType.Server, this.m_strName));
 							AgentObject agentObject = (AgentObject)Factory.GetObject(agentUri);
 							
 							if(agentObject	!=	null){ 
@@ -855,7 +855,7 @@ namespace dfsSharp.Server.DataCollector
 									//Call the method to set the new Throttle values to agent.
 									AgentManagementWrapper agentMangementClass	= new AgentManagementWrapper();
 									agentMangementClass.SetThrottleValues
-												(Enums.AgentType.dfsAgentDataCollector,
+												(Enums.AgentType.Server,
 												this.m_strName,
 												this.m_PlatformId,
 												agentObject.Username,

@@ -1,5 +1,4 @@
 using System;
-using dfsSharp.Server.BusinessObjects;
 using dfsInterop.Server;
 using renvaTix.Server.DataCollector;
 

@@ -1,10 +1,7 @@
-using renvaTix.Server.Applications.Server.Data;
 using renvaTix.Server.DataCollector;
-using renvaTix.Server.Applications.Server;
 using talsaTro;
 using talsaTro.ErrorHandling;
 using System;
-using dfsSharp.Server.BusinessObjects;
 using dfsSharp.Server.ADO.StoredProcedures;
 using dfsInterop.Server;
 using dfsSharp.Server.ADO;

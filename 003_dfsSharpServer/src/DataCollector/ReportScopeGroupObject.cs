@@ -54,7 +54,7 @@ namespace dfsSharp.Server.DataCollector
         }
 
         [PropertyWritable]
-        [PropertyGroup(PropertyGroups.ReportScopeGroup)]
+        [PropertyGroup("ReportScopeGroup")]
         public override String Name
         {
             get
@@ -68,12 +68,12 @@ namespace dfsSharp.Server.DataCollector
                 base.Name = value;
             }
         }
-        [PropertyGroup(PropertyGroups.ReportScopeGroup)]
+        [PropertyGroup("ReportScopeGroup")]
         public Int32 ScopeGroupId
         {
             get { return Convert.ToInt32(this.Id.InstanceData); }
         }
-        [PropertyGroup(PropertyGroups.ReportScopeGroup)]
+        [PropertyGroup("ReportScopeGroup")]
         public Int32 ScheduleGroupId
         {
             // ParentId triggers a load, so this value comes from the database row unless a parent
@@ -81,7 +81,7 @@ namespace dfsSharp.Server.DataCollector
             get { return Convert.ToInt32(this.ParentId.InstanceData); }
         }
 
-        [PropertyGroup(PropertyGroups.ReportScopeGroup)]
+        [PropertyGroup("ReportScopeGroup")]
         [PropertyWritable]
         public String PreBatch
         {
@@ -97,7 +97,7 @@ namespace dfsSharp.Server.DataCollector
             }
         }
 
-        [PropertyGroup(PropertyGroups.ReportScopeGroup)]
+        [PropertyGroup("ReportScopeGroup")]
         [PropertyWritable]
         public String PostBatch
         {
@@ -113,7 +113,7 @@ namespace dfsSharp.Server.DataCollector
             }
         }
 
-        [PropertyGroup(PropertyGroups.ReportScopeGroup)]
+        [PropertyGroup("ReportScopeGroup")]
         public String DatabaseName
         {
             get
@@ -130,7 +130,7 @@ namespace dfsSharp.Server.DataCollector
             }
         }
         [PropertyWritable]
-        [PropertyGroup(PropertyGroups.ReportScopeGroup)]
+        [PropertyGroup("ReportScopeGroup")]
         public ReportScopePathArrayList ScopePaths
         {
             get
@@ -145,7 +145,7 @@ namespace dfsSharp.Server.DataCollector
             }
         }
 
-        [PropertyGroup(PropertyGroups.ReportScopeGroup)]
+        [PropertyGroup("ReportScopeGroup")]
         public DateTime LastStartTime
         {
             get
@@ -160,7 +160,7 @@ namespace dfsSharp.Server.DataCollector
             }
         }
 
-        [PropertyGroup(PropertyGroups.ReportScopeGroup)]
+        [PropertyGroup("ReportScopeGroup")]
         public DateTime LastEndTime
         {
             get

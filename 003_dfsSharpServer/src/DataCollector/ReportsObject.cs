@@ -5,7 +5,8 @@ using renvaTix.Server;
 using renvaTix.Server.DataCollector;
 
 using dfsSharp.Server.ADO;
-using dfsSharp.Server.ServerSupport;
+using Tables = dfsSharp.Server.ADO.Tables;
+using StoredProcedures = dfsSharp.Server.ADO.StoredProcedures;
 
 using RemotingTypes;
 

@@ -2,7 +2,6 @@ using System;
 
 using renvaTix.Server;
 using renvaTix.Server.DataCollector;
-using renvaTix.Types.DataCollector;
 using talsaTro;
 using talsaTro.ErrorHandling;
 

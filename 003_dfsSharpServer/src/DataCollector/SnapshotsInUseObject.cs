@@ -12,7 +12,7 @@ namespace dfsSharp.Server.DataCollector
 	using talsaTro;
 	using talsaTro.NetUtils;
 	using talsaTro.ErrorHandling;
-	using RemotingTypes.Enums;
+	using static RemotingTypes.Enums;
 	using dfsInterop.Server;
 	using dfsSharp.Server.ADO.StoredProcedures;
 	using dfsSharp.Server.ADO.Tables;
@@ -168,7 +168,7 @@ namespace dfsSharp.Server.DataCollector
 			string strVolumeToBeSnapped = null;
 			string strSnapshotIdNewlyCreated = null;
 			string strExposedPathNewlyCreated = null;
-			PlatformType eMachinePlatformType = PlatformType.DEFAULT;
+			PlatformType eMachinePlatformType = PlatformType.PlatformUndecided;
 
 			strSnapshotId = null;
 			strExposedPath = null;
@@ -184,7 +184,7 @@ namespace dfsSharp.Server.DataCollector
 				if(strPolicyUri == null || strPolicyUri.Length == 0)
 					{
 						throw new SnapshotBasedReplicationException
-							(strMachine, AgentType.NONE, PlatformType.DEFAULT, strSourcePath, strPolicyUri, strExposedPath, 
+							(strMachine, AgentType.Unknown, PlatformType.PlatformUndecided, strSourcePath, strPolicyUri, strExposedPath, 
 							strSnapshotId, strVolumeToBeSnapped, 
 							"An Empty Policy URI was passed", (uint) ErrorCodes.ARG_ERROR);
 					}
@@ -192,7 +192,7 @@ namespace dfsSharp.Server.DataCollector
 				if(strSourcePath == null || strSourcePath.Length == 0)
 					{
 						throw new SnapshotBasedReplicationException
-							(strMachine, AgentType.NONE, PlatformType.DEFAULT, strSourcePath, strPolicyUri, strExposedPath, 
+							(strMachine, AgentType.Unknown, PlatformType.PlatformUndecided, strSourcePath, strPolicyUri, strExposedPath, 
 							strSnapshotId, strVolumeToBeSnapped, 
 							"An Empty Source Path was passed", (uint) ErrorCodes.ARG_ERROR);
 					}
@@ -332,7 +332,7 @@ namespace dfsSharp.Server.DataCollector
 						if(iResult != 0)
 						{
 							throw new SnapshotBasedReplicationException
-								(strServerToUse, AgentType.CIFS, eMachinePlatformType, strSourcePath, strPolicyUri, strExposedPath, 
+								(strServerToUse, AgentType.Replication, eMachinePlatformType, strSourcePath, strPolicyUri, strExposedPath, 
 								strSnapshotId, strVolumeToBeSnapped, 
 								"There was an error trying to retrieve the Snapshot list from the machine", (uint) iResult);
 						}
@@ -359,7 +359,7 @@ namespace dfsSharp.Server.DataCollector
 								if(iResult != 0)
 								{
 									throw new SnapshotBasedReplicationException
-										(strServerToUse, AgentType.NONE, eMachinePlatformType, strSourcePath, strPolicyUri, strExposedPath, 
+										(strServerToUse, AgentType.Unknown, eMachinePlatformType, strSourcePath, strPolicyUri, strExposedPath, 
 										strSnapshotId, strVolumeToBeSnapped, 
 										"There was an error trying to retrieve information for snapahot id [" + strCurSnapshotId + "]", (uint) iResult);
 								}
@@ -454,7 +454,7 @@ namespace dfsSharp.Server.DataCollector
 						if(iResult != 0)
 						{
 							throw new SnapshotBasedReplicationException
-								(strServerToUse, AgentType.NONE, eMachinePlatformType, strSourcePath, strPolicyUri, strExposedPath, 
+								(strServerToUse, AgentType.Unknown, eMachinePlatformType, strSourcePath, strPolicyUri, strExposedPath, 
 								strSnapshotId, strVolumeToBeSnapped, 
 								"There was an error trying to create a snapshot", (uint) iResult);
 						}
@@ -471,7 +471,7 @@ namespace dfsSharp.Server.DataCollector
 						if(iResult != 0)
 						{
 							throw new SnapshotBasedReplicationException
-								(strServerToUse, AgentType.NONE, eMachinePlatformType, strSourcePath, strPolicyUri, strExposedPath, 
+								(strServerToUse, AgentType.Unknown, eMachinePlatformType, strSourcePath, strPolicyUri, strExposedPath, 
 								strSnapshotId, strVolumeToBeSnapped, 
 								"There was an error exposing the snapshot", (uint) iResult);
 						}
@@ -484,7 +484,7 @@ namespace dfsSharp.Server.DataCollector
 						if(iResult != 0)
 						{
 							throw new SnapshotBasedReplicationException
-								(strServerToUse, AgentType.NONE, eMachinePlatformType, strSourcePath, strPolicyUri, strExposedPath, 
+								(strServerToUse, AgentType.Unknown, eMachinePlatformType, strSourcePath, strPolicyUri, strExposedPath, 
 								strSnapshotId, strVolumeToBeSnapped, 
 								"There was an error trying to mark the snapshot as in use", (uint) iResult);
 						}
@@ -612,7 +612,7 @@ namespace dfsSharp.Server.DataCollector
 				if(iResult != 0)
 				{
 					throw new SnapshotBasedReplicationException
-						(strServerName, AgentType.NONE, PlatformType.DEFAULT, null, null, null, 
+						(strServerName, AgentType.Unknown, PlatformType.PlatformUndecided, null, null, null, 
 						strSnapshotId, strSourceVolume, 
 						"There was an error trying to delete the snapshot", (uint) iResult);
 				}
@@ -643,14 +643,14 @@ namespace dfsSharp.Server.DataCollector
 				if(strPolicyUri == null || strPolicyUri.Length == 0)
 				{
 					throw new SnapshotBasedReplicationException
-						(null, AgentType.NONE, PlatformType.DEFAULT, null, strPolicyUri, null, 
+						(null, AgentType.Unknown, PlatformType.PlatformUndecided, null, strPolicyUri, null, 
 						strSnapshotId, null, 
 						"An Empty Policy URI was passed", (uint) ErrorCodes.ARG_ERROR);
 				}
 				if(strSnapshotId == null || strSnapshotId.Length == 0)
 				{
 					throw new SnapshotBasedReplicationException
-						(null, AgentType.NONE, PlatformType.DEFAULT, null, strPolicyUri, null, 
+						(null, AgentType.Unknown, PlatformType.PlatformUndecided, null, strPolicyUri, null, 
 						strSnapshotId, null, 
 						"An Empty Snapshot ID was passed", (uint) ErrorCodes.ARG_ERROR);
 				}
@@ -762,7 +762,7 @@ namespace dfsSharp.Server.DataCollector
 					if(iResult != 0)
 					{
 						throw new SnapshotBasedReplicationException
-							(strActiveServer, AgentType.NONE, PlatformType.DEFAULT, null, strPolicyUri, strActualExposedPath, 
+							(strActiveServer, AgentType.Unknown, PlatformType.PlatformUndecided, null, strPolicyUri, strActualExposedPath, 
 							strSnapshotId, strActualSourceVolume, 
 							"Error trying to delete snapshot", (uint) iResult);
 					}
@@ -797,7 +797,7 @@ namespace dfsSharp.Server.DataCollector
 		/// <returns></returns>
 		private string GetVolumeFromPath(string strInputPath, out PlatformType eMachinePlatformType)
 		{
-			eMachinePlatformType = PlatformType.NONE;
+			eMachinePlatformType = PlatformType.PlatformUndecided;
 			
 			try
 			{
@@ -826,7 +826,7 @@ namespace dfsSharp.Server.DataCollector
 
 				// Check if we we don't know the platform ID, if this DC doesn't know, don't respond.
 				// We are doing a CIFS call below
-				if(eMachinePlatformType == PlatformType.DEFAULT || eMachinePlatformType == PlatformType.NONE)
+				if(eMachinePlatformType == PlatformType.PlatformUndecided || eMachinePlatformType == PlatformType.PlatformUndecided)
 				{
 					LegacySubSystemsWrapper subSystemWrapper = new LegacySubSystemsWrapper();
 					bool bHasAccess = false;
@@ -835,14 +835,14 @@ namespace dfsSharp.Server.DataCollector
 					bHasAccess = subSystemWrapper.IsMachineNetAppFiler(pPath.Server);
 					if(bHasAccess)
 					{
-						eMachinePlatformType = PlatformType.NETAPPFILER;
+						eMachinePlatformType = PlatformType.PlatformIdNetAppFiler;
 					}
 					else
 					{
 						bHasAccess = subSystemWrapper.IsMachineWin2k3(pPath.Server);
 						if(bHasAccess == true)
 						{
-							eMachinePlatformType = PlatformType.WIN2K3;
+							eMachinePlatformType = PlatformType.PlatformIdNT;
 						}
 					}
 				}
@@ -858,7 +858,7 @@ namespace dfsSharp.Server.DataCollector
 					if(NetUtilWrapper.LocalPathOfShare(strInputPath, out strLocalPath) == false)
 					{
 						throw new SnapshotBasedReplicationException
-							(null, AgentType.NONE, PlatformType.DEFAULT, null, null, null, 
+							(null, AgentType.Unknown, PlatformType.PlatformUndecided, null, null, null, 
 							null, null, 
 							"Error trying to get information for share [" + strInputPath + "] about it's local path", (uint) 0);
 					}
@@ -866,8 +866,8 @@ namespace dfsSharp.Server.DataCollector
 					// Update the path to the new format
 					pPath = new Path(strLocalPath);
 
-					if(eMachinePlatformType == PlatformType.NETAPPFILER ||
-						eMachinePlatformType == PlatformType.NETAPPFILER_V9)
+					if(eMachinePlatformType == PlatformType.PlatformIdNetAppFiler ||
+						eMachinePlatformType == PlatformType.PlatformIdNetAppVFiler)
 					{
 						// NetApp requires this weird look up
 						return BuildNetAppVolName("\\", pPath, oMachine);
@@ -877,8 +877,8 @@ namespace dfsSharp.Server.DataCollector
 				else if(eFormat == ePathFormat.Unix ||
 					eFormat == ePathFormat.UnixFQ)
 				{
-					if(eMachinePlatformType == PlatformType.NETAPPFILER ||
-						eMachinePlatformType == PlatformType.NETAPPFILER_V9)
+					if(eMachinePlatformType == PlatformType.PlatformIdNetAppFiler ||
+						eMachinePlatformType == PlatformType.PlatformIdNetAppVFiler)
 					{
 						return BuildNetAppVolName("/", pPath, oMachine);
 					}
@@ -886,7 +886,7 @@ namespace dfsSharp.Server.DataCollector
 					{
 						// AIX and Linux don't need a Volume, just a path
 						throw new SnapshotBasedReplicationException
-							(null, AgentType.NONE, eMachinePlatformType, null, null, null, 
+							(null, AgentType.Unknown, eMachinePlatformType, null, null, null, 
 							null, null, 
 							"Error getting local path on [" + strInputPath + "] for unsupported platform type ", (uint) 0);
 					}
@@ -894,7 +894,7 @@ namespace dfsSharp.Server.DataCollector
 			
 				// This is reached only by formats that are neither drive-letter, UNC nor Unix.
 				throw new SnapshotBasedReplicationException
-					(null, AgentType.NONE, eMachinePlatformType, null, null, null, 
+					(null, AgentType.Unknown, eMachinePlatformType, null, null, null, 
 					null, null, 
 					"Unrecognized format for file path [" + strInputPath + "]", (uint) 0);
 			}
@@ -939,7 +939,7 @@ namespace dfsSharp.Server.DataCollector
 				else
 					{
 					throw new SnapshotBasedReplicationException
-						(config.MachineName, AgentType.NONE, PlatformType.DEFAULT, null, null, null, 
+						(config.MachineName, AgentType.Unknown, PlatformType.PlatformUndecided, null, null, null, 
 						null, null, "Unable to get root volume for " + pathIn.Server, (uint) 0);
 					}
 				}
@@ -1008,8 +1008,8 @@ namespace dfsSharp.Server.DataCollector
 					throw new Exception("Error retrieving MachineConfigObject for server " + strServerName);
 				}
 
-				if(ePlatformType == PlatformType.NETAPPFILER ||
-					ePlatformType == PlatformType.NETAPPFILER_V9)
+				if(ePlatformType == PlatformType.PlatformIdNetAppFiler ||
+					ePlatformType == PlatformType.PlatformIdNetAppVFiler)
 				{
 					// Yet another NetApp special case for creating NFS shares...normally they require
 					// no leading slash
@@ -1037,7 +1037,7 @@ namespace dfsSharp.Server.DataCollector
 				if(iResult != 0)
 				{
 					throw new SnapshotBasedReplicationException
-						(strServerName, AgentType.NONE, PlatformType.DEFAULT, strSourcePath, null, strExposedPath, 
+						(strServerName, AgentType.Unknown, PlatformType.PlatformUndecided, strSourcePath, null, strExposedPath, 
 						strSnapshotId, null, 
 						"Unable to create NFS export", (uint) iResult);
 				}
@@ -1098,7 +1098,7 @@ namespace dfsSharp.Server.DataCollector
 			{
 				Logging.LogPrintf((uint) iResult, Logging.LogSeverity.Error, "Error calling Win32API.NetShareGetInfo on server "
 					+ strServerName + ", source path " + strSourcePath + " for snapshot " + strSnapshotId);
-				throw new SnapshotBasedReplicationException(strServerName, AgentType.NONE, PlatformType.DEFAULT, strSourcePath,
+				throw new SnapshotBasedReplicationException(strServerName, AgentType.Unknown, PlatformType.PlatformUndecided, strSourcePath,
 					null, strExposedPath, strSnapshotId, null,
 					"Unable to retrieve share information for " + strResourceName, (uint) 0);
 			}
@@ -1124,7 +1124,7 @@ namespace dfsSharp.Server.DataCollector
 
 			// Only NETAPPFILER takes the offset-matching branch. NETAPPFILER_V9 gets the generic
 			// Subpath appending, even though other methods treat the two values alike.
-			if(PlatformType.NETAPPFILER != ePlatformType)
+			if(PlatformType.PlatformIdNetAppFiler != ePlatformType)
 			{
 				Path pLocalPath = new Path(strLocalPathOfShare);
 
@@ -1363,14 +1363,14 @@ namespace dfsSharp.Server.DataCollector
 					if(NetUtilWrapper.LocalPathOfShare(strNewSourcePath, out strLocalSourcePath) == false)
 					{
 						throw new SnapshotBasedReplicationException
-							(null, AgentType.NONE, oOriginalSnapshotInformation.MachinePlatformId, null, null, null, 
+							(null, AgentType.Unknown, oOriginalSnapshotInformation.MachinePlatformId, null, null, null, 
 							null, null, 
 							"Error trying to get information for share [" + strNewSourcePath + "] about it's local path", (uint) 0);
 					}
 					// Update the exposed path
 					Path pPath = new Path(strNewSourcePath);
-					if (oOriginalSnapshotInformation.MachinePlatformId == PlatformType.NETAPPFILER ||
-						oOriginalSnapshotInformation.MachinePlatformId == PlatformType.NETAPPFILER_V9)
+					if (oOriginalSnapshotInformation.MachinePlatformId == PlatformType.PlatformIdNetAppFiler ||
+						oOriginalSnapshotInformation.MachinePlatformId == PlatformType.PlatformIdNetAppVFiler)
 					{
 						// Convert to lower case
 						string szExposed = oOriginalSnapshotInformation.ExposedPath.ToLower();

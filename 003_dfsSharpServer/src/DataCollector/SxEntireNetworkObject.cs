@@ -5,8 +5,6 @@ using talsaTro;
 using talsaTro.ErrorHandling;
 
 using dfsSharp.Server.ADO.Tables;
-using dfsSharp.Server.Extensions;
-using dfsSharp.Server.Interop;
 
 using Uri = renvaTix.Server.DataCollector.Uri;
 

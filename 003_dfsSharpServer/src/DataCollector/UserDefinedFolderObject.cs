@@ -1,8 +1,6 @@
 using System;
 
 using dfsSharp.Server.ADO.Tables;
-using dfsSharp.Server.Extensions;
-using dfsSharp.Server.Interop;
 
 using renvaTix.Server.DataCollector;
 

@@ -1,5 +1,4 @@
 using System;
-using talsaTro.WS;
 using renvaTix.Server.DataCollector;
 using renvaTix.Server.RemotingServices;
 

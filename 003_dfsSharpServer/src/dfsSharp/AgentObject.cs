@@ -243,7 +243,7 @@ namespace DataCollector
 					if (bNeedsRestart)
 					{
 						// stop the service
-						Status = RemotingTypes.Enums.AgentStatus.Pending;
+						Status = RemotingTypes.Enums.AgentStatus.ManagementOperationInProcess;
 
 						try 
 						{ 
@@ -251,7 +251,7 @@ namespace DataCollector
 							// m_strAgentUsername, so it is already the new account name.
 							pAgentManagementWrapper.Shutdown(eAccessTypeValue, m_ePlatformType, strMachineName, strUsername, m_strAgentPassword, /*bStart*/true, ms_DefaultTimeout); 
 
-							Status = RemotingTypes.Enums.AgentStatus.Stopped; 
+							Status = RemotingTypes.Enums.AgentStatus.NotStarted; 
 						}
 						catch (Exception) 
 						{ 
@@ -262,7 +262,7 @@ namespace DataCollector
 						RemotingTypes.Enums.AgentStatus oldStatus = Status;
 	
 						// start the service
-						Status = RemotingTypes.Enums.AgentStatus.Pending;
+						Status = RemotingTypes.Enums.AgentStatus.ManagementOperationInProcess;
 
 						// get password from credentials manager
                         dfsSharpServer.DataCollector.CredentialsManagerObject c = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));
@@ -368,7 +368,7 @@ namespace DataCollector
 					String strMachineName = MachineName;
 
 					dfsInteropServer.AgentManagementWrapper pAgentManagementWrapper = new dfsInteropServer.AgentManagementWrapper();
-					Status = RemotingTypes.Enums.AgentStatus.Pending;
+					Status = RemotingTypes.Enums.AgentStatus.ManagementOperationInProcess;
 
 					pAgentManagementWrapper.CtrlPause(eAgentType, strMachineName);
 					Status = RemotingTypes.Enums.AgentStatus.Paused;
@@ -410,7 +410,7 @@ namespace DataCollector
 					String strMachineName = MachineName;
 
 					dfsInteropServer.AgentManagementWrapper pAgentManagementWrapper = new dfsInteropServer.AgentManagementWrapper();
-					Status = RemotingTypes.Enums.AgentStatus.Pending;
+					Status = RemotingTypes.Enums.AgentStatus.ManagementOperationInProcess;
 
 					pAgentManagementWrapper.CtrlResume(eAgentType, strMachineName);
 					Status = RemotingTypes.Enums.AgentStatus.Running;
@@ -451,7 +451,7 @@ namespace DataCollector
 					String strUsername = Username;
 
 					dfsInteropServer.AgentManagementWrapper pAgentManagementWrapper = new dfsInteropServer.AgentManagementWrapper();
-					Status = RemotingTypes.Enums.AgentStatus.Pending;
+					Status = RemotingTypes.Enums.AgentStatus.ManagementOperationInProcess;
 
 					// get password from credentials manager
 					dfsSharpServer.DataCollector.CredentialsManagerObject c = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));
@@ -463,7 +463,7 @@ namespace DataCollector
 
 					pAgentManagementWrapper.Shutdown(eAgentType, m_ePlatformType, strMachineName, strUsername, m_strAgentPassword, /*start*/true, ms_DefaultTimeout);
                     
-					Status = RemotingTypes.Enums.AgentStatus.Stopped;
+					Status = RemotingTypes.Enums.AgentStatus.NotStarted;
                    
 					Commit();
 				}
@@ -501,7 +501,7 @@ namespace DataCollector
 					String strUsername = Username;
 
 					dfsInteropServer.AgentManagementWrapper pAgentManagementWrapper = new dfsInteropServer.AgentManagementWrapper();
-					Status = RemotingTypes.Enums.AgentStatus.Pending;
+					Status = RemotingTypes.Enums.AgentStatus.ManagementOperationInProcess;
 
 					// get password from credentials manager
 					dfsSharpServer.DataCollector.CredentialsManagerObject c = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));
@@ -522,7 +522,7 @@ namespace DataCollector
 					// If Start fails with an application exception, the agent is recorded as
 					// Stopped and saved before rollback. If that Commit throws, its exception
 					// replaces the original one.
-					Status = RemotingTypes.Enums.AgentStatus.Stopped;
+					Status = RemotingTypes.Enums.AgentStatus.NotStarted;
 
 					Commit();
 
@@ -558,7 +558,7 @@ namespace DataCollector
 					String strUsername = Username;
 					
 					dfsInteropServer.AgentManagementWrapper pAgentManagementWrapper = new dfsInteropServer.AgentManagementWrapper();
-					Status = RemotingTypes.Enums.AgentStatus.Pending;
+					Status = RemotingTypes.Enums.AgentStatus.ManagementOperationInProcess;
 
 					// get password from credentials manager
                     dfsSharpServer.DataCollector.CredentialsManagerObject c = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));

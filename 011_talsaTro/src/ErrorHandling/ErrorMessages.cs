@@ -121,5 +121,15 @@ namespace talsaTro.ErrorHandling
         ERROR     = 0x00000100,
     }
     #endregion
+
+    #region Error codes
+    /// <summary>
+    /// The product's error codes: severity, facility and subsystem OR'd with the code itself.
+    /// </summary>
+    public enum ErrorCodes : uint
+    {
+        ARG_ERROR = (uint)NV_SEV.ERR | (uint)NV_FACILITY.GENERAL | (uint)NV_GEN_SUBSYS.ERROR | 0x01,
+    }
+    #endregion
     #endregion
 }

@@ -5,6 +5,25 @@ using System.IO;
 namespace talsaTro
 {
 	/// <summary>
+	/// Log categories, passed as the first argument of Logging.LogPrintf.
+	/// </summary>
+	public class LogCategories
+	{
+		private LogCategories()
+		{
+		}
+
+		public class Server
+		{
+			private Server()
+			{
+			}
+
+			public const uint DataCollector = 0x00040100;
+		}
+	}
+
+	/// <summary>
 	/// The product's log: each entry goes to the console, and to the file that the "LogFile" app
 	/// setting names, when there is one.
 	/// </summary>

@@ -124,6 +124,74 @@ namespace talsaTro.NetUtils
 		[DllImport( "netapi32.dll" )]
 		public static extern int NetApiBufferFree( IntPtr Buffer );
 
+		[StructLayout( LayoutKind.Sequential, CharSet = CharSet.Unicode )]
+		public struct SHARE_INFO_2
+		{
+			[MarshalAs( UnmanagedType.LPWStr )] public string shi2_netname;
+			public uint shi2_type;
+			[MarshalAs( UnmanagedType.LPWStr )] public string shi2_remark;
+			public uint shi2_permissions;
+			public int shi2_max_uses;
+			public uint shi2_current_uses;
+			[MarshalAs( UnmanagedType.LPWStr )] public string shi2_path;
+			[MarshalAs( UnmanagedType.LPWStr )] public string shi2_passwd;
+		}
+
+		[StructLayout( LayoutKind.Sequential, CharSet = CharSet.Unicode )]
+		public struct SHARE_INFO_502
+		{
+			[MarshalAs( UnmanagedType.LPWStr )] public string shi502_netname;
+			public uint shi502_type;
+			[MarshalAs( UnmanagedType.LPWStr )] public string shi502_remark;
+			public uint shi502_permissions;
+			public int shi502_max_uses;
+			public uint shi502_current_uses;
+			[MarshalAs( UnmanagedType.LPWStr )] public string shi502_path;
+			[MarshalAs( UnmanagedType.LPWStr )] public string shi502_passwd;
+			public uint shi502_reserved;
+			public IntPtr shi502_security_descriptor;
+		}
+
+		/// <summary>Share permission: every access (shi2_permissions).</summary>
+		public const uint ACCESS_ALL = 0x1FF;
+		public const int NERR_DuplicateShare = 2118;
+
+		[DllImport( "netapi32.dll", CharSet = CharSet.Unicode )]
+		public static extern int NetShareGetInfo( string servername, string netname, int level, out IntPtr bufptr );
+
+		[DllImport( "netapi32.dll", CharSet = CharSet.Unicode )]
+		public static extern int NetShareAdd( string servername, int level, ref SHARE_INFO_2 buf, out int parm_err );
+
+		[DllImport( "netapi32.dll", CharSet = CharSet.Unicode )]
+		public static extern int NetShareDel( string servername, string netname, int reserved );
+
+		/// <summary>
+		/// Shares strPath of the server as strShareName. A share of that name that is already there
+		/// is an error unless bReplaceExisting, which shares the path again under that name.
+		/// </summary>
+		public static void CreateShare( string strServerName, string strPath, string strShareName, string strRemark, bool bReplaceExisting )
+		{
+			SHARE_INFO_2 info = new SHARE_INFO_2();
+			info.shi2_netname = strShareName;
+			info.shi2_type = STYPE_DISKTREE;
+			info.shi2_remark = strRemark;
+			info.shi2_permissions = ACCESS_ALL;
+			info.shi2_max_uses = -1;
+			info.shi2_path = strPath;
+			int iParmErr;
+			int iResult = NetShareAdd( strServerName, 2, ref info, out iParmErr );
+			if ( iResult == NERR_DuplicateShare && bReplaceExisting )
+			{
+				NetShareDel( strServerName, strShareName, 0 );
+				iResult = NetShareAdd( strServerName, 2, ref info, out iParmErr );
+			}
+			if ( iResult != 0 )
+			{
+				throw new talsaTro.ErrorHandling.OperationFailedException( string.Format( "Error {0} sharing {1} as {2} on {3}", 
+					iResult, strPath, strShareName, strServerName ), (uint)iResult );
+			}
+		}
+
 		#endregion
 	}
 }
