@@ -387,7 +387,11 @@ namespace Stubs.NativeCore
 			}
 		}
 
-		/// <summary>The throttle schedule goes to the running agent; a stopped one cannot take it.</summary>
+		/// <summary>
+		/// The throttle schedule goes to the running agent; a stopped one cannot take it. A machine with no
+		/// agent installed has none to take it: MachineConfigObject.Commit skips the push for a missing agent
+		/// and still saves the machine's settings.
+		/// </summary>
 		private static void SetThrottleValues(AgentType eAgentType, string strServerName, PlatformType eAgentPlatformType,
 			string strServiceLogonUsername, string strServiceLogonPassword,
 			ulong iuWeekdayStart, ulong iuWeekdayEnd, bool bWeekdayBusinessEnabled, int iWeekdayBusinessHour,
@@ -398,7 +402,11 @@ namespace Stubs.NativeCore
 			const string METHOD = "NativeServerCore.SetThrottleValues";
 			lock (ms_Lock)
 			{
-				Agent oAgent = GetInstalledAgent(METHOD, eAgentType, strServerName, AgentOperation.ConfigChange);
+				Agent oAgent;
+				if (!ms_mapAgents.TryGetValue(AgentKey(eAgentType, strServerName), out oAgent) || !oAgent.m_bInstalled)
+				{
+					return;
+				}
 				if (oAgent.m_eStatus == AgentStatus.NotStarted)
 				{
 					throw new AgentManagementException(METHOD, strServerName, eAgentType, AgentOperation.ConfigChange, HR_SERVICE_NOT_ACTIVE);

@@ -163,7 +163,7 @@ namespace dfsSharp.Server.DataCollector
                         string strSafeUser = (DefaultUser == null) ? "" : DefaultUser.Replace("'", "''");
                         if (m_bExists)
                         {
-                            strQuery = string.Format("UPDATE {0} SET {1} = {2}, {3}=N'{4}', {5}={6} WHERE {7}={8}", Tables.AgentTypes.TableName,
+                            strQuery = string.Format("UPDATE {0} SET {1} = {2}, {3}=N'{4}', {5}={6} WHERE {7}={8} AND {5}={6}", Tables.AgentTypes.TableName,
                                 "defaultlistenport", DefaultListenPort,
                                 "defaultuser", strSafeUser,
                                 Tables.AgentTypes.Fields.PlatformType, System.Convert.ToInt32(PlatformType),
@@ -190,6 +190,7 @@ namespace dfsSharp.Server.DataCollector
                         }
 
                         m_bHasChanged = false;
+                        m_bExists = true;
                     }
                     catch (Exception ex)
                     {

@@ -99,7 +99,7 @@ namespace dfsSharp.Server.DataCollector
 
             try
             {
-                IAgentTypeObject agenttype = (IAgentTypeObject) Factory.GetObject( new Uri( typeof(AgentTypeObject),type.ToString()) );
+                IAgentTypeObject agenttype = (IAgentTypeObject) Factory.GetObject( new Uri( typeof(AgentTypeObject), UriHelpers.CreateAgentTypeUriInstanceData(type, Enums.PlatformType.PlatformIdWin)) );
                 if(iListenPort == 0) iListenPort = agenttype.DefaultListenPort;
                 if(strUsername == null || strUsername.Length==0) strUsername = agenttype.DefaultUser;
 

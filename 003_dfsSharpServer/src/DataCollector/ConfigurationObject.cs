@@ -232,7 +232,7 @@ namespace dfsSharp.Server.DataCollector
 			{
 				// The listen port default comes from the agent type record; 6001 is used only when
 				// that record cannot be found.
-				Uri agentTypeObjUri = new Uri( typeof(AgentTypeObject), Convert.ToInt32( RemotingTypes.Enums.AgentType.Server ).ToString() );
+				Uri agentTypeObjUri = new Uri( typeof(AgentTypeObject), RemotingTypes.UriHelpers.CreateAgentTypeUriInstanceData( RemotingTypes.Enums.AgentType.Server, RemotingTypes.Enums.PlatformType.PlatformIdWin ) );
 				RemotingTypes.IAgentTypeObject agentTypeObj = (RemotingTypes.IAgentTypeObject)(base.Factory.GetObject( agentTypeObjUri ));
 
 				if( agentTypeObj == null )
@@ -242,7 +242,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			else if( strValueName.Equals( ConfigurationObject.ReplicationAgentListenPort ) )
 			{
-				Uri agentTypeObjUri = new Uri( typeof(AgentTypeObject), Convert.ToInt32( RemotingTypes.Enums.AgentType.Replication ).ToString() );
+				Uri agentTypeObjUri = new Uri( typeof(AgentTypeObject), RemotingTypes.UriHelpers.CreateAgentTypeUriInstanceData( RemotingTypes.Enums.AgentType.Replication, RemotingTypes.Enums.PlatformType.PlatformIdWin ) );
 				RemotingTypes.IAgentTypeObject agentTypeObj = (RemotingTypes.IAgentTypeObject)(base.Factory.GetObject( agentTypeObjUri ));
 
 				if( agentTypeObj == null )

@@ -897,8 +897,8 @@ namespace dfsSharp.Server.DataCollector
 						}
 						else
 						{
-							// The insert returns the new row id into m_iMachineId; m_bExists stays
-							// false here, so until a reload a later Commit would insert again.
+							// The insert returns the new row id into m_iMachineId, so a later Commit
+							// updates that row.
 							bool bReturnValue = sx_Insert_Machines.Execute(this.MachineName, m_strExtendedInfo, 
 								m_FileSystemsSupported, m_HostingFiler, m_bChangeJournalEnabled,
 								m_IsImpossibleToDeploy, m_IsReplAgentDeployable, m_LastModification, m_PPKFile, m_ShellType, 
@@ -911,6 +911,7 @@ namespace dfsSharp.Server.DataCollector
 								Logging.LogPrintf(0, (Logging.LogSeverity)4, strFailed);
 								throw new SingleRecordInsertionException("Error inserting Machine record for " + Id.ToString());
 							}
+							m_bExists = true;
 						}
 						// Cleared only after the row write succeeded; on failure the object stays
 						// dirty.

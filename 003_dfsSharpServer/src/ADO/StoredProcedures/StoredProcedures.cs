@@ -644,7 +644,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
                         oScheduleGroup.Id));
 					// The schedules are inserted in list order; the first failed insert stops the
 					// loop.
-					foreach (Schedule oSchedule in oScheduleGroup.Schedules)
+					foreach (Schedule oSchedule in oScheduleGroup.Schedules ?? new Schedule[0])
 					{
 						// Each schedule is stamped with the group id it is being inserted under,
 						// and after a successful insert its ScheduleId is replaced with the newly
