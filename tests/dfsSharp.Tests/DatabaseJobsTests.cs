@@ -235,10 +235,13 @@ namespace dfsSharp.Tests
 			IBaseObject subfolder = folder.CreateChildFolder("sub", out bExisted);
 			IBaseObject report = reports.StoreObjectAsReport(subfolder.Id, "report", "type", "<metadata/>", out bExisted);
 
-			// changes: the group loses its schedules, the report is renamed
+			// changes: the group loses its schedules, the scope group's path, the subfolder's and the report's names
 			ScheduleGroupObject unscheduled = group.ScheduleGroup;
 			unscheduled.ResizeSchedules(0);
 			group.SetProperties(new BaseProperty[] { new BaseProperty("ScheduleGroup", unscheduled), new BaseProperty("PreBatch", "pre2") });
+			path.Path = @"\\fs1\other";
+			scope.SetProperties(new BaseProperty[] { new BaseProperty("ScopePaths", paths) });
+			subfolder.SetProperties(new BaseProperty[] { new BaseProperty("Name", "sub2") });
 			report.SetProperties(new BaseProperty[] { new BaseProperty("Name", "renamed") });
 
 			ObjectFactory fresh = Fresh();
@@ -246,8 +249,8 @@ namespace dfsSharp.Tests
 			Assert.Equal("pre2", storedGroup.PreBatch);
 			Assert.Null(storedGroup.ScheduleGroup.Schedules);
 			IReportScopeGroupObject storedScope = (IReportScopeGroupObject)Walk(fresh, "Reports", strGroup, "scope");
-			Assert.Equal(@"\\fs1\files", ((ReportScopePathObject)storedScope.ScopePaths[0]).Path);
-			Assert.Equal("renamed", Walk(fresh, "Reports", folder.Name, "sub", "renamed").Name);
+			Assert.Equal(@"\\fs1\other", ((ReportScopePathObject)Assert.Single(storedScope.ScopePaths)).Path);
+			Assert.Equal("renamed", Walk(fresh, "Reports", folder.Name, "sub2", "renamed").Name);
 
 			// deletes: the scope group, then the group; the folder with its subfolder and the report in it
 			Assert.True(group.DeleteScopeGroup(scope.Id));
