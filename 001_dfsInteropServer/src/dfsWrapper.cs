@@ -87,16 +87,17 @@ namespace dfsInterop.Server
 			try
 			{
 				children = new StringCollection();
-				string strRoot = strDfsRoot.TrimEnd('\\');
 				int iSize = Marshal.SizeOf(typeof(DFS_INFO_1));
 				for (int i = 0; i < iEntriesRead; i++)
 				{
 					DFS_INFO_1 info = (DFS_INFO_1)Marshal.PtrToStructure(new IntPtr(pBuffer.ToInt64() + i * iSize), typeof(DFS_INFO_1));
 					string strEntry = info.EntryPath.TrimEnd('\\');
-					// the root itself is one of the entries
-					if (strEntry.Length > strRoot.Length && strEntry.StartsWith(strRoot + "\\", StringComparison.OrdinalIgnoreCase))
+					// the entries name the root's server as DFS knows it, which may differ from the name
+					// asked for: a link is whatever follows \\server\root (the root itself is one of the entries)
+					int iLink = strEntry.IndexOf('\\', strEntry.IndexOf('\\', 2) + 1);
+					if (iLink != -1)
 					{
-						children.Add(strEntry.Substring(strRoot.Length + 1));
+						children.Add(strEntry.Substring(iLink + 1));
 					}
 				}
 			}

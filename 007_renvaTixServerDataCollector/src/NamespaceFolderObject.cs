@@ -130,7 +130,8 @@ namespace renvaTix.Server.DataCollector
                 }
 
                 boChild.ParentId = Id;
-                this.AddChildOfType(typeof(INamespaceLinkObject), boChild);
+                // Cached where CollectChildrenOfType caches links, beside the folders, so it is listed once.
+                this.AddChildOfType(typeof(INamespaceFolderObject), boChild);
                 INamespaceLinkObject linkObj = (INamespaceLinkObject)boChild;
 
                 // Targets are added one by one after the link exists. A null array adds none.
