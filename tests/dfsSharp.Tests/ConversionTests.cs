@@ -58,5 +58,51 @@ namespace dfsSharp.Tests
 				copy.DeleteResource();
 			}
 		}
+
+		[Fact]
+		public void AutomapFileStoresAndLoadsBack()
+		{
+			ObjectFactory factory = SxObjectFactoryServer.FactorySingleton;
+			INamespaceRootObject root = NewRoot( factory );
+			INamespaceRootObject back = NewRoot( factory );
+			string strDir = Path.Combine( Path.GetTempPath(), "automap-" + Guid.NewGuid().ToString( "N" ) );
+			Directory.CreateDirectory( Path.Combine( strDir, "maps" ) );
+			try
+			{
+				root.RootFolder.AddSubFolder( "eng" ).AddLink( "tools", new string[] { "nfs1:/export/tools", "filer1:/vol/vol1/tools" } );
+				root.RootFolder.AddLink( "home", new string[] { "nfs1:/export/home" } );
+				string strFile = Path.Combine( strDir, "auto.local" );
+				NISNamespaceConverter.Store( root, strFile );
+				File.AppendAllText( strFile, "# comment line\n" );
+
+				NISNamespaceConverter.Load( back, strFile );
+				StringCollection missing, extra;
+				NamespaceDiff.Diff( root, back, out missing, out extra );
+				Assert.Empty( missing );
+				Assert.Empty( extra );
+
+				// An NFS path goes through the machine's remote shell; this test's own network table
+				// exports the folder "maps".
+				File.WriteAllText( Path.Combine( strDir, "network.tbl" ), "machine nfs1 127.0.0.13 - CORP 500 4.17 0x00009803 -\nexport nfs1 /export/maps maps\n" );
+				Environment.SetEnvironmentVariable( "DFSSHARP_NETWORK_TABLE", Path.Combine( strDir, "network.tbl" ) );
+				try
+				{
+					NISNamespaceConverter.Store( root, "nfs1:/export/maps/auto.nfs" );
+				}
+				finally
+				{
+					Environment.SetEnvironmentVariable( "DFSSHARP_NETWORK_TABLE", null );
+				}
+				StringCollection nfsLines = new StringCollection();
+				nfsLines.AddRange( File.ReadAllLines( Path.Combine( strDir, "maps", "auto.nfs" ) ) );
+				Assert.Equal( Sorted( NISNamespaceConverter.NamespaceAsStringCollection( root ) ), Sorted( nfsLines ) );
+			}
+			finally
+			{
+				root.DeleteResource();
+				back.DeleteResource();
+				Directory.Delete( strDir, true );
+			}
+		}
 	}
 }

@@ -44,7 +44,7 @@ namespace dfsSharp.Server.DataCollector
 			{
 				Path path = new Path(pathIn);
 				Uri uriMachineName = new Uri(typeof(MachineConfigObject), path.Server);	
-				MachineConfigObject machineConfig = null;
+				MachineConfigObject machineConfig = (MachineConfigObject)dfsSharp.Server.RemotingServices.SxObjectFactoryServer.FactorySingleton.GetObject(uriMachineName);
 				if(machineConfig == null)
 				{
 					throw new System.ApplicationException("Error getting MachineConfigObject for server " + path.Server);
