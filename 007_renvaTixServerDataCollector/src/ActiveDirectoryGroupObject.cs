@@ -104,7 +104,7 @@ namespace renvaTix.Server.DataCollector
 				System.DirectoryServices.DirectoryEntry oLDAP = new DirectoryEntry(m_Uri.InstanceData);
 				System.DirectoryServices.DirectorySearcher oSearcher = new DirectorySearcher(oLDAP);
 
-				oSearcher.Filter = "((objectclass=person))";
+				oSearcher.Filter = "(objectclass=person)";
 				oSearcher.SearchScope = SearchScope.Subtree;
 
 				// iterate through the Users returned from the search
@@ -148,7 +148,7 @@ namespace renvaTix.Server.DataCollector
 				System.DirectoryServices.DirectoryEntry oLDAP = new DirectoryEntry(m_Uri.InstanceData);
 				System.DirectoryServices.DirectorySearcher oSearcher = new DirectorySearcher(oLDAP);
 
-				oSearcher.Filter = "((objectclass=group))";
+				oSearcher.Filter = "(objectclass=group)";
 				oSearcher.SearchScope = SearchScope.Subtree;
 
 				// iterate through the Groups returned from the search
@@ -191,7 +191,7 @@ namespace renvaTix.Server.DataCollector
 				System.DirectoryServices.DirectoryEntry oLDAP = new DirectoryEntry(m_Uri.InstanceData);
 				System.DirectoryServices.DirectorySearcher oSearcher = new DirectorySearcher(oLDAP);
 
-				oSearcher.Filter = "((objectclass=computer))";
+				oSearcher.Filter = "(objectclass=computer)";
 				oSearcher.SearchScope = SearchScope.Subtree;
 
 				// iterate through the computers returned from the search
@@ -250,8 +250,10 @@ namespace renvaTix.Server.DataCollector
 					// resolves to one cached object.
 					BaseObject baseObject = factory.GetObject(new Uri(typeof(ActiveDirectoryGroupObject), 
 						searchEntry.Path));
-					if (baseObject != null)
+					// The subtree search also returns the searched container itself, which is no child of its own.
+					if (baseObject != null && !baseObject.Id.Equals(this.Id))
 					{
+						baseObject.ParentId = this.Id;
 						this.AddChildOfType(typeToCollect, baseObject);
 					}
 				}
@@ -344,11 +346,6 @@ namespace renvaTix.Server.DataCollector
 			if(typeToCollect.IsAssignableFrom(typeof(MachineObject)))
 			{
 				GetDomainMachines(typeToCollect);
-			}
-
-			if(typeToCollect.IsAssignableFrom(typeof(ActiveDirectoryGroupObject)))
-			{
-				GetActiveDirectoryGroups(typeToCollect);
 			}
 
 			if(typeToCollect.IsAssignableFrom(typeof(ActiveDirectoryGroupObject)))

@@ -175,6 +175,7 @@ namespace renvaTix.Server.DataCollector
                         m_strDnsName            = dinfo.GetDNSName();
                             m_strFlatName = dinfo.GetFlatName();
                             m_strForestName = dinfo.GetDomainForestName();
+                            m_strControllerAddress = dinfo.GetDomainControllerAddress();
                             m_Guid = dinfo.GetGuid();
                             m_flags = dinfo.GetFlags();
                             m_bActiveDirectory = dinfo.IsActiveDirectoryDomain();
@@ -272,7 +273,7 @@ namespace renvaTix.Server.DataCollector
                             new DirectorySearcher(entry);
 
                         // search for all objects of object class 'person'
-                        mySearcher.Filter = "((objectclass=person))";
+                        mySearcher.Filter = "(objectclass=person)";
 
                         // search only this single domain
                         mySearcher.SearchScope = System.DirectoryServices.SearchScope.OneLevel;
@@ -366,7 +367,7 @@ namespace renvaTix.Server.DataCollector
                             new DirectorySearcher(entry);
 
                         // search for all objects of object class 'group'
-                        mySearcher.Filter = "((objectclass=group))";
+                        mySearcher.Filter = "(objectclass=group)";
 
                         // search only this single domain
                         mySearcher.SearchScope = System.DirectoryServices.SearchScope.OneLevel;
@@ -455,7 +456,7 @@ namespace renvaTix.Server.DataCollector
                             new DirectorySearcher(entry);
 
                         // search for all objects of object class 'computer'
-                        mySearcher.Filter = "((objectclass=computer))";
+                        mySearcher.Filter = "(objectclass=computer)";
 
                         // search only this single domain
                         mySearcher.SearchScope = System.DirectoryServices.SearchScope.OneLevel;
@@ -602,6 +603,7 @@ namespace renvaTix.Server.DataCollector
                         // The entry's ADsPath serves as the child's identity.
                         BaseObject oBase = factory.GetObject(new Uri(typeof(ActiveDirectoryGroupObject), matchingEntry.GetDirectoryEntry().Path));
                         if(oBase != null) {
+                            oBase.ParentId = Id;
                             AddChildOfType(typeToCollect, oBase);
                         }
                     } // foreach SearchResult
@@ -623,7 +625,7 @@ namespace renvaTix.Server.DataCollector
                 char[] delimiter = sDelim.ToCharArray();
                 String[] splitStrings=null;
                 splitStrings = DnsName.Split(delimiter);
-                domainString = "LDAP://";
+                domainString = "LDAP://" + m_strControllerAddress.TrimStart('\\') + "/";
                 for(int i=0; i<splitStrings.GetLength(0); i++) {
                     if(i != 0)  {
                         domainString += ", ";
@@ -640,6 +642,7 @@ namespace renvaTix.Server.DataCollector
         internal string m_strDnsName;
         internal string m_strForestName;
         internal string m_strFlatName;
+        internal string m_strControllerAddress;
         internal Guid m_Guid;
         internal uint m_flags;
         internal Boolean m_bActiveDirectory;

@@ -16,6 +16,7 @@ namespace renvaTix.Server.NetworkManagement
         protected string m_strDnsName;
         protected string m_strForestName;
         protected string m_strFlatName;
+        protected string m_strControllerAddress;
         /// <summary>
         /// Flags are kept raw and returned unchanged by the getter.
         /// </summary>
@@ -37,6 +38,7 @@ namespace renvaTix.Server.NetworkManagement
             m_strName = strDomainName;
             m_strDnsName = dci.DomainName;
             m_strForestName = dci.DnsForestName;
+            m_strControllerAddress = dci.DomainControllerAddress;
             m_guid = dci.DomainGuid;
             m_flags = dci.Flags;
             m_bActiveDirectory = (dci.Flags & Win32API.DS_DS_FLAG) != 0;
@@ -69,6 +71,14 @@ namespace renvaTix.Server.NetworkManagement
         public String GetFlatName()
         {
             return m_strFlatName;
+        }
+
+        /// <summary>
+        /// The address of the controller that answered, as \\address.
+        /// </summary>
+        public String GetDomainControllerAddress()
+        {
+            return m_strControllerAddress;
         }
 
         public String GetDomainForestName()
