@@ -79,15 +79,15 @@ namespace renvaTix.Server.DataCollector
 			char[] locs = "\\".ToCharArray();
 			// Splits at the first backslash only, so "domain\machine.fully.qualified.name" yields
 			// "machine.fully.qualified.name"; any later backslashes stay in the name.
-			string[] parts = uri.InstanceData.Split( (Char[])locs, 2 );
+			string[] parts = uri.InstanceData.TrimStart( locs ).Split( (Char[])locs, 2 );
 			if ( parts != null && parts.Length == 2)
 			{
 				// This is a path
 				return parts[1];
 			}
 
-			// we need no conversion
-			return uri.InstanceData;
+			// we need no conversion beyond the leading backslashes of \\machine
+			return parts[0];
 		}
 
 
@@ -107,16 +107,6 @@ namespace renvaTix.Server.DataCollector
 			{
 				// Look in ourselves to see if we have the newer yerion in our cache as well
 				CacheItem item = GetItem( newUri, false );
-				if ( item != null ) // We have the new value in our cache
-				{
-					// The cached value must implement ISupersedable or this cast throws. Marking
-					// it lets SupersedableCtx reject calls through proxies already handed out.
-					ISupersedable objSup = (ISupersedable)item.Value;
-					objSup.IsSuperseded = true;
-					RemoveItem( newUri );
-				}
-
-
 				// The names are diferent esay enough, but we now need to actually fix up the URI.
 				renvaTix.Server.DataCollector.Uri resolvedUri = new renvaTix.Server.DataCollector.Uri( newUri.TypeName, newName );
 
@@ -127,6 +117,17 @@ namespace renvaTix.Server.DataCollector
 					// return it and no new resolution is queued.
 					m_resolvedUris[ newUri.ToString() ] = resolvedUri;
 					m_resolvedUris[ resolvedUri.ToString() ] = resolvedUri;
+				}
+
+				// The object is marked only once the resolved Uri is recorded and the item is gone, so that a
+				// proxy that reconnects on the mark reaches the resolved object and not the marked one again.
+				if ( item != null ) // We have the new value in our cache
+				{
+					// The cached value must implement ISupersedable or this cast throws. Marking
+					// it lets SupersedableCtx reject calls through proxies already handed out.
+					ISupersedable objSup = (ISupersedable)item.Value;
+					RemoveItem( newUri );
+					objSup.IsSuperseded = true;
 				}
 			}
 		}

@@ -77,6 +77,8 @@ namespace talsaTro.NetUtils
 
 		/// <summary>Share type of a disk share (shi1_type without the special bit).</summary>
 		public const uint STYPE_DISKTREE = 0;
+		/// <summary>Share type bit of an administrative share (C$, ADMIN$, IPC$).</summary>
+		public const uint STYPE_SPECIAL = 0x80000000;
 
 		[StructLayout( LayoutKind.Sequential, CharSet = CharSet.Unicode )]
 		public struct SHARE_INFO_1

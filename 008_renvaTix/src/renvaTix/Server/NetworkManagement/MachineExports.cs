@@ -15,7 +15,7 @@ namespace renvaTix.Server.NetworkManagement
 
         /// <summary>
         /// The NFS exports of a machine, each as server:/path. The second argument is the share
-        /// lister's hidden flag; exports have no hidden form, so it leaves the list as it is.
+        /// lister's flag for administrative shares; exports have no such form, so it leaves the list as it is.
         /// </summary>
         public StringCollection Get(String strMachineName, bool bIncludeHidden)
         {

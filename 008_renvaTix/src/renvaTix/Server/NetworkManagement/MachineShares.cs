@@ -16,10 +16,11 @@ namespace renvaTix.Server.NetworkManagement
         }
 
         /// <summary>
-        /// The disk shares of a machine (NetShareEnum), each as \\server\share. Hidden shares (a
-        /// name ending in $) are left out unless bIncludeHidden is set.
+        /// The disk shares of a machine (NetShareEnum), each as \\server\share. The administrative
+        /// shares (STYPE_SPECIAL: C$, ADMIN$) are left out unless bIncludeSpecial is set; other hidden
+        /// shares (a name ending in $) are listed, and WindowsShareObject.Hidden tells them apart.
         /// </summary>
-        public StringCollection Get(String strMachineName, bool bIncludeHidden)
+        public StringCollection Get(String strMachineName, bool bIncludeSpecial)
         {
             StringCollection scShares = new StringCollection();
             IntPtr pBuffer;
@@ -41,9 +42,9 @@ namespace renvaTix.Server.NetworkManagement
                     {
                         continue;
                     }
-                    if (bIncludeHidden || !si.shi1_netname.EndsWith("$"))
+                    if (bIncludeSpecial || (si.shi1_type & Win32API.STYPE_SPECIAL) == 0)
                     {
-                        scShares.Add(@"\\" + strMachineName + @"\" + si.shi1_netname);
+                        scShares.Add(@"\\" + strMachineName.TrimStart('\\') + @"\" + si.shi1_netname);
                     }
                 }
             }
