@@ -427,6 +427,12 @@ BEGIN
 	SET return_value = NOT EXISTS (SELECT 1 FROM Agents WHERE Agents.type = type AND Agents.agents_machine = agents_machine);
 END //
 
+CREATE PROCEDURE sx_Delete_Agent(type INT, agents_machine VARCHAR(255), OUT return_value INT)
+BEGIN
+	DELETE FROM Agents WHERE Agents.type = type AND Agents.agents_machine = agents_machine;
+	SET return_value = (ROW_COUNT() = 0);
+END //
+
 CREATE PROCEDURE sx_Insert_Configuration(config_name VARCHAR(255), config_type VARCHAR(255), config_value TEXT,
 	OUT return_value INT)
 BEGIN

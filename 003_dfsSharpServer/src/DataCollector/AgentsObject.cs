@@ -117,6 +117,8 @@ namespace dfsSharp.Server.DataCollector
                     credMan.VaultCredentials(strUsername, strPassword);
 
 				agentMgmt.InstallAgent(type, strMachineName, iListenPort, strUsername, strPassword, ms_iDefaultTimeout);
+                // the agent manager keeps no row of its own: the new agent's row goes into Agents here
+                ((AgentObject) Factory.GetObject(new Uri(typeof(AgentObject), UriHelpers.CreateAgentUriInstanceData(type, strMachineName)))).CommitInstalled(strUsername);
 
                 // Clearing the flag forces CollectProperties to reread state so the new agent
                 // shows up after Refresh.
@@ -186,6 +188,7 @@ namespace dfsSharp.Server.DataCollector
                     credMan.VaultCredentials(strUsername, strPassword);
 
 				agentMgmt.UninstallAgent(type, strMachineName, iListenPort, strUsername, strPassword, ms_iDefaultTimeout);
+                ADO.StoredProcedures.sx_Delete_Agent.Execute(type, strMachineName);
 
                 m_bHavePropertiesBeenCollected = false;
                 CollectProperties();
@@ -384,6 +387,7 @@ namespace dfsSharp.Server.DataCollector
                     throw new NullReferenceException();  // don't really care ...
 
 				agentMgmt.PurgeAgent(type, strMachineName);
+                ADO.StoredProcedures.sx_Delete_Agent.Execute(type, strMachineName);
 
                 m_bHavePropertiesBeenCollected = false;
                 CollectProperties();

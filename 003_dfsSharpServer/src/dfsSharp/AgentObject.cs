@@ -172,6 +172,98 @@ namespace DataCollector
 		#region Methods
 		protected override void ResetCollectionStatus() { lock(this) { m_bHavePropertiesBeenCollected=false; } }
 
+		/// <summary>
+		/// Loads the agent's row in Agents, then what the agent manager reports for the agent: an
+		/// installed agent's listening port and platform come from it. Without a row the defaults
+		/// stand and the object is marked changed, so that Commit inserts one.
+		/// </summary>
+		protected override bool CollectProperties()
+		{
+			const string METHOD = "dfsSharp.Server.DataCollector.AgentObject.CollectProperties";
+			string errorMsg = String.Format("{0}: Error retrieving properties for object: {1}", METHOD, Id);
+
+			if (!m_bHavePropertiesBeenCollected)
+			{
+				try
+				{
+					lock(this)
+					{
+						int iAgentType = (int)AgentType;
+						String strMachineName = MachineName;
+						m_bExists = false;
+						using (dfsSharpADO.Tables.Agents agents = new dfsSharpADO.Tables.Agents())
+						{
+							// the rows are matched here, so no value goes into the query's text
+							agents.Query();
+							while (!m_bExists && !agents.IsEoF())
+							{
+								if (agents.type == iAgentType && String.Compare(agents.agents_machine, strMachineName, true) == 0)
+								{
+									m_strAgentVersion = agents.agents_version;
+									m_strAgentUsername = agents.agents_username;
+									m_strAgentServer = agents.agents_servername;
+									m_bAmIAllowedToTalk = agents.agents_amIallowedToTalk;
+									m_bAmITheOwner = agents.agents_AmITheOwner;
+									m_eStatus = (RemotingTypes.Enums.AgentStatus)agents.agents_status;
+									m_eBrandValue = (RemotingTypes.Enums.Brand)agents.agents_BrandValue;
+									m_iListenPort = agents.agents_listenport;
+									m_dtInstalled = agents.agents_DateInstalled;
+									m_dtHealthCheck = agents.agents_LastHealthCheck;
+									m_iEventRecordId = agents.agents_eventrecordid;
+									m_eRole = (RemotingTypes.Enums.AgentRole)agents.agents_role;
+									m_AgentGuid = (agents.agents_GUID == null || agents.agents_GUID.Length == 0) ? Guid.Empty : new Guid(agents.agents_GUID);
+									m_ePlatformType = (RemotingTypes.Enums.PlatformType)agents.agents_platformtype;
+									m_bExists = true;
+								}
+								else
+								{
+									agents.MoveNext();
+								}
+							}
+						}
+						m_bHasChanged = !m_bExists;
+
+						dfsInteropServer.AgentInfoHelper agentInfo = new dfsInteropServer.AgentInfoHelper();
+						new dfsInteropServer.AgentManagementWrapper().GetAgentInfo(AgentType, strMachineName, m_iListenPort, agentInfo);
+						if (agentInfo.m_IsInstalled)
+						{
+							m_iListenPort = agentInfo.m_ListenPort;
+							m_ePlatformType = agentInfo.m_Platform;
+						}
+
+						m_bHavePropertiesBeenCollected = true;
+					}
+				}
+				catch (talsaTro.ErrorHandling.AllatorApplicationException)
+				{
+					talsaTro.Logging.LogPrintf(0, talsaTro.Logging.LogSeverity.Error, errorMsg);
+				}
+				catch (Exception e)
+				{
+					talsaTro.Logging.LogException(e, errorMsg);
+				}
+			}
+			return m_bHavePropertiesBeenCollected;
+		}
+
+		/// <summary>
+		/// Saves the row of an agent just installed: what the agent manager reports for it, the
+		/// account it runs under, running since now.
+		/// </summary>
+		internal void CommitInstalled(string strUsername)
+		{
+			lock(this)
+			{
+				ResetCollectionStatus();
+				CollectProperties();
+				m_strAgentUsername = strUsername;
+				m_eStatus = RemotingTypes.Enums.AgentStatus.Running;
+				m_dtInstalled = DateTime.UtcNow;
+				m_bHasChanged = true;
+				Commit();
+			}
+		}
+
 		public override void Commit()
 		{
 			const string METHOD = "dfsSharp.Server.DataCollector.AgentObject.Commit";

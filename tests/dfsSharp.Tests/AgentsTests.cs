@@ -1,0 +1,96 @@
+using System;
+using dfsInterop.Server;
+using dfsSharp.Server;
+using dfsSharp.Server.RemotingServices;
+using RemotingTypes;
+using RemotingTypes.ErrorHandling;
+using renvaTix.Server.DataCollector;
+using Stubs.NativeCore;
+using talsaTro.ErrorHandling;
+using Xunit;
+using Uri = renvaTix.Server.DataCollector.Uri;
+
+namespace dfsSharp.Tests
+{
+	/// <summary>
+	/// Agents (J7) through the server's tree, in process, with the native core's stand-in in the
+	/// slots as the server's start fills them.
+	/// </summary>
+	public class AgentsTests
+	{
+		/// <summary>
+		/// The server's object factory, reached in process, with the interop slots filled as
+		/// SxService.OnStart fills them (its ServerDelegates class is internal to the server program).
+		/// </summary>
+		internal static SxObjectFactoryServer StartServer()
+		{
+			NativeServerCore.Install();
+			Type delegates = typeof( SxService ).Assembly.GetType( "ServerDelegates" );
+			AgentManagementWrapper.m_CancelJobMethod = (CancelJobMethod)Delegate.CreateDelegate( typeof( CancelJobMethod ), delegates, "AgentManagementCancelJob" );
+			ReportingManagementWrapper.m_DropDatabaseMethod = (DropDatabaseMethod)Delegate.CreateDelegate( typeof( DropDatabaseMethod ), delegates, "DropReportingDatabaseMethod" );
+			LegacySubSystemsWrapper.m_IsMachineNetAppFilerMethod = (IsMachineNetAppFilerMethod)Delegate.CreateDelegate( typeof( IsMachineNetAppFilerMethod ), delegates, "LegacySubSystemsWrapperIsMachineNetAppFiler" );
+			return new SxObjectFactoryServer();
+		}
+
+		/// <summary>The child of the object with the name given.</summary>
+		internal static IBaseObject Child( IBaseObject parent, string strName )
+		{
+			foreach ( IBaseObject child in parent.GetChildren( null ) )
+			{
+				if ( child.Name == strName )
+				{
+					return child;
+				}
+			}
+			return null;
+		}
+
+		[Fact]
+		public void DeployStopChangePortAndUninstallAnAgent()
+		{
+			SxObjectFactoryServer server = StartServer();
+			IAgentsObject agents = (IAgentsObject)Child( Child( Child( server.RootObject, "Server" ), "Infrastructure" ), "Agents" );
+			// the agents are known by their machines' resolved names
+			INetworkNamesObject names = (INetworkNamesObject)server.GetObject( new Uri( typeof( NetworkNamesObject ), NetworkNamesObject.ms_ObjectName ) );
+			Uri uri = new Uri( typeof( dfsSharp.Server.DataCollector.AgentObject ), UriHelpers.CreateAgentUriInstanceData( Enums.AgentType.Replication, names.ResolveNetworkName( "ws1" ) ) );
+			try
+			{
+				agents.AgentInstall( "CORP\\agent", "secret", 7001, new Uri[] { uri } );
+				IAgentObject agent = (IAgentObject)server.RefreshObject( uri );
+				Assert.Equal( Enums.AgentStatus.Running, agent.Status );
+				Assert.Equal( "CORP\\agent", agent.Username );
+				Assert.Contains( uri.ToString(), Array.ConvertAll( agents.GetBasicPropertiesOfChildren( null ), p => p.ID.ToString() ) );
+
+				agent.Shutdown();
+				Assert.Equal( Enums.AgentStatus.NotStarted, ( (IAgentObject)server.RefreshObject( uri ) ).Status );
+				agent.Start();
+
+				// the port as the agent-management dialog changes it
+				agent = (IAgentObject)server.RefreshObject( uri );
+				BaseProperty port = Array.Find( agent.GetProperties( null ), p => p.PropertyName == "ListenPort" );
+				port.Value = 7002;
+				agent.SetProperties( new BaseProperty[] { port } );
+				agent = (IAgentObject)server.RefreshObject( uri );
+				Assert.Equal( 7002, agent.ListenPort );
+				Assert.Equal( Enums.AgentStatus.Running, agent.Status );
+
+				agents.AgentUninstall( null, null, 0, new Uri[] { uri } );
+				Assert.DoesNotContain( uri.ToString(), Array.ConvertAll( agents.GetBasicPropertiesOfChildren( null ), p => p.ID.ToString() ) );
+			}
+			finally
+			{
+				agents.PurgeAgent( uri );
+			}
+		}
+
+		[Fact]
+		public void AnAgentNotInstalledCannotBePaused()
+		{
+			SxObjectFactoryServer server = StartServer();
+			Uri uri = new Uri( typeof( dfsSharp.Server.DataCollector.AgentObject ), UriHelpers.CreateAgentUriInstanceData( Enums.AgentType.Replication, "filer1" ) );
+			IAgentObject agent = (IAgentObject)server.RefreshObject( uri );
+			AgentManagementException ex = Assert.Throws<AgentManagementException>( () => agent.CtrlPause() );
+			Assert.Equal( NativeServerCore.HR_SERVICE_DOES_NOT_EXIST, ex.HRESULT );
+		}
+	}
+}
