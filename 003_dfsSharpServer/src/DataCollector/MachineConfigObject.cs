@@ -869,9 +869,9 @@ namespace dfsSharp.Server.DataCollector
 												this.m_WeekendStart,
 												this.m_WeekendEnd,
 												this.m_bWeekendBusinessHourThrottlingEnabled,
-												this.m_WeekendBusinessHourValue,
+												this.m_WeekendNonBusinessHourValue,
 												this.m_bWeekendNonBusinessHourThrottlingEnabled,
-												this.m_WeekendNonBusinessHourValue
+												this.m_WeekendBusinessHourValue
 												);
 									
 								}
