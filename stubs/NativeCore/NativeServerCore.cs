@@ -767,9 +767,9 @@ namespace Stubs.NativeCore
 		}
 
 		/// <summary>
-		/// Exposes the snapshot as a volume: a NetApp snapshot under its volume's ~snapshot folder
-		/// (written \\\vol\name\~snapshot\id, which the caller turns into /vol/name/.snapshot/id), any
-		/// other on the machine's highest drive letter that no volume holds. Exposing again gives the
+		/// Exposes the snapshot as a volume: a NetApp or LVM snapshot (both of NFS exports) under its
+		/// volume's ~snapshot folder (written \\\vol\name\~snapshot\id, which the caller turns into
+		/// /vol/name/.snapshot/id), any other on the machine's highest drive letter that no volume holds. Exposing again gives the
 		/// same volume.
 		/// </summary>
 		private static int ExposeSnapshotAsVolume(string strMachineName, SnapshotProvider eSnapshotProvider, string strSourceVolume, string strSnapshotId, out string strExposedVolume)
@@ -785,7 +785,7 @@ namespace Stubs.NativeCore
 				}
 				if (oSnapshot.m_strExposedVolume == null)
 				{
-					if (eSnapshotProvider == SnapshotProvider.NetApp)
+					if (eSnapshotProvider == SnapshotProvider.NetApp || eSnapshotProvider == SnapshotProvider.LVM)
 					{
 						string[] arrParts = oSnapshot.m_strSourceVolume.Split(new char[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
 						string strVolumeName = arrParts.Length == 0 ? oSnapshot.m_strSourceVolume : arrParts[arrParts.Length - 1];
@@ -941,12 +941,23 @@ namespace Stubs.NativeCore
 			return 0;
 		}
 
+		/// <summary>The export is named by its name or by its exposed path (server:path or path), as an NFS server knows it.</summary>
 		private static int DeleteNFSExport(string strMachine, string strExportName, PlatformType ePlatformType, ShellType eShellType,
 			string strUsername, string strPassword, string strPPKFile)
 		{
 			lock (ms_Lock)
 			{
-				if (strExportName == null || !GetMachine(strMachine).m_mapExports.Remove(strExportName))
+				Machine oMachine = GetMachine(strMachine);
+				string strPath = strExportName == null ? null : strExportName.Substring(strExportName.IndexOf(":/") + 1);
+				foreach (KeyValuePair<string, NfsExport> oEntry in oMachine.m_mapExports)
+				{
+					if (string.Equals(oEntry.Value.m_strExposedPath, strPath))
+					{
+						strExportName = oEntry.Key;
+						break;
+					}
+				}
+				if (strExportName == null || !oMachine.m_mapExports.Remove(strExportName))
 				{
 					return unchecked((int)HR_NOT_FOUND);
 				}

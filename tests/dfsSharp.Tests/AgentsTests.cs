@@ -93,4 +93,43 @@ namespace dfsSharp.Tests
 			Assert.Equal( NativeServerCore.HR_SERVICE_DOES_NOT_EXIST, ex.HRESULT );
 		}
 	}
+
+	/// <summary>Snapshots in use (J12) through the server's tree.</summary>
+	public class SnapshotsInUseTests
+	{
+		[Fact]
+		public void CreateListAndDeleteASnapshotInUseWithAPolicy()
+		{
+			SxObjectFactoryServer server = AgentsTests.StartServer();
+			IBaseObject runtime = AgentsTests.Child( AgentsTests.Child( server.RootObject, "Server" ), "RuntimeObjects" );
+			ISnapshotsInUseObject snapshots = (ISnapshotsInUseObject)AgentsTests.Child( runtime, "SnapshotsInUse" );
+			string strPolicy = "policy://" + Guid.NewGuid().ToString();
+			string strId, strExposedPath;
+			// a snapshot of the filer's volume, exposed as an NFS export
+			snapshots.GetSnapshot( "filer1", "filer1:/vol/vol1/eng", strPolicy, false, 0, true, out strId, out strExposedPath );
+			Assert.Equal( "filer1:/vol/vol1/.snapshot/" + strId, strExposedPath );
+
+			// listed from the database, with its policy
+			snapshots = (ISnapshotsInUseObject)server.RefreshObject( snapshots.Id );
+			SnapshotInformationObject info = Find( snapshots, strId );
+			Assert.Equal( "filer1:/vol/vol1/eng", info.SourcePath );
+			Assert.Equal( "vol1", info.SourceVolume );
+			Assert.Equal( new object[] { strPolicy }, info.Policies.ToArray() );
+
+			snapshots.DestroySnapshot( strId, strPolicy );
+			Assert.Null( Find( (ISnapshotsInUseObject)server.RefreshObject( snapshots.Id ), strId ) );
+		}
+
+		static SnapshotInformationObject Find( ISnapshotsInUseObject snapshots, string strId )
+		{
+			foreach ( SnapshotInformationObject info in snapshots.Snapshots )
+			{
+				if ( info.SnapshotId == new Guid( strId ) )
+				{
+					return info;
+				}
+			}
+			return null;
+		}
+	}
 }

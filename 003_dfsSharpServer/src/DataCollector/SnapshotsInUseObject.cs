@@ -529,11 +529,9 @@ namespace dfsSharp.Server.DataCollector
 
 						// Insert into Db
 						int iResultSnapshotInUseDbId	= 0;
-						// Here the source path and the volume are passed in the opposite order
-						// from the insert used for adopted snapshots above.
 						sx_Insert_SnapshotInUse.Execute(strServerToUse, eMachinePlatformType, 
-							strSourcePath,
 							strVolumeToBeSnapped, 
+							strSourcePath,
 							oTargetSnapshotInformationObject.SnapshotId, 
 							SnapshotProvider.LVM, 
 							oTargetSnapshotInformationObject.ExposedPath,
@@ -563,9 +561,9 @@ namespace dfsSharp.Server.DataCollector
 
 					#region Add to Our list of Snapshots in Use
 
-					// Every path that reaches this line, including list reuse, adds the target to
-					// the list. A reused object can therefore appear in the list more than once.
-					m_SnapshotList.Add(oTargetSnapshotInformationObject);
+					// A snapshot reused from the list is there already.
+					if (!m_SnapshotList.Contains(oTargetSnapshotInformationObject))
+						m_SnapshotList.Add(oTargetSnapshotInformationObject);
 
 					#endregion
 
