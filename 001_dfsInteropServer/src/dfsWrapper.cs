@@ -87,16 +87,16 @@ namespace dfsInterop.Server
 			try
 			{
 				children = new StringCollection();
-				string strRoot = strDfsRoot.TrimEnd('\\');
 				int iSize = Marshal.SizeOf(typeof(DFS_INFO_1));
 				for (int i = 0; i < iEntriesRead; i++)
 				{
 					DFS_INFO_1 info = (DFS_INFO_1)Marshal.PtrToStructure(new IntPtr(pBuffer.ToInt64() + i * iSize), typeof(DFS_INFO_1));
-					string strEntry = info.EntryPath.TrimEnd('\\');
-					// the root itself is one of the entries
-					if (strEntry.Length > strRoot.Length && strEntry.StartsWith(strRoot + "\\", StringComparison.OrdinalIgnoreCase))
+					// An entry names the root as the root was made (\\server\root), whatever name it was
+					// asked by; what follows is the link's path. The root itself is one of the entries.
+					string[] arrParts = info.EntryPath.TrimEnd('\\').TrimStart('\\').Split(new char[] { '\\' }, 3);
+					if (arrParts.Length == 3)
 					{
-						children.Add(strEntry.Substring(strRoot.Length + 1));
+						children.Add(arrParts[2]);
 					}
 				}
 			}

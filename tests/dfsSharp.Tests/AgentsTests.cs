@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using MySqlConnector;
 using dfsInterop.Server;
 using dfsSharp.Server;
 using dfsSharp.Server.RemotingServices;
@@ -130,6 +132,55 @@ namespace dfsSharp.Tests
 				}
 			}
 			return null;
+		}
+	}
+
+	/// <summary>Logical resources (J4) through the server's tree: the DFS roots that the database names.</summary>
+	public class LogicalResourcesTests
+	{
+		[Fact]
+		public void ADfsRootListsItsLinksAndALinkItsTargetDirectory()
+		{
+			SxObjectFactoryServer server = AgentsTests.StartServer();
+			using ( MySqlConnection connection = new MySqlConnection( talsaTro.ADO.NDb.GetConnectionString() ) )
+			{
+				connection.Open();
+				long lMachine = Execute( connection, "INSERT INTO FsNodes (fsnode_name, fsnode_type) VALUES ('fs1', 'machine')", 0 );
+				long lRoot = Execute( connection, "INSERT INTO FsNodes (fsnode_name, fsnode_type, fsnode_parentid) VALUES ('dfs', 'nsroot', @id)", lMachine );
+				Execute( connection, "INSERT INTO NsRoots (fsnode_id, nsroot_showintree) VALUES (@id, 1)", lRoot );
+				try
+				{
+					IBaseObject root = null;
+					foreach ( IBaseObject child in AgentsTests.Child( server.RootObject, "Logical Resources" ).GetChildren( null ) )
+					{
+						if ( child.Id.InstanceData == @"\\fs1\dfs" )
+						{
+							root = child;
+						}
+					}
+					IBaseObject link = AgentsTests.Child( root, "data" );
+					Assert.Equal( new string[] { @"\\fs1\data" }, ( (IDFSLinkObject)link ).StoragePaths.Cast<string>().ToArray() );
+					Assert.Contains( "reports", Array.ConvertAll( link.GetChildren( null ).ToArray(), o => ( (IBaseObject)o ).Name ) );
+					Assert.NotNull( AgentsTests.Child( AgentsTests.Child( root, "projects" ), "alpha" ) );
+				}
+				finally
+				{
+					Execute( connection, "DELETE FROM NsRoots WHERE fsnode_id = @id", lRoot );
+					Execute( connection, "DELETE FROM FsNodes WHERE fsnode_id = @id", lRoot );
+					Execute( connection, "DELETE FROM FsNodes WHERE fsnode_id = @id", lMachine );
+				}
+			}
+		}
+
+		/// <summary>Runs the statement with @id; the id of the row it inserted.</summary>
+		static long Execute( MySqlConnection connection, string strSql, long lId )
+		{
+			using ( MySqlCommand command = new MySqlCommand( strSql, connection ) )
+			{
+				command.Parameters.AddWithValue( "@id", lId );
+				command.ExecuteNonQuery();
+				return command.LastInsertedId;
+			}
 		}
 	}
 }

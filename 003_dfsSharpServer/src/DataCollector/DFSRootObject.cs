@@ -36,10 +36,8 @@ namespace dfsSharp.Server.DataCollector
 				serverName = oNetworkNamesObject.ResolveNetworkName( serverName );
 
 				// This will recreate the name with the new serverName
-				// and will maintain the shareName
-				m_strName = System.IO.Path.Combine(
-					System.IO.Path.Combine( @"\\", serverName ),
-					shareName );
+				// and will maintain the shareName (joined with backslashes, which Mono's Path.Combine does not use)
+				m_strName = @"\\" + serverName + @"\" + shareName;
 			}
 		}
 
@@ -89,7 +87,7 @@ namespace dfsSharp.Server.DataCollector
 						throw new XApplicationShutdown();
 					}
 
-					childName = System.IO.Path.Combine( Name, relativePath );
+					childName = Name + @"\" + relativePath;
 					oChildObject = null;
 					oParentObject = null;
 
