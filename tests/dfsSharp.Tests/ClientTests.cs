@@ -3,10 +3,13 @@ using System.Collections;
 using System.Reflection;
 using System.Windows.Forms;
 using dfsSharp.Server;
+using dfsSharp.Server.DataCollector;
+using dfsSharp.Server.RemotingServices;
 using dfsSharpClient;
 using renvaTix.Server.DataCollector;
 using renvaTix.Server.DataCollector.Filters;
 using renvaTix.Server.RemotingServices;
+using RemotingTypes;
 using Xunit;
 using Uri = renvaTix.Server.DataCollector.Uri;
 
@@ -34,6 +37,25 @@ namespace dfsSharp.Tests
 			Assert.Equal( "OK", astrResult[ 0 ] );
 			Assert.Equal( "Physical Resources", astrResult[ 1 ] );
 			Assert.Equal( new Uri( typeof( MachineObject ), @"\\FS1" ).ToString(), astrResult[ 2 ] );
+		}
+
+		[Fact]
+		public void AgentDialogListsAgentsAndCommitsSetListeningPort()
+		{
+			// job J16: a deployed agent is listed; "Set Listening Port" queued and committed moves it on the server
+			string strMachine = "j16-" + Guid.NewGuid().ToString( "N" ).Substring( 0, 8 );
+			m_Served.Server.Deploy( strMachine, 7001 );
+			try
+			{
+				string[] astrListed = m_Served.Client.SetPort( m_Served.Port, strMachine, 7002 );
+
+				Assert.Contains( strMachine, astrListed );
+				Assert.Equal( 7002, m_Served.Server.PortOf( strMachine ) );
+			}
+			finally
+			{
+				m_Served.Server.Purge( strMachine );
+			}
 		}
 
 		/// <summary>
@@ -89,6 +111,33 @@ namespace dfsSharp.Tests
 			m_Service.End();
 		}
 
+		/// <summary>Deploys a monitoring agent through the served Agents object.</summary>
+		public void Deploy( string strMachine, int iPort )
+		{
+			Agents().AgentInstall( "j16", "j16", iPort, AgentUri( strMachine ) );
+		}
+
+		/// <summary>The agent's listening port as the server reads it afresh.</summary>
+		public int PortOf( string strMachine )
+		{
+			return ( (IAgentObject)new SxObjectFactoryServer().RefreshObject( AgentUri( strMachine ) ) ).ListenPort;
+		}
+
+		public void Purge( string strMachine )
+		{
+			Agents().PurgeAgent( AgentUri( strMachine ) );
+		}
+
+		private static IAgentsObject Agents()
+		{
+			return (IAgentsObject)SxObjectFactoryServer.FactorySingleton.GetObject( new Uri( typeof( AgentsObject ), AgentsObject.ms_ObjectName ) );
+		}
+
+		private static Uri AgentUri( string strMachine )
+		{
+			return new Uri( typeof( AgentObject ), UriHelpers.CreateAgentUriInstanceData( Enums.AgentType.Server, strMachine ) );
+		}
+
 		/// <summary>The service without ServiceBase.Run.</summary>
 		private class TestService : SxService
 		{
@@ -131,7 +180,7 @@ namespace dfsSharp.Tests
 						return false;
 					strRoot = string.Join( "|", Names( list ) );
 					list.Items[ 0 ].Selected = true;
-					( (Button)Find( form, "buttonOpen" ) ).PerformClick();
+					Click( form, "buttonOpen" );
 					return true;
 				},
 				delegate()
@@ -140,12 +189,76 @@ namespace dfsSharp.Tests
 					if ( lookIn.Items.Count != 2 || list.Items.Count == 0 || string.Join( "|", Names( list ) ) == strRoot )
 						return false;
 					Find( form, "textBoxName" ).Text = strMachine;
-					( (Button)Find( form, "buttonOpen" ) ).PerformClick();
+					Click( form, "buttonOpen" );
 					return true;
 				} );
 			string[] astrSelected = new string[ form.SelectedItems.Count ];
 			form.SelectedItems.CopyTo( astrSelected, 0 );
 			return new string[] { result.ToString(), strRoot, string.Join( "|", astrSelected ) };
+		}
+
+		/// <summary>
+		/// AgentMgmtForm: selects the machine's agent, sets its port through "Set Listening Port" and
+		/// commits the queued action. Gives the machines the dialog listed.
+		/// </summary>
+		public string[] SetPort( int iPort, string strMachine, int iNewPort )
+		{
+			AgentMgmtForm form = new AgentMgmtForm();
+			form.ServerName = "127.0.0.1";
+			form.FormatAllaTorMessageFunction = new AgentMgmtForm.FormatAllaTorMessageDelegate( Program.FormatAllaTorMessage );
+			PointAt( form, iPort );
+			ListView agents = (ListView)Find( form, "listViewAgentList" );
+			ListView actions = (ListView)Find( form, "listViewActionList" );
+			string[] astrListed = null;
+
+			Drive( form,
+				delegate()
+				{
+					// the agents are listed: select the machine's
+					if ( !agents.Enabled || Array.IndexOf( Names( agents ), strMachine ) < 0 )
+						return false;
+					astrListed = Names( agents );
+					agents.Items[ Array.IndexOf( astrListed, strMachine ) ].Selected = true;
+					return true;
+				},
+				delegate()
+				{
+					if ( !Find( form, "buttonSetPort" ).Enabled )
+						return false;
+					Click( form, "buttonSetPort" );
+					return true;
+				},
+				delegate()
+				{
+					// inside the Set Listening Port dialog
+					foreach ( Form open in Application.OpenForms )
+					{
+						SetPortForm dialog = open as SetPortForm;
+						if ( dialog != null )
+						{
+							dialog.ListeningPort = iNewPort;
+							Click( dialog, "buttonOK" );
+							return true;
+						}
+					}
+					return false;
+				},
+				delegate()
+				{
+					if ( actions.Items.Count != 1 || !Find( form, "buttonCommit" ).Enabled )
+						return false;
+					Click( form, "buttonCommit" );
+					return true;
+				},
+				delegate()
+				{
+					// the committed action is done once its row is gone
+					if ( actions.Items.Count != 0 )
+						return false;
+					form.Close();
+					return true;
+				} );
+			return astrListed;
 		}
 
 		#region Helpers
@@ -163,6 +276,15 @@ namespace dfsSharp.Tests
 		private static Control Find( Form form, string strName )
 		{
 			return form.Controls.Find( strName, true )[ 0 ];
+		}
+
+		/// <summary>
+		/// Clicks the button once the timer's tick is over: a modal dialog or message box that the click opens
+		/// runs its own loop, where the timer (which does not tick while its handler runs) goes on.
+		/// </summary>
+		private static void Click( Form form, string strName )
+		{
+			form.BeginInvoke( new MethodInvoker( ( (Button)Find( form, strName ) ).PerformClick ) );
 		}
 
 		private static string[] Names( ListView list )
