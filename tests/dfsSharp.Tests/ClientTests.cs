@@ -36,7 +36,10 @@ namespace dfsSharp.Tests
 
 			Assert.Equal( "OK", astrResult[ 0 ] );
 			Assert.Equal( "Physical Resources", astrResult[ 1 ] );
-			Assert.Equal( new Uri( typeof( MachineObject ), @"\\FS1" ).ToString(), astrResult[ 2 ] );
+			// the machine, under the name asked for (\\FS1) or, once the name is resolved, its canonical one
+			Uri selected = new Uri( astrResult[ 2 ] );
+			Assert.Equal( typeof( MachineObject ).FullName, selected.TypeName );
+			Assert.Equal( "fs1", selected.InstanceData.TrimStart( '\\' ).Split( '.' )[ 0 ].ToLowerInvariant() );
 		}
 
 		[Fact]
