@@ -1,8 +1,4 @@
 using System;
-using System.Data;
-using Stubs.SqlClient;
-using talsaTro;
-using talsaTro.ADO;
 
 namespace dfsSharp.Server.ADO.StoredProcedures 
 {
@@ -12,8 +8,8 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 	public sealed class sx_Delete_PoliciesForSnapshotsInUse
 	{
 		/// <summary>
-		/// Name of the stored procedure that Execute calls; the parameter names below must match
-		/// that procedure's declared parameters.
+		/// Name of the stored procedure that Execute calls; it takes the parameters of the procedure
+		/// whose call Execute hands on to.
 		/// </summary>
 		const string ms_strProcedureName = "sx_Delete_PoliciesForSnapshotsInUse";
 
@@ -26,44 +22,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 		/// </summary>
 		public static bool Execute(int iSnapshotDbId, string strPolicyUri)
 		{
-			int iRet;
-			SqlParameterArray outputParameters;
-			SqlParameterArray parameters = new SqlParameterArray();
-
-			try
-			{
-				SqlParameter parameter;
-
-				parameter = new SqlParameter();
-				parameter.ParameterName = "snapshotinuse_dbid";
-				parameter.DbType = DbType.Int32;
-				parameter.Direction = ParameterDirection.Input;
-				parameter.Value = iSnapshotDbId;
-				parameters.Add(parameter);
-
-				parameter = new SqlParameter();
-				parameter.ParameterName = "policy_uri";
-				parameter.DbType = DbType.String;
-				parameter.Direction = ParameterDirection.Input;
-				parameter.Value = strPolicyUri;
-				parameters.Add(parameter);
-
-				iRet = NStoredProcedure.Execute(NDb.GetConnectionString(),
-					ms_strProcedureName,
-					parameters,
-					out outputParameters);
-				if (iRet != 0)
-				{
-					return false;
-				}
-			}
-			catch (Exception exception)
-			{
-				Logging.LogException(exception, string.Format("Error executing stored procedure {0} ", ms_strProcedureName));
-				return false;
-			}
-
-			return true;
+			return sx_Insert_PoliciesForSnapshotsInUse.Execute(ms_strProcedureName, iSnapshotDbId, strPolicyUri);
 		} 
 	}
 }

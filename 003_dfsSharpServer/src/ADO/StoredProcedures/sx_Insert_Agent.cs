@@ -27,6 +27,14 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 		/// </summary>
 		public static bool Execute(Enums.AgentType eAgentType, string strMachineName, string strVersion, string strUsername, string strServerName, bool bAmIAllowedToTalk, bool bAmITheOwner, Enums.AgentStatus eStatus, Enums.Brand eBrandValue, int iListenPort, DateTime dtInstalled, DateTime dtLastHealthCheck, int iEventRecordId, Enums.AgentRole eRole, Guid AgentGuid, Enums.PlatformType ePlatformType)
 		{
+			return Execute(ms_strProcedureName, eAgentType, strMachineName, strVersion, strUsername, strServerName, bAmIAllowedToTalk, bAmITheOwner, eStatus, eBrandValue, iListenPort, dtInstalled, dtLastHealthCheck, iEventRecordId, eRole, AgentGuid, ePlatformType);
+		}
+
+		/// <summary>
+		/// Runs strProcedureName, a procedure that takes the same parameters (such as sx_Update_Agent).
+		/// </summary>
+		internal static bool Execute(string strProcedureName, Enums.AgentType eAgentType, string strMachineName, string strVersion, string strUsername, string strServerName, bool bAmIAllowedToTalk, bool bAmITheOwner, Enums.AgentStatus eStatus, Enums.Brand eBrandValue, int iListenPort, DateTime dtInstalled, DateTime dtLastHealthCheck, int iEventRecordId, Enums.AgentRole eRole, Guid AgentGuid, Enums.PlatformType ePlatformType)
+		{
 			int iRet;
 			SqlParameterArray outputParameters;
 			SqlParameterArray parameters = new SqlParameterArray();
@@ -148,7 +156,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 				parameters.Add(parameter);
 
 				iRet = NStoredProcedure.Execute(NDb.GetConnectionString(),
-					ms_strProcedureName,
+					strProcedureName,
 					parameters,
 					out outputParameters);
 				if (iRet != 0)
@@ -158,7 +166,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 			}
 			catch (Exception exception)
 			{
-				Logging.LogException(exception, string.Format("Error executing stored procedure {0} ", ms_strProcedureName));
+				Logging.LogException(exception, string.Format("Error executing stored procedure {0} ", strProcedureName));
 				return false;
 			}
 

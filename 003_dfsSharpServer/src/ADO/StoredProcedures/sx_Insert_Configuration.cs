@@ -26,6 +26,14 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 		/// </summary>
 		public static bool Execute(string strName, string strType, string strValue)
 		{
+			return Execute(ms_strProcedureName, strName, strType, strValue);
+		}
+
+		/// <summary>
+		/// Runs strProcedureName, a procedure that takes the same parameters (such as sx_Update_Configuration).
+		/// </summary>
+		internal static bool Execute(string strProcedureName, string strName, string strType, string strValue)
+		{
 			int iRet;
 			SqlParameterArray outputParameters;
 			SqlParameterArray parameters = new SqlParameterArray();
@@ -56,7 +64,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 				parameters.Add(parameter);
 
 				iRet = NStoredProcedure.Execute(NDb.GetConnectionString(),
-					ms_strProcedureName,
+					strProcedureName,
 					parameters,
 					out outputParameters);
 				if (iRet != 0)
@@ -66,7 +74,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 			}
 			catch (Exception exception)
 			{
-				Logging.LogException(exception, string.Format("Error executing stored procedure {0} ", ms_strProcedureName));
+				Logging.LogException(exception, string.Format("Error executing stored procedure {0} ", strProcedureName));
 				return false;
 			}
 

@@ -26,6 +26,14 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 		/// </summary>
 		public static bool Execute(int iSnapshotDbId, string strPolicyUri)
 		{
+			return Execute(ms_strProcedureName, iSnapshotDbId, strPolicyUri);
+		}
+
+		/// <summary>
+		/// Runs strProcedureName, a procedure that takes the same parameters (such as sx_Delete_PoliciesForSnapshotsInUse).
+		/// </summary>
+		internal static bool Execute(string strProcedureName, int iSnapshotDbId, string strPolicyUri)
+		{
 			int iRet;
 			SqlParameterArray outputParameters;
 			SqlParameterArray parameters = new SqlParameterArray();
@@ -49,7 +57,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 				parameters.Add(parameter);
 
 				iRet = NStoredProcedure.Execute(NDb.GetConnectionString(),
-					ms_strProcedureName,
+					strProcedureName,
 					parameters,
 					out outputParameters);
 				if (iRet != 0)
@@ -59,7 +67,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 			}
 			catch (Exception exception)
 			{
-				Logging.LogException(exception, string.Format("Error executing stored procedure {0} ", ms_strProcedureName));
+				Logging.LogException(exception, string.Format("Error executing stored procedure {0} ", strProcedureName));
 				return false;
 			}
 

@@ -1,8 +1,4 @@
 using System;
-using System.Data;
-using Stubs.SqlClient;
-using talsaTro;
-using talsaTro.ADO;
 
 namespace dfsSharp.Server.ADO.StoredProcedures 
 {
@@ -12,8 +8,8 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 	public sealed class sx_Update_Configuration
 	{
 		/// <summary>
-		/// Name of the stored procedure that Execute calls; the parameter names below must match
-		/// that procedure's declared parameters.
+		/// Name of the stored procedure that Execute calls; it takes the parameters of the procedure
+		/// whose call Execute hands on to.
 		/// </summary>
 		const string ms_strProcedureName = "sx_Update_Configuration";
 
@@ -26,51 +22,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 		/// </summary>
 		public static bool Execute(string strName, string strType, string strValue)
 		{
-			int iRet;
-			SqlParameterArray outputParameters;
-			SqlParameterArray parameters = new SqlParameterArray();
-
-			try
-			{
-				SqlParameter parameter;
-
-				parameter = new SqlParameter();
-				parameter.ParameterName = "config_name";
-				parameter.DbType = DbType.String;
-				parameter.Direction = ParameterDirection.Input;
-				parameter.Value = strName;
-				parameters.Add(parameter);
-
-				parameter = new SqlParameter();
-				parameter.ParameterName = "config_type";
-				parameter.DbType = DbType.String;
-				parameter.Direction = ParameterDirection.Input;
-				parameter.Value = strType;
-				parameters.Add(parameter);
-
-				parameter = new SqlParameter();
-				parameter.ParameterName = "config_value";
-				parameter.DbType = DbType.String;
-				parameter.Direction = ParameterDirection.Input;
-				parameter.Value = strValue;
-				parameters.Add(parameter);
-
-				iRet = NStoredProcedure.Execute(NDb.GetConnectionString(),
-					ms_strProcedureName,
-					parameters,
-					out outputParameters);
-				if (iRet != 0)
-				{
-					return false;
-				}
-			}
-			catch (Exception exception)
-			{
-				Logging.LogException(exception, string.Format("Error executing stored procedure {0} ", ms_strProcedureName));
-				return false;
-			}
-
-			return true;
+			return sx_Insert_Configuration.Execute(ms_strProcedureName, strName, strType, strValue);
 		} 
 	}
 }
