@@ -1128,6 +1128,11 @@ NET_API_STATUS NetDfsEnum(LPCWSTR DfsName, DWORD Level, DWORD PrefMaxLen, BYTE *
 	s_level = (int)Level;
 	int *items = calloc((size_t)s_ndfs + 1, sizeof(int));
 	int count = 0, found = 0;
+	/* the root named, for the levels that list a root and its links */
+	int root = -1;
+	for (int j = 0; j < s_ndfs; j++)
+		if (s_dfs[j].root && dfs_path_is(name, s_dfs[j].path, NULL))
+			root = j;
 	for (int i = 0; i < s_ndfs; i++)
 	{
 		const DfsEntry *e = &s_dfs[i];
@@ -1141,14 +1146,7 @@ NET_API_STATUS NetDfsEnum(LPCWSTR DfsName, DWORD Level, DWORD PrefMaxLen, BYTE *
 		else if (Level == 300)
 			found |= e->root && find_machine(name) >= 0 && find_machine(sv) == find_machine(name);
 		else
-		{
-			/* the root named and its links */
-			int root = -1;
-			for (int j = 0; j < s_ndfs; j++)
-				if (s_dfs[j].root && dfs_path_is(name, s_dfs[j].path, NULL))
-					root = j;
 			found |= root >= 0 && (i == root || (!e->root && dfs_path_is(s_dfs[root].path, e->path, &rest) && rest > 0));
-		}
 		if (found)
 			items[count++] = i;
 		found = 0;
