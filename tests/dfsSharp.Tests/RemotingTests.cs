@@ -3,6 +3,9 @@ using System.Collections;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.Remoting;
+using System.Runtime.Remoting.Lifetime;
+using System.Threading;
+using dfsSharp.Server.DataCollector;
 using renvaTix.Server.DataCollector;
 using renvaTix.Server.DataCollector.Filters;
 using renvaTix.Server.RemotingServices;
@@ -37,6 +40,66 @@ namespace dfsSharp.Tests
 				AppDomain.Unload( domain );
 				server.Stop();
 			}
+		}
+
+		[Fact]
+		public void ServedObjectIsAnsweredAgainAfterItsLeaseRanOut()
+		{
+			TimeSpan tsPoll = LifetimeServices.LeaseManagerPollTime, tsRenewOnCall = LifetimeServices.RenewOnCallTime;
+			LifetimeServices.LeaseManagerPollTime = TimeSpan.FromSeconds( 1 );
+			LifetimeServices.RenewOnCallTime = TimeSpan.FromSeconds( 1 );
+			int iPort = TestPorts.Free();
+			RemotingServer server = new RemotingServer();
+			server.ListenPort = iPort;
+			server.RegisterServiceType( typeof( ShortLeaseFactory ), "ShortLease" + iPort, WellKnownObjectMode.Singleton );
+			server.Start();
+			AppDomain domain = AppDomain.CreateDomain( "client", null, AppDomain.CurrentDomain.SetupInformation );
+			try
+			{
+				LeaseClientSide client = (LeaseClientSide)domain.CreateInstanceAndUnwrap( typeof( LeaseClientSide ).Assembly.FullName, typeof( LeaseClientSide ).FullName );
+				string strHost = Dns.GetHostName();
+
+				// the old proxy reconnects to the object made anew; a new GetObject gets it too
+				Assert.Equal( new string[] { strHost, strHost, strHost }, client.NamesAcrossLease( iPort, "ShortLease" + iPort ) );
+			}
+			finally
+			{
+				AppDomain.Unload( domain );
+				server.Stop();
+				LifetimeServices.LeaseManagerPollTime = tsPoll;
+				LifetimeServices.RenewOnCallTime = tsRenewOnCall;
+			}
+		}
+	}
+
+	/// <summary>The server's factory with a root whose objects lease for two seconds.</summary>
+	public class ShortLeaseFactory : ObjectFactoryServer
+	{
+		private static ObjectFactory ms_Factory = new ObjectFactory();
+
+		static ShortLeaseFactory()
+		{
+			ms_Factory.RegisterObjectAssembly( typeof( SxRootObject ).Assembly.FullName );
+			ms_Factory.AddContainerFor( typeof( SxRootObject ), TimeSpan.MaxValue, TimeSpan.FromSeconds( 2 ) );
+		}
+
+		public override ObjectFactory Factory { get { return ms_Factory; } }
+		public override IBaseObject RootObject { get { return GetObject( new Uri( typeof( SxRootObject ), "Top" ) ); } }
+	}
+
+	public class LeaseClientSide : MarshalByRefObject
+	{
+		/// <summary>The root's name, then, after its lease ran out, through the same proxy and through a new GetObject.</summary>
+		public string[] NamesAcrossLease( int iPort, string strServiceUri )
+		{
+			ObjectFactoryClient client = new ObjectFactoryClient();
+			client.ServerName = "127.0.0.1";
+			client.ServerPort = iPort;
+			client.RemoteServiceUri = strServiceUri;
+			IBaseObject root = client.GetObject( null );
+			string strFirst = root.Name;
+			Thread.Sleep( TimeSpan.FromSeconds( 6 ) );
+			return new string[] { strFirst, root.Name, client.GetObject( null ).Name };
 		}
 	}
 

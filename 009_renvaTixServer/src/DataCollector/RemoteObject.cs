@@ -135,6 +135,9 @@ namespace renvaTix.Server.DataCollector
 					// try to reconnect to the remote object.
 					m_obj = this.remoteObjectReconnector(this.remoteObjectUri);
 
+					// Mono's remoting proxy keeps the address of the first send in the message;
+					// cleared, the retry goes to the reconnected object.
+					im.Properties["__Uri"] = null;
 					retMsg = this.Invoke(im);
 					msg = retMsg as IMethodReturnMessage;
 

@@ -127,9 +127,35 @@ namespace talsaTro.Remoting
 	/// </summary>
 	public class ObjRefWrapper : ContextWrapper
 	{
+		/// <summary>The lease that the wrapped object gave when the wrapper was marshaled.</summary>
+		private object m_lease;
+
+		/// <summary>
+		/// Marshals the wrapper at once, so that it holds its lease, with the lease time that the
+		/// wrapped object's InitializeLifetimeService gives, from the start.
+		/// </summary>
 		public ObjRefWrapper( object o )
 			: base( o )
 		{
+			RemotingServices.Marshal( (MarshalByRefObject)OuterObject );
+		}
+
+		/// <summary>
+		/// Keeps the lease that InitializeLifetimeService gives and answers GetLifetimeService with it.
+		/// </summary>
+		protected override IMessage Dispatch( IMessage im )
+		{
+			IMethodCallMessage call = (IMethodCallMessage)im;
+			if ( m_lease != null && call.MethodName == "GetLifetimeService" )
+			{
+				return new ReturnMessage( m_lease, null, 0, null, call );
+			}
+			IMessage retMsg = base.Dispatch( im );
+			if ( m_lease == null && call.MethodName == "InitializeLifetimeService" )
+			{
+				m_lease = ( (IMethodReturnMessage)retMsg ).ReturnValue;
+			}
+			return retMsg;
 		}
 	}
 }
