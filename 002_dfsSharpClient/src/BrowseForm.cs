@@ -1117,8 +1117,9 @@ namespace dfsSharpClient
 			// Acts only when an entry above the last one is chosen. Push and Pop select the last
 			// entry themselves, so their own selection changes fall through here without popping
 			// again. Example: entries Root, Domain, Machine, Share and Domain chosen: the loop
-			// pops Share, then the final pop removes Machine and refreshes Domain.
-			if (comboBoxLookIn.SelectedIndex < comboBoxLookIn.Items.Count - 1)
+			// pops Share, then the final pop removes Machine and refreshes Domain. No entry (-1,
+			// as Mono reports while the selected entry is removed) pops nothing.
+			if (comboBoxLookIn.SelectedIndex >= 0 && comboBoxLookIn.SelectedIndex < comboBoxLookIn.Items.Count - 1)
 			{
 				while (comboBoxLookIn.SelectedIndex < comboBoxLookIn.Items.Count - 2)
 				{

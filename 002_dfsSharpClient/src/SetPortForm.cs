@@ -36,7 +36,7 @@ namespace dfsSharpClient
 			this.labelPort.Text = "&Listening port:";
 			this.numericPort.Location = new System.Drawing.Point(112, 10);
 			this.numericPort.Maximum = new decimal(65535);
-			this.numericPort.Minimum = new decimal(0);
+			this.numericPort.Minimum = new decimal(1);
 			this.numericPort.Name = "numericPort";
 			this.numericPort.Size = new System.Drawing.Size(96, 20);
 			this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;

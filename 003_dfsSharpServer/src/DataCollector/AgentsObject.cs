@@ -369,7 +369,7 @@ namespace dfsSharp.Server.DataCollector
             try
             {
                 // need to make sure that any removed agents do not cause us to barf here
-                CollectChildrenOfType(typeof(AgentsObject));
+                CollectChildrenOfType(typeof(AgentObject));
                 
                 // Create a URI for the instance to install
                 type = UriHelpers.GetAgentTypeFromAgentUri(uri);

@@ -686,13 +686,7 @@ namespace dfsSharp.Server.DataCollector
 					string strMachineName;
 					lock(this)
 					{
-						// The network name is resolved to the name stored in the table. An empty
-						// result falls back to the raw URI name so the lookup still runs.
-						INetworkNamesObject oNames = (INetworkNamesObject)oFactory.GetObject(new Uri(typeof(NetworkNamesObject), NetworkNamesObject.ms_ObjectName));
-						strMachineName = oNames.ResolveNetworkName(MachineName);
-
-						if (strMachineName == null || strMachineName.Length == 0)
-							strMachineName = MachineName;
+						strMachineName = StoredMachineName();
 
 						using (Machines Machines = new Machines())
 						{
@@ -804,6 +798,20 @@ namespace dfsSharp.Server.DataCollector
 			return m_bHavePropertiesBeenCollected;
 		}
 
+		/// <summary>
+		/// The network name resolved to the name stored in the table. An empty result falls back
+		/// to the raw URI name so the lookup still runs.
+		/// </summary>
+		private string StoredMachineName()
+		{
+			INetworkNamesObject oNames = (INetworkNamesObject)Factory.GetObject(new Uri(typeof(NetworkNamesObject), NetworkNamesObject.ms_ObjectName));
+			string strMachineName = oNames.ResolveNetworkName(MachineName);
+
+			if (strMachineName == null || strMachineName.Length == 0)
+				strMachineName = MachineName;
+			return strMachineName;
+		}
+
 		protected override void ResetCollectionStatus()
 		{
 			lock(this)
@@ -882,7 +890,7 @@ namespace dfsSharp.Server.DataCollector
 							}
 						if (m_bExists)
 						{					
-							bool bReturnValue = sx_Update_Machines.Execute(m_iMachineId, this.MachineName, 
+							bool bReturnValue = sx_Update_Machines.Execute(m_iMachineId, StoredMachineName(), 
 								m_strExtendedInfo, m_FileSystemsSupported, m_HostingFiler, 
 								m_bChangeJournalEnabled, m_IsImpossibleToDeploy, m_IsReplAgentDeployable, m_LastModification, 
 								m_PPKFile, m_ShellType, m_NfsUserId, m_NfsGroupId, m_SNMPCommunity, credentialString, 
@@ -899,7 +907,7 @@ namespace dfsSharp.Server.DataCollector
 						{
 							// The insert returns the new row id into m_iMachineId, so a later Commit
 							// updates that row.
-							bool bReturnValue = sx_Insert_Machines.Execute(this.MachineName, m_strExtendedInfo, 
+							bool bReturnValue = sx_Insert_Machines.Execute(StoredMachineName(), m_strExtendedInfo, 
 								m_FileSystemsSupported, m_HostingFiler, m_bChangeJournalEnabled,
 								m_IsImpossibleToDeploy, m_IsReplAgentDeployable, m_LastModification, m_PPKFile, m_ShellType, 
 								m_NfsUserId, m_NfsGroupId, m_SNMPCommunity, credentialString, m_WeekdayBusinessHourValue, 

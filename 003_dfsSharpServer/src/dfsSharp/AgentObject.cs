@@ -222,6 +222,19 @@ namespace DataCollector
 							}
 						}
 						m_bHasChanged = !m_bExists;
+						if (!m_bExists)
+						{
+							// Without a row, the agent reads as a new AgentObject starts.
+							m_strAgentVersion = m_strAgentUsername = m_strAgentServer = null;
+							m_bAmIAllowedToTalk = m_bAmITheOwner = false;
+							m_eStatus = 0;
+							m_eBrandValue = 0;
+							m_iListenPort = m_iEventRecordId = 0;
+							m_dtInstalled = m_dtHealthCheck = DateTime.MinValue;
+							m_eRole = 0;
+							m_AgentGuid = Guid.Empty;
+							m_ePlatformType = 0;
+						}
 
 						dfsInteropServer.AgentInfoHelper agentInfo = new dfsInteropServer.AgentInfoHelper();
 						new dfsInteropServer.AgentManagementWrapper().GetAgentInfo(AgentType, strMachineName, m_iListenPort, agentInfo);
@@ -768,11 +781,11 @@ namespace DataCollector
 				{
 					arrSnapshotIds = new Guid[stlpszSnapshots.Count];
 					int nIdx = 0;
-					// Entries are unboxed to Guid. Any other element type throws, and the error is
-					// wrapped below.
-					foreach (Guid gSnapshotId in stlpszSnapshots)
+					// The ids come as strings; one that is no Guid throws, and the error is wrapped
+					// below.
+					foreach (string strSnapshotId in stlpszSnapshots)
 					{
-						arrSnapshotIds[nIdx] = gSnapshotId;
+						arrSnapshotIds[nIdx] = new Guid(strSnapshotId);
 						nIdx++;
 					}
 
