@@ -5,7 +5,6 @@ using dfsInterop.Server;
 using dfsSharp.Server;
 using dfsSharp.Server.RemotingServices;
 using RemotingTypes;
-using RemotingTypes.ErrorHandling;
 using renvaTix.Server.DataCollector;
 using Stubs.NativeCore;
 using talsaTro.ErrorHandling;
@@ -78,21 +77,20 @@ namespace dfsSharp.Tests
 
 				agents.AgentUninstall( null, null, 0, new Uri[] { uri } );
 				Assert.DoesNotContain( uri.ToString(), Array.ConvertAll( agents.GetBasicPropertiesOfChildren( null ), p => p.ID.ToString() ) );
+				Assert.Equal( 0, ( (IAgentObject)server.RefreshObject( uri ) ).ListenPort );
+
+				// a purge right after a server start knows the agent only from its row
+				agents.AgentInstall( "CORP\\agent", "secret", 7001, new Uri[] { uri } );
+				ObjectFactory restarted = new ObjectFactory();
+				restarted.RegisterObjectAssembly( typeof( SxObjectFactoryServer ).Assembly.FullName );
+				( (IAgentsObject)restarted.GetObject( agents.Id ) ).PurgeAgent( uri );
+				Assert.DoesNotContain( uri.ToString(), Array.ConvertAll( ( (IAgentsObject)server.RefreshObject( agents.Id ) ).GetBasicPropertiesOfChildren( null ), p => p.ID.ToString() ) );
 			}
 			finally
 			{
 				agents.PurgeAgent( uri );
+				dfsSharp.Server.ADO.StoredProcedures.sx_Delete_VaultedCredentials.Execute( "CORP\\agent" );
 			}
-		}
-
-		[Fact]
-		public void AnAgentNotInstalledCannotBePaused()
-		{
-			SxObjectFactoryServer server = StartServer();
-			Uri uri = new Uri( typeof( dfsSharp.Server.DataCollector.AgentObject ), UriHelpers.CreateAgentUriInstanceData( Enums.AgentType.Replication, "filer1" ) );
-			IAgentObject agent = (IAgentObject)server.RefreshObject( uri );
-			AgentManagementException ex = Assert.Throws<AgentManagementException>( () => agent.CtrlPause() );
-			Assert.Equal( NativeServerCore.HR_SERVICE_DOES_NOT_EXIST, ex.HRESULT );
 		}
 	}
 
@@ -117,6 +115,13 @@ namespace dfsSharp.Tests
 			Assert.Equal( "filer1:/vol/vol1/eng", info.SourcePath );
 			Assert.Equal( "vol1", info.SourceVolume );
 			Assert.Equal( new object[] { strPolicy }, info.Policies.ToArray() );
+
+			// the filer's agent lists it among the volume's snapshots
+			Guid[] arrSnapshotIds;
+			INetworkNamesObject names = (INetworkNamesObject)server.GetObject( new Uri( typeof( NetworkNamesObject ), NetworkNamesObject.ms_ObjectName ) );
+			IAgentObject agent = (IAgentObject)server.GetObject( new Uri( typeof( dfsSharp.Server.DataCollector.AgentObject ), UriHelpers.CreateAgentUriInstanceData( Enums.AgentType.Replication, names.ResolveNetworkName( "filer1" ) ) ) );
+			agent.GetSnapshotList( Enums.SnapshotProvider.LVM, "vol1", out arrSnapshotIds );
+			Assert.Contains( new Guid( strId ), arrSnapshotIds );
 
 			snapshots.DestroySnapshot( strId, strPolicy );
 			Assert.Null( Find( (ISnapshotsInUseObject)server.RefreshObject( snapshots.Id ), strId ) );

@@ -136,11 +136,14 @@ namespace dfsSharp.Tests
 		[Fact]
 		public void NamesOfOneMachineGiveOneMachineObject()
 		{
+			// a reference made before the resolver answered reconnects to the object of the canonical name
+			IBaseObject early = Factory.GetObject( new Uri( typeof( MachineObject ), "127.0.0.11" ) );
 			IBaseObject machine = Machine( "fs1" );
 
 			Assert.Equal( "fs1.corp.example", machine.Name );
 			Assert.Same( machine, Machine( "files" ) );
 			Assert.Same( machine, Machine( "127.0.0.11" ) );
+			Assert.Equal( "fs1.corp.example", early.Name );
 			// the name that opening \\fs1 by path gives the factory
 			Assert.Same( machine, Machine( @"\\fs1" ) );
 		}

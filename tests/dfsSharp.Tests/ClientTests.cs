@@ -3,6 +3,7 @@ using System.Collections;
 using System.Reflection;
 using System.Windows.Forms;
 using dfsSharp.Server;
+using dfsSharp.Server.ADO.StoredProcedures;
 using dfsSharp.Server.DataCollector;
 using dfsSharp.Server.RemotingServices;
 using dfsSharpClient;
@@ -129,6 +130,7 @@ namespace dfsSharp.Tests
 		public void Purge( string strMachine )
 		{
 			Agents().PurgeAgent( AgentUri( strMachine ) );
+			sx_Delete_VaultedCredentials.Execute( "j16" );
 		}
 
 		private static IAgentsObject Agents()

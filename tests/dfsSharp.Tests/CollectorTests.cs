@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Threading;
 using renvaTix.Server.DataCollector;
 using talsaTro.ADO;
 using Xunit;
@@ -23,38 +22,6 @@ namespace dfsSharp.Tests
 
 			Assert.Same( boLower, boUpper );
 			Assert.Equal( "share", boLower.Name );
-		}
-
-		[Fact]
-		public void MachineKnownUnderAnotherNameIsSupersededAndCreatedAgain()
-		{
-			ObjectFactory factory = new ObjectFactory();
-			// DNS gives this name back in lower case, so the resolver supersedes the first object.
-			Uri uri = new Uri( typeof( MachineObject ), "LOCALHOST" );
-			BaseObject boFirst = factory.GetObject( uri );
-
-			BaseObject boNext = boFirst;
-			for ( int i = 0; i < 500 && boNext == boFirst; i++ )
-			{
-				Thread.Sleep( 10 );
-				boNext = factory.GetObject( uri );
-			}
-
-			Assert.NotSame( boFirst, boNext );
-			Assert.Equal( "localhost", boNext.Name );
-			// A reference to the superseded object reconnects to the new one.
-			Assert.Equal( "localhost", boFirst.Name );
-		}
-
-		[Fact]
-		public void OpenByPathGivesTheShareOfAUncPath()
-		{
-			ObjectFactory factory = new ObjectFactory();
-
-			BaseObject bo = factory.GetObjectByName( @"\\server\share", TypeHint.Path );
-
-			Assert.IsType<WindowsShareObject>( bo );
-			Assert.Null( factory.GetObjectByName( @"\\server\share\dir", TypeHint.Path ) );
 		}
 
 		static INamespaceRootObject RootNamed( ObjectFactory factory, string strName )

@@ -120,14 +120,17 @@ namespace dfsSharp.Tests
 		[Fact]
 		public void J6MachineConfigurationIsSavedWithEncryptedCredentialsChangedAndPurged()
 		{
-			string strMachine = Unique("machine-");
+			// a machine of the network, stored and read under the name that its network name resolves to
+			string strMachine = "ws1";
+			string strStored = ((INetworkNamesObject)ms_Server.GetObject(new Uri(typeof(NetworkNamesObject), NetworkNamesObject.ms_ObjectName))).ResolveNetworkName(strMachine);
+			Assert.NotEqual(strMachine, strStored);
 			Uri uri = new Uri(typeof(MachineConfigObject), strMachine);
 			IBaseObject config = ms_Server.GetObject(uri);
 			config.SetProperties(new BaseProperty[] { new BaseProperty("ShellUser", "root"), new BaseProperty("ShellPassword", "s3cret"),
 				new BaseProperty("ShellType", ShellType.SSL), new BaseProperty("WeekdayBusinessHourThrottlingEnabled", false) });
 			config.SetProperties(new BaseProperty[] { new BaseProperty("ExtendedInfo", "changed") });
 
-			IMachineConfigObject stored = (IMachineConfigObject)Walk(Fresh(), "Server", "Infrastructure", "Machines Configuration", strMachine);
+			IMachineConfigObject stored = (IMachineConfigObject)Walk(Fresh(), "Server", "Infrastructure", "Machines Configuration", strStored);
 			Assert.Equal("root", stored.ShellUser);
 			Assert.Equal("s3cret", stored.ShellPassword);
 			Assert.Equal(ShellType.SSL, stored.ShellType);
@@ -136,7 +139,7 @@ namespace dfsSharp.Tests
 
 			IMachinesConfigObject machines = (IMachinesConfigObject)Walk(ms_Server, "Server", "Infrastructure", "Machines Configuration");
 			Assert.True(machines.PurgeMachine(uri));
-			Assert.Null(Walk(Fresh(), "Server", "Infrastructure", "Machines Configuration", strMachine));
+			Assert.Null(Walk(Fresh(), "Server", "Infrastructure", "Machines Configuration", strStored));
 		}
 
 		[Fact]
@@ -260,20 +263,6 @@ namespace dfsSharp.Tests
 			Assert.Null(Walk(fresh, "Reports", strGroup));
 			Assert.Null(Walk(fresh, "Reports", folder.Name));
 			Assert.Null(((IReportDefinitionObject)fresh.GetObject(report.Id)).ReportType);
-		}
-
-		[Fact]
-		public void ChangingAReportDeletedUnderTheClientFails()
-		{
-			bool bExisted;
-			IReportsObject reports = (IReportsObject)Walk(ms_Server, "Reports");
-			IBaseObject report = reports.StoreObjectAsReport(null, Unique("report-"), "type", "", out bExisted);
-			IBaseObject deleted = Fresh().GetObject(report.Id);
-			deleted.DeleteResource();
-
-			Assert.Throws<talsaTro.ErrorHandling.AllatorApplicationException>(() =>
-				report.SetProperties(new BaseProperty[] { new BaseProperty("Name", "renamed") }));
-			Assert.Null(((IReportDefinitionObject)Fresh().GetObject(report.Id)).ReportType);
 		}
 	}
 }

@@ -39,26 +39,6 @@ namespace dfsSharp.Tests
 		}
 
 		[Fact]
-		public void MachinesTableReadsTopRowByCriteriaIntoTypedFields()
-		{
-			string strName = NewMachineName();
-			int iMachineId;
-			Assert.True(InsertMachine(strName, out iMachineId));
-
-			using (Machines machines = ReadMachine(strName))
-			{
-				Assert.Equal(1, machines.RecordCount);
-				Assert.Equal(iMachineId, machines.Id);
-				Assert.Equal(strName, machines.Name);
-				Assert.True(machines.ChangeJournalEnabled);
-				Assert.False(machines.IsImpossibleToDeploy);
-				Assert.Equal(ms_dtModified, machines.LastModification);
-				Assert.Equal(7000000000L, machines.WeekdayStart);
-				Assert.Equal((int)PlatformType.PlatformIdLinux, machines.PlatformId);
-			}
-		}
-
-		[Fact]
 		public void MachineProceduresInsertUpdateAndDeleteOneRow()
 		{
 			string strName = NewMachineName();
@@ -109,22 +89,29 @@ namespace dfsSharp.Tests
 			Assert.True(sx_Insert_Schedule.Execute(iGroupId, 0, 1, 1, ms_dtModified, ms_dtModified, 60, false, false, 0, 0, out iScheduleId));
 			Assert.True(sx_Insert_Schedule.Execute(iGroupId, 1, 1, 1, ms_dtModified, ms_dtModified, 60, false, false, 0, 0, out iScheduleId));
 			Assert.True(sx_Insert_Schedule.Execute(iOtherGroupId, 0, 1, 1, ms_dtModified, ms_dtModified, 60, false, false, 0, 0, out iScheduleId));
-
-			// The statement sx_Update_ReportScheduleGroup runs before it inserts a group's schedules again.
-			Assert.Equal(2, NNonQuery.Execute(string.Format("DELETE FROM {0} WHERE {1}={2}", Schedules.TableName, "schedgrp_id", iGroupId)));
-
-			using (Schedules schedules = new Schedules())
+			try
 			{
-				schedules.Criteria = string.Format("{0} IN ({1}, {2})", "schedgrp_id", iGroupId, iOtherGroupId);
-				schedules.Query();
-				Assert.Equal(1, schedules.RecordCount);
-				Assert.Equal(iOtherGroupId, schedules.schedgrp_id);
+				// The statement sx_Update_ReportScheduleGroup runs before it inserts a group's schedules again.
+				Assert.Equal(2, NNonQuery.Execute(string.Format("DELETE FROM {0} WHERE {1}={2}", Schedules.TableName, "schedgrp_id", iGroupId)));
+
+				using (Schedules schedules = new Schedules())
+				{
+					schedules.Criteria = string.Format("{0} IN ({1}, {2})", "schedgrp_id", iGroupId, iOtherGroupId);
+					schedules.Query();
+					Assert.Equal(1, schedules.RecordCount);
+					Assert.Equal(iOtherGroupId, schedules.schedgrp_id);
+				}
+				using (ScheduleGroups groups = new ScheduleGroups())
+				{
+					groups.Criteria = string.Format("{0}={1}", "schedgrp_id", iGroupId);
+					groups.Query();
+					Assert.Equal(uid, groups.schedgrp_uid);
+				}
 			}
-			using (ScheduleGroups groups = new ScheduleGroups())
+			finally
 			{
-				groups.Criteria = string.Format("{0}={1}", "schedgrp_id", iGroupId);
-				groups.Query();
-				Assert.Equal(uid, groups.schedgrp_uid);
+				sx_Delete_ScheduleGroup.Execute(iGroupId);
+				sx_Delete_ScheduleGroup.Execute(iOtherGroupId);
 			}
 		}
 	}

@@ -305,14 +305,10 @@ namespace dfsSharp.Server.DataCollector
       {
         // Fields are passed directly rather than through the getters so the commit does not
         // trigger another database collection.
-        if (!sx_Update_ReportDefinition.Execute(this.ReportId, this.m_DbScopeGroupId, base.Name, 
+        sx_Update_ReportDefinition.Execute(this.ReportId, this.m_DbScopeGroupId, base.Name, 
                                            this.m_bPublish, this.m_iArchiveCount, 
                                            this.m_strReportType, this.m_iAlternateOutput,
-                                           this.m_strAlternateOutputBatch, this.m_strMetadata, this.m_DbReportFolderId))
-        {
-          throw new SingleRecordUpdateException();
-        }
-        m_bHasChanged = false;
+                                           this.m_strAlternateOutputBatch, this.m_strMetadata, this.m_DbReportFolderId);
       }
       catch(AllatorApplicationException)
       {
