@@ -19,14 +19,21 @@ namespace dfsSharp.Tests
 	/// </summary>
 	public class RemotingTests
 	{
+		/// <summary>A singleton of the factory type under the service Uri, started on the port.</summary>
+		static RemotingServer Serve( Type factory, string strServiceUri, int iPort )
+		{
+			RemotingServer server = new RemotingServer();
+			server.ListenPort = iPort;
+			server.RegisterServiceType( factory, strServiceUri, WellKnownObjectMode.Singleton );
+			server.Start();
+			return server;
+		}
+
 		[Fact]
 		public void CallOverLoopbackThroughCompressedChannelComesBackWhole()
 		{
 			int iPort = TestPorts.Free();
-			RemotingServer server = new RemotingServer();
-			server.ListenPort = iPort;
-			server.RegisterServiceType( typeof( EchoFactory ), "Echo" + iPort, WellKnownObjectMode.Singleton );
-			server.Start();
+			RemotingServer server = Serve( typeof( EchoFactory ), "Echo" + iPort, iPort );
 			AppDomain domain = AppDomain.CreateDomain( "client", null, AppDomain.CurrentDomain.SetupInformation );
 			try
 			{
@@ -49,10 +56,7 @@ namespace dfsSharp.Tests
 			LifetimeServices.LeaseManagerPollTime = TimeSpan.FromSeconds( 1 );
 			LifetimeServices.RenewOnCallTime = TimeSpan.FromSeconds( 1 );
 			int iPort = TestPorts.Free();
-			RemotingServer server = new RemotingServer();
-			server.ListenPort = iPort;
-			server.RegisterServiceType( typeof( ShortLeaseFactory ), "ShortLease" + iPort, WellKnownObjectMode.Singleton );
-			server.Start();
+			RemotingServer server = Serve( typeof( ShortLeaseFactory ), "ShortLease" + iPort, iPort );
 			AppDomain domain = AppDomain.CreateDomain( "client", null, AppDomain.CurrentDomain.SetupInformation );
 			try
 			{
