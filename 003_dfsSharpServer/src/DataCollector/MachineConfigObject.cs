@@ -681,7 +681,6 @@ namespace dfsSharp.Server.DataCollector
 			{
 				try
 				{
-					ObjectFactory oFactory = Factory;
 					LegacySubSystemsWrapper factoryLegacyWrapper = new LegacySubSystemsWrapper();
 					string strMachineName;
 					lock(this)
