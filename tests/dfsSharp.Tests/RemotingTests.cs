@@ -63,8 +63,9 @@ namespace dfsSharp.Tests
 				LeaseClientSide client = (LeaseClientSide)domain.CreateInstanceAndUnwrap( typeof( LeaseClientSide ).Assembly.FullName, typeof( LeaseClientSide ).FullName );
 				string strHost = Dns.GetHostName();
 
-				// the old proxy reconnects to the object made anew; a new GetObject gets it too
-				Assert.Equal( new string[] { strHost, strHost, strHost }, client.NamesAcrossLease( iPort, "ShortLease" + iPort ) );
+				// the old proxy reconnects to the object made anew; a new GetObject gets it too; the machine opened
+				// by its short name was superseded by its resolved one, and its lease ran out with the server running
+				Assert.Equal( new string[] { strHost, strHost, strHost, "fs1.corp.example" }, client.NamesAcrossLease( iPort, "ShortLease" + iPort ) );
 			}
 			finally
 			{
@@ -93,7 +94,8 @@ namespace dfsSharp.Tests
 
 	public class LeaseClientSide : MarshalByRefObject
 	{
-		/// <summary>The root's name, then, after its lease ran out, through the same proxy and through a new GetObject.</summary>
+		/// <summary>The root's name, then, after its lease ran out, through the same proxy and through a new GetObject;
+		/// then the name of a machine opened by its short name, after the lease (a minute) of the superseded object ran out.</summary>
 		public string[] NamesAcrossLease( int iPort, string strServiceUri )
 		{
 			ObjectFactoryClient client = new ObjectFactoryClient();
@@ -102,8 +104,14 @@ namespace dfsSharp.Tests
 			client.RemoteServiceUri = strServiceUri;
 			IBaseObject root = client.GetObject( null );
 			string strFirst = root.Name;
-			Thread.Sleep( TimeSpan.FromSeconds( 6 ) );
-			return new string[] { strFirst, root.Name, client.GetObject( null ).Name };
+			// superseded once its name resolves; its proxy then reaches the object of the resolved name
+			IBaseObject machine = client.GetObjectByName( @"\\fs1" );
+			for ( int i = 0; i < 500 && machine.Name != "fs1.corp.example"; i++ )
+			{
+				Thread.Sleep( 10 );
+			}
+			Thread.Sleep( TimeSpan.FromSeconds( 70 ) );
+			return new string[] { strFirst, root.Name, client.GetObject( null ).Name, machine.Name };
 		}
 	}
 

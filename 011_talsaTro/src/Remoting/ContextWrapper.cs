@@ -141,6 +141,19 @@ namespace talsaTro.Remoting
 		}
 
 		/// <summary>
+		/// Remoting's own calls on the marshaled wrapper (its lease, its identity: the members that
+		/// MarshalByRefObject declares) are no calls on the object: they go straight to Dispatch.
+		/// </summary>
+		public override IMessage Invoke( IMessage msg )
+		{
+			if ( ( (IMethodCallMessage)msg ).MethodBase.DeclaringType == typeof( MarshalByRefObject ) )
+			{
+				return Dispatch( msg );
+			}
+			return base.Invoke( msg );
+		}
+
+		/// <summary>
 		/// Keeps the lease that InitializeLifetimeService gives and answers GetLifetimeService with it.
 		/// </summary>
 		protected override IMessage Dispatch( IMessage im )
