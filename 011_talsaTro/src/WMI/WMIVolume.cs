@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using System.Management;
+using Stubs.Management;
 
 namespace talsaTro.WMI
 {
