@@ -754,7 +754,13 @@ namespace Stubs.NativeCore
 			return 0;
 		}
 
-		/// <summary>A snapshot in use goes only when forced; its exposed volume and share go with it.</summary>
+		/// <summary>Whether the volume is a drive (C: or C:\).</summary>
+		private static bool IsDriveVolume(string strVolume)
+		{
+			return strVolume != null && (strVolume.Length == 2 || (strVolume.Length == 3 && strVolume[2] == '\\')) && char.IsLetter(strVolume[0]) && strVolume[1] == ':';
+		}
+
+		/// <summary>A snapshot in use goes only when forced; its exposed volume and share go with it, and the exposed drive's share (Z$).</summary>
 		private static int DestroySnapshot(string strMachineName, SnapshotProvider eSnapshotProvider, string strVolume, string strSnapshotId, bool bForce)
 		{
 			lock (ms_Lock)
@@ -770,15 +776,21 @@ namespace Stubs.NativeCore
 					return unchecked((int)HR_BUSY);
 				}
 				oMachine.m_mapSnapshots.Remove(oSnapshot.m_Id);
+				if (IsDriveVolume(oSnapshot.m_strSourceVolume) && oSnapshot.m_strExposedVolume != null)
+				{
+					Win32API.NetShareDel(MachineKey(strMachineName), oSnapshot.m_strExposedVolume.Substring(0, 1) + "$", 0);
+				}
 			}
 			return 0;
 		}
 
 		/// <summary>
-		/// Exposes the snapshot as a volume: a NetApp or LVM snapshot (both of NFS exports) under its
-		/// volume's ~snapshot folder (written \\\vol\name\~snapshot\id, which the caller turns into
-		/// /vol/name/.snapshot/id), any other on the machine's highest drive letter that no volume holds. Exposing again gives the
-		/// same volume.
+		/// Exposes the snapshot as a volume: a snapshot of a drive (C:) on the machine's highest drive
+		/// letter that no volume and no drive share (X$) holds, whatever the provider, the machine then
+		/// sharing that drive (Z$) onto the snapped drive's folder, as Windows shares each drive; a
+		/// NetApp or LVM snapshot of another volume (both of NFS exports) under its volume's ~snapshot
+		/// folder (written \\\vol\name\~snapshot\id, which the caller turns into
+		/// /vol/name/.snapshot/id); any other on a free drive letter. Exposing again gives the same volume.
 		/// </summary>
 		private static int ExposeSnapshotAsVolume(string strMachineName, SnapshotProvider eSnapshotProvider, string strSourceVolume, string strSnapshotId, out string strExposedVolume)
 		{
@@ -793,7 +805,8 @@ namespace Stubs.NativeCore
 				}
 				if (oSnapshot.m_strExposedVolume == null)
 				{
-					if (eSnapshotProvider == SnapshotProvider.NetApp || eSnapshotProvider == SnapshotProvider.LVM)
+					bool bDrive = IsDriveVolume(oSnapshot.m_strSourceVolume);
+					if (!bDrive && (eSnapshotProvider == SnapshotProvider.NetApp || eSnapshotProvider == SnapshotProvider.LVM))
 					{
 						string[] arrParts = oSnapshot.m_strSourceVolume.Split(new char[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
 						string strVolumeName = arrParts.Length == 0 ? oSnapshot.m_strSourceVolume : arrParts[arrParts.Length - 1];
@@ -811,6 +824,12 @@ namespace Stubs.NativeCore
 							{
 								bTaken |= strVolume.StartsWith(strDrive, StringComparison.OrdinalIgnoreCase);
 							}
+							IntPtr pShare;
+							if (!bTaken && Win32API.NetShareGetInfo(MachineKey(strMachineName), cDrive + "$", 502, out pShare) == 0)
+							{
+								Win32API.NetApiBufferFree(pShare);
+								bTaken = true;
+							}
 							if (!bTaken)
 							{
 								oSnapshot.m_strExposedVolume = strDrive;
@@ -819,6 +838,22 @@ namespace Stubs.NativeCore
 						if (oSnapshot.m_strExposedVolume == null)
 						{
 							return unchecked((int)HR_NO_MORE_ITEMS);
+						}
+						if (bDrive)
+						{
+							Win32API.SHARE_INFO_2 oShare = new Win32API.SHARE_INFO_2();
+							oShare.shi2_netname = oSnapshot.m_strExposedVolume.Substring(0, 1) + "$";
+							oShare.shi2_type = Win32API.STYPE_DISKTREE | Win32API.STYPE_SPECIAL;
+							oShare.shi2_remark = "Default share";
+							oShare.shi2_max_uses = -1;
+							oShare.shi2_path = oSnapshot.m_strSourceVolume.Substring(0, 2) + "\\";
+							int iParmErr;
+							int iResult = Win32API.NetShareAdd(MachineKey(strMachineName), 2, ref oShare, out iParmErr);
+							if (iResult != 0)
+							{
+								oSnapshot.m_strExposedVolume = null;
+								return unchecked((int)(0x80070000 | (uint)iResult));
+							}
 						}
 					}
 				}

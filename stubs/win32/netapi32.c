@@ -9,7 +9,9 @@
  * ../stubs/network.tbl from it; the table is read again when the file changes. NetShareAdd and
  * NetShareDel rewrite the table's share lines. Each share with a local folder is made reachable
  * under the path that Mono maps \\machine\share to (MONO_IOMAP=all): a symbolic link
- * /<machine>/<share> to the folder, made when the table is read (where / is writable).
+ * /<machine>/<share> to the folder, made when the table is read (where / is writable). A
+ * machine's drive shares are its X$ shares: a share in or below the folder of one reports its path
+ * as Windows does (C:\data), and NetShareAdd takes such a path back to that folder.
  *
  * Structures have Windows' 64-bit layouts, strings are UTF-16, and every buffer handed out is one
  * block (structures first, their strings after them) that NetApiBufferFree frees.
@@ -831,6 +833,54 @@ static size_t share_size(DWORD level)
 	}
 }
 
+/* A drive share: a disk share named by one letter and $ (C$), the administrative share of drive C:. */
+static int drive_share(const Share *sh)
+{
+	return isalpha((unsigned char)sh->name[0]) && strcmp(sh->name + 1, "$") == 0 && (sh->type & 3) == STYPE_DISKTREE && sh->folder;
+}
+
+/*
+ * The path that Windows gives for a share: a drive share's is X:\, and a share whose folder is the
+ * folder of one of its machine's drive shares, or lies below it, has X:\rest with backslashes (the
+ * first such drive share of the table); any other keeps its folder.
+ */
+static char *share_path(const Share *sh)
+{
+	for (int i = 0; i < s_nshares; i++)
+	{
+		const Share *d = &s_shares[i];
+		size_t n = d->folder ? strlen(d->folder) : 0;
+		if (d->machine != sh->machine || !drive_share(d) || (drive_share(sh) && d != sh)
+			|| strncmp(sh->folder, d->folder, n) != 0 || (sh->folder[n] != 0 && sh->folder[n] != '/'))
+			continue;
+		char *r = malloc(strlen(sh->folder + n) + 4);
+		sprintf(r, "%c:\\%s", toupper((unsigned char)d->name[0]), sh->folder[n] ? sh->folder + n + 1 : "");
+		for (char *c = r; *c; c++)
+			if (*c == '/')
+				*c = '\\';
+		return r;
+	}
+	return strdup(sh->folder);
+}
+
+/* The folder of a Windows path (X: or X:\rest) on the machine: below the folder of its drive share X$; NULL when it has none. */
+static char *drive_folder(int machine, const char *path)
+{
+	char name[3] = { path[0], '$', 0 };
+	int d = find_share(machine, name);
+	if (d < 0 || !drive_share(&s_shares[d]))
+		return NULL;
+	const char *folder = s_shares[d].folder, *rest = path + 2;
+	while (*rest == '\\' || *rest == '/')
+		rest++;
+	char *r = malloc(strlen(folder) + strlen(rest) + 2);
+	sprintf(r, *rest ? "%s/%s" : "%s", folder, rest);
+	for (char *c = r; *c; c++)
+		if (*c == '\\')
+			*c = '/';
+	return r;
+}
+
 static void fill_share(Packer *p, void *slot, int i)
 {
 	const Share *sh = &s_shares[i];
@@ -858,7 +908,9 @@ static void fill_share(Packer *p, void *slot, int i)
 	s->shi502_permissions = 0;
 	s->shi502_max_uses = SHI_USES_UNLIMITED;
 	s->shi502_current_uses = 0;
-	s->shi502_path = pk_str(p, sh->folder ? sh->folder : "");
+	char *path = sh->folder ? share_path(sh) : NULL;
+	s->shi502_path = pk_str(p, path ? path : "");
+	free(path);
 	s->shi502_passwd = NULL;
 	if (s_level == 2)
 		return;
@@ -949,8 +1001,14 @@ NET_API_STATUS NetShareAdd(LPCWSTR servername, DWORD level, BYTE *buf, DWORD *pa
 	NET_API_STATUS r;
 	pthread_mutex_lock(&s_lock);
 	load_table(0);
-	add.folder = path && *path ? local_folder(path) : NULL;
 	int m = find_machine(name);
+	/* a Windows path (C:\data) lies below the folder of the machine's drive share (C$) */
+	if (path == NULL || *path == 0)
+		add.folder = NULL;
+	else if (isalpha((unsigned char)path[0]) && path[1] == ':' && (path[2] == 0 || path[2] == '\\' || path[2] == '/'))
+		add.folder = m < 0 ? NULL : drive_folder(m, path);
+	else
+		add.folder = local_folder(path);
 	struct stat st;
 	if (m < 0)
 		r = ERROR_BAD_NETPATH;

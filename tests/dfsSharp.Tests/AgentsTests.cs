@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using MySqlConnector;
 using dfsInterop.Server;
@@ -125,6 +126,26 @@ namespace dfsSharp.Tests
 
 			snapshots.DestroySnapshot( strId, strPolicy );
 			Assert.Null( Find( (ISnapshotsInUseObject)server.RefreshObject( snapshots.Id ), strId ) );
+
+			// a snapshot of a Windows share: its drive (C:) exposed on a free drive letter and shared, on a copy of
+			// the network table, which is as before once the snapshot is destroyed
+			string strStubs = Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "..", "stubs" );
+			string strTable = Path.Combine( strStubs, "network." + Guid.NewGuid().ToString( "N" ) + ".tbl" );
+			File.Copy( Path.Combine( strStubs, "network.tbl" ), strTable );
+			Environment.SetEnvironmentVariable( "DFSSHARP_NETWORK_TABLE", strTable );
+			try
+			{
+				snapshots.GetSnapshot( "fs1", @"\\fs1\data", strPolicy, false, 0, true, out strId, out strExposedPath );
+				Assert.Equal( @"\\fs1.corp.example\SxSnapshot_" + strId + @"\data", strExposedPath );
+				Assert.Equal( Directory.GetFileSystemEntries( @"\\fs1\data" ).Select( Path.GetFileName ), Directory.GetFileSystemEntries( strExposedPath ).Select( Path.GetFileName ) );
+				snapshots.DestroySnapshot( strId, strPolicy );
+				Assert.Equal( File.ReadAllText( Path.Combine( strStubs, "network.tbl" ) ), File.ReadAllText( strTable ) );
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable( "DFSSHARP_NETWORK_TABLE", null );
+				File.Delete( strTable );
+			}
 		}
 
 		static SnapshotInformationObject Find( ISnapshotsInUseObject snapshots, string strId )
