@@ -3,7 +3,7 @@ using System;
 using renvaTix;
 using talsaTro;
 using System.Collections.Specialized;
-using System.DirectoryServices;
+using Stubs.DirectoryServices;
 
 using talsaTro.NetUtils;
 

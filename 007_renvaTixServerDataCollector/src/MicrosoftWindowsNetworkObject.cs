@@ -1,5 +1,5 @@
 using System;
-using System.DirectoryServices;
+using Stubs.DirectoryServices;
 using talsaTro;
 using talsaTro.ErrorHandling;
 

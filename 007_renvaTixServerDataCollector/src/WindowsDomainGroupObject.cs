@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using System.DirectoryServices;
+using Stubs.DirectoryServices;
 
 using talsaTro;
 

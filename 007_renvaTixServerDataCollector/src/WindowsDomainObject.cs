@@ -310,11 +310,11 @@ namespace renvaTix.Server.DataCollector
                     // The WinNT provider lists the domain's direct children of every class, and
                     // the filter below keeps only users.
                     string ADsPath = "WinNT://" + Name;
-                    DirectoryEntry DomainDE = new DirectoryEntry(ADsPath);
+                    Stubs.DirectoryServices.DirectoryEntry DomainDE = new Stubs.DirectoryServices.DirectoryEntry(ADsPath);
         
                     try {
                         // iterate over children of given DomainDE
-                        foreach (DirectoryEntry de in DomainDE.Children) {		
+                        foreach (Stubs.DirectoryServices.DirectoryEntry de in DomainDE.Children) {		
                             // The SchemaClassName comparison is exact and case-sensitive, so only
                             // children of class User are kept.
                             if (de.SchemaClassName.Equals("User")) {
@@ -399,11 +399,11 @@ namespace renvaTix.Server.DataCollector
                 // In the unfortunate event that we don't have AD or it was not accessible fall back on NT
                 if(!bOK) {
                     string ADsPath = "WinNT://" + Name;
-                    DirectoryEntry DomainDE = new DirectoryEntry(ADsPath);
+                    Stubs.DirectoryServices.DirectoryEntry DomainDE = new Stubs.DirectoryServices.DirectoryEntry(ADsPath);
         
                     try {
                         // iterate over children of given DomainDE
-                        foreach (DirectoryEntry de in DomainDE.Children) {		
+                        foreach (Stubs.DirectoryServices.DirectoryEntry de in DomainDE.Children) {		
                             // As with users, only children whose SchemaClassName is exactly
                             // "Group" are kept.
                             if (de.SchemaClassName.Equals("Group")) {

@@ -2,7 +2,7 @@
  * Stand-in for the Windows netapi32.dll functions that the project declares (built into
  * libnetapi32.so, which Mono loads for "netapi32.dll"): NetServerEnum, NetServerGetInfo,
  * NetShareEnum, NetShareGetInfo, NetShareAdd, NetShareDel, NetDfsEnum, NetDfsGetInfo,
- * DsGetDcNameW and NetApiBufferFree.
+ * DsGetDcNameW, NetUserEnum, NetLocalGroupEnum and NetApiBufferFree.
  *
  * It answers from the network table (stubs/network.tbl; its format is described at its top and
  * in the README), read from $DFSSHARP_NETWORK_TABLE, else network.tbl beside this library, else
@@ -84,6 +84,7 @@ typedef struct { DWORD sv102_platform_id; LPWSTR sv102_name; DWORD sv102_version
 	DWORD sv102_type; LPWSTR sv102_comment; DWORD sv102_users; int32_t sv102_disc; int32_t sv102_hidden;
 	DWORD sv102_announce; DWORD sv102_anndelta; DWORD sv102_licenses; LPWSTR sv102_userpath; } SERVER_INFO_102;
 typedef struct { LPWSTR shi0_netname; } SHARE_INFO_0;
+typedef struct { LPWSTR usri0_name; } USER_INFO_0;
 typedef struct { LPWSTR shi1_netname; DWORD shi1_type; LPWSTR shi1_remark; } SHARE_INFO_1;
 typedef struct { LPWSTR shi2_netname; DWORD shi2_type; LPWSTR shi2_remark; DWORD shi2_permissions; DWORD shi2_max_uses;
 	DWORD shi2_current_uses; LPWSTR shi2_path; LPWSTR shi2_passwd; } SHARE_INFO_2;
@@ -274,6 +275,7 @@ typedef struct { char *flat, *dns, *dc, *ldap; } Domain;
 typedef struct { char *name, *address, *aliases, *domain, *comment; DWORD platform, major, minor, type; } Machine;
 typedef struct { int machine; char *name, *folder, *remark; DWORD type; } Share;
 typedef struct { char *path, *comment; int root; int ntargets; char **targets; } DfsEntry;
+typedef struct { int machine, group; char *name; } Account;
 
 #define MAX_FIELDS 32
 
@@ -290,6 +292,8 @@ static Share *s_shares;
 static int s_nshares;
 static DfsEntry *s_dfs;
 static int s_ndfs;
+static Account *s_accounts;
+static int s_naccounts;
 
 /* Splits a line into blank-separated fields; a field in double quotes may hold blanks. */
 static int split_fields(char *line, char **fields)
@@ -375,9 +379,11 @@ static void free_table(void)
 			free(s_dfs[i].targets[j]);
 		free(s_dfs[i].targets);
 	}
-	free(s_domains); free(s_machines); free(s_shares); free(s_dfs);
-	s_domains = NULL; s_machines = NULL; s_shares = NULL; s_dfs = NULL;
-	s_ndomains = s_nmachines = s_nshares = s_ndfs = 0;
+	for (int i = 0; i < s_naccounts; i++)
+		free(s_accounts[i].name);
+	free(s_domains); free(s_machines); free(s_shares); free(s_dfs); free(s_accounts);
+	s_domains = NULL; s_machines = NULL; s_shares = NULL; s_dfs = NULL; s_accounts = NULL;
+	s_ndomains = s_nmachines = s_nshares = s_ndfs = s_naccounts = 0;
 }
 
 static int streq(const char *a, const char *b)
@@ -582,6 +588,17 @@ static void load_table(int force)
 			sh->type = share_type(v[3]);
 			sh->folder = local_folder(v[4]);
 			sh->remark = n > 5 ? dup_field(v[5]) : NULL;
+		}
+		else if (strcmp(v[0], "account") == 0 && n >= 4)
+		{
+			int mi = find_machine(machine_name(v[1]));
+			if (mi < 0)
+				continue;
+			s_accounts = realloc(s_accounts, sizeof(Account) * (s_naccounts + 1));
+			Account *a = &s_accounts[s_naccounts++];
+			a->machine = mi;
+			a->group = strcmp(v[2], "group") == 0;
+			a->name = strdup(v[3]);
 		}
 		else if ((strcmp(v[0], "dfsroot") == 0 || strcmp(v[0], "dfslink") == 0) && n >= 2)
 		{
@@ -1260,6 +1277,67 @@ NET_API_STATUS NetDfsGetInfo(LPCWSTR DfsEntryPath, LPCWSTR ServerName, LPCWSTR S
 	free(path);
 	(void)ServerName;
 	(void)ShareName;
+	return r;
+}
+
+/* ---------------------------------------------------------------------------------------------
+ * Local accounts (level 0: their names)
+ */
+static void fill_account(Packer *p, void *slot, int i)
+{
+	((USER_INFO_0 *)slot)->usri0_name = pk_str(p, s_accounts[i].name);
+}
+
+/* The machine's local users, or its local groups. */
+static NET_API_STATUS enum_accounts(LPCWSTR servername, DWORD level, int group, BYTE **bufptr, DWORD prefmaxlen,
+	DWORD *entriesread, DWORD *totalentries, DWORD *resume_handle)
+{
+	*bufptr = NULL;
+	*entriesread = 0;
+	*totalentries = 0;
+	if (level != 0)
+		return ERROR_INVALID_LEVEL;
+	char *name = u16_to_utf8(servername);
+	NET_API_STATUS r;
+	pthread_mutex_lock(&s_lock);
+	load_table(0);
+	int m = find_machine(name);
+	if (m < 0)
+		r = ERROR_BAD_NETPATH;
+	else
+	{
+		int *items = calloc((size_t)s_naccounts + 1, sizeof(int));
+		int count = 0;
+		for (int i = 0; i < s_naccounts; i++)
+			if (s_accounts[i].machine == m && s_accounts[i].group == group)
+				items[count++] = i;
+		int from = resume_handle ? (int)*resume_handle : 0;
+		DWORD next;
+		r = pack_list(items, count, from, sizeof(USER_INFO_0), fill_account, prefmaxlen, bufptr, entriesread, &next);
+		*totalentries = (DWORD)count;
+		if (resume_handle)
+			*resume_handle = next;
+		free(items);
+	}
+	pthread_mutex_unlock(&s_lock);
+	free(name);
+	return r;
+}
+
+NET_API_STATUS NetUserEnum(LPCWSTR servername, DWORD level, DWORD filter, BYTE **bufptr, DWORD prefmaxlen,
+	DWORD *entriesread, DWORD *totalentries, DWORD *resume_handle)
+{
+	(void)filter;
+	return enum_accounts(servername, level, 0, bufptr, prefmaxlen, entriesread, totalentries, resume_handle);
+}
+
+NET_API_STATUS NetLocalGroupEnum(LPCWSTR servername, DWORD level, BYTE **bufptr, DWORD prefmaxlen,
+	DWORD *entriesread, DWORD *totalentries, uintptr_t *resumehandle)
+{
+	DWORD resume = resumehandle ? (DWORD)*resumehandle : 0;
+	NET_API_STATUS r = enum_accounts(servername, level, 1, bufptr, prefmaxlen, entriesread, totalentries, &resume);
+	if (resumehandle)
+		*resumehandle = resume;
 	return r;
 }
 

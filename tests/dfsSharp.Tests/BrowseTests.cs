@@ -132,6 +132,29 @@ namespace dfsSharp.Tests
 			Assert.Empty( sales.GetChildren( Only( typeof( IActiveDirectoryGroupObject ), true ) ) );
 		}
 
+		/// <summary>The WinNT provider's listings (stubs/DirectoryServices): the network's domains, a machine's local
+		/// accounts (the network table's), a domain group's members (the directory's).</summary>
+		[Fact]
+		public void WindowsNetworkListsItsDomainsAMachineItsLocalAccountsAndAGroupItsMembers()
+		{
+			IBaseObject network = Factory.GetObject( new Uri( typeof( MicrosoftWindowsNetworkObject ), MicrosoftWindowsNetworkObject.ms_ObjectName ) );
+			Assert.Equal( new string[] { "CORP" }, Names( network.GetChildren( null ) ) );
+
+			// without a filter: shares, local users and local groups, each once
+			ArrayList alAccounts = new ArrayList();
+			foreach ( IBaseObject o in Machine( "fs1" ).GetChildren( null ) )
+			{
+				if ( o is IWindowsLocalUserObject || o is IWindowsLocalGroupObject )
+				{
+					alAccounts.Add( o );
+				}
+			}
+			Assert.Equal( new string[] { "Administrator", "Administrators", "Guest", "Users" }, Names( alAccounts ) );
+
+			IBaseObject engineers = Factory.GetObject( new Uri( typeof( WindowsDomainGroupObject ), @"CORP\Engineers" ) );
+			Assert.Equal( new string[] { "alice", "bob" }, Names( engineers.GetChildren( null ) ) );
+		}
+
 		/// <summary>Job J13: the names of one machine give one machine object.</summary>
 		[Fact]
 		public void NamesOfOneMachineGiveOneMachineObject()
