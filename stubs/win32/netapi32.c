@@ -260,6 +260,28 @@ static NET_API_STATUS pack_list(const int *items, int count, int from, size_t si
 	return NERR_Success;
 }
 
+/*
+ * Packs the entries 0..n-1 of a table list that belong to machine m, for an Enum function with a
+ * resume handle.
+ */
+static NET_API_STATUS pack_machine_list(int n, int (*belongs)(int i, int m), int m, size_t size, FillFn fill,
+	DWORD prefmaxlen, BYTE **bufptr, DWORD *entriesread, DWORD *totalentries, DWORD *resume_handle)
+{
+	int *items = calloc((size_t)n + 1, sizeof(int));
+	int count = 0;
+	for (int i = 0; i < n; i++)
+		if (belongs(i, m))
+			items[count++] = i;
+	int from = resume_handle ? (int)*resume_handle : 0;
+	DWORD next;
+	NET_API_STATUS r = pack_list(items, count, from, size, fill, prefmaxlen, bufptr, entriesread, &next);
+	*totalentries = (DWORD)count;
+	if (resume_handle)
+		*resume_handle = next;
+	free(items);
+	return r;
+}
+
 /* Packs one entry. */
 static NET_API_STATUS pack_one(size_t size, FillFn fill, int item, BYTE **out)
 {
@@ -898,6 +920,11 @@ static char *drive_folder(int machine, const char *path)
 	return r;
 }
 
+static int share_of(int i, int m)
+{
+	return s_shares[i].machine == m;
+}
+
 static void fill_share(Packer *p, void *slot, int i)
 {
 	const Share *sh = &s_shares[i];
@@ -952,20 +979,8 @@ NET_API_STATUS NetShareEnum(LPCWSTR servername, DWORD level, BYTE **bufptr, DWOR
 	if (m < 0)
 		r = ERROR_BAD_NETPATH;
 	else
-	{
-		int *items = calloc((size_t)s_nshares + 1, sizeof(int));
-		int count = 0;
-		for (int i = 0; i < s_nshares; i++)
-			if (s_shares[i].machine == m)
-				items[count++] = i;
-		int from = resume_handle ? (int)*resume_handle : 0;
-		DWORD next;
-		r = pack_list(items, count, from, share_size(level), fill_share, prefmaxlen, bufptr, entriesread, &next);
-		*totalentries = (DWORD)count;
-		if (resume_handle)
-			*resume_handle = next;
-		free(items);
-	}
+		r = pack_machine_list(s_nshares, share_of, m, share_size(level), fill_share, prefmaxlen, bufptr, entriesread,
+			totalentries, resume_handle);
 	pthread_mutex_unlock(&s_lock);
 	free(name);
 	return r;
@@ -1283,6 +1298,13 @@ NET_API_STATUS NetDfsGetInfo(LPCWSTR DfsEntryPath, LPCWSTR ServerName, LPCWSTR S
 /* ---------------------------------------------------------------------------------------------
  * Local accounts (level 0: their names)
  */
+static int s_group;
+
+static int account_of(int i, int m)
+{
+	return s_accounts[i].machine == m && s_accounts[i].group == s_group;
+}
+
 static void fill_account(Packer *p, void *slot, int i)
 {
 	((USER_INFO_0 *)slot)->usri0_name = pk_str(p, s_accounts[i].name);
@@ -1306,18 +1328,9 @@ static NET_API_STATUS enum_accounts(LPCWSTR servername, DWORD level, int group, 
 		r = ERROR_BAD_NETPATH;
 	else
 	{
-		int *items = calloc((size_t)s_naccounts + 1, sizeof(int));
-		int count = 0;
-		for (int i = 0; i < s_naccounts; i++)
-			if (s_accounts[i].machine == m && s_accounts[i].group == group)
-				items[count++] = i;
-		int from = resume_handle ? (int)*resume_handle : 0;
-		DWORD next;
-		r = pack_list(items, count, from, sizeof(USER_INFO_0), fill_account, prefmaxlen, bufptr, entriesread, &next);
-		*totalentries = (DWORD)count;
-		if (resume_handle)
-			*resume_handle = next;
-		free(items);
+		s_group = group;
+		r = pack_machine_list(s_naccounts, account_of, m, sizeof(USER_INFO_0), fill_account, prefmaxlen, bufptr,
+			entriesread, totalentries, resume_handle);
 	}
 	pthread_mutex_unlock(&s_lock);
 	free(name);
