@@ -412,8 +412,8 @@ namespace dfsInterop.Server
 		}
 
 		/// <summary>
-		/// Arguments are forwarded positionally to the delegate. The hour parameters bind to the
-		/// delegate's slots by position, not by name.
+		/// The weekend hours come in the opposite order from the delegate's slots, so each is
+		/// forwarded to the slot of its own name.
 		/// </summary>
 		public void SetThrottleValues
 		(
@@ -440,7 +440,7 @@ namespace dfsInterop.Server
 				m_SetThrottleValuesMethod(eAgentType, strServerName, ePlatformType, strUsername, strAgentPassword,
 					iuWeekdayStart, iuWeekdayEnd, bWeekdayBusinessEnabled, iWeekdayBusinessHour,
 					bWeekdayNonBusinessEnabled, iWeekdayNonBusinessHour, iuWeekendStart, iuWeekendEnd,
-					bWeekdendBusinessEnabled, iWeekendNonBusinessHour, bWeekdendNonBusinessEnabled, iWeekendBusinessHour);
+					bWeekdendBusinessEnabled, iWeekendBusinessHour, bWeekdendNonBusinessEnabled, iWeekendNonBusinessHour);
 			else
 				throw new NotImplementedException();
 		}
