@@ -202,9 +202,9 @@ namespace dfsInterop.Server
         [In][MarshalAs(UnmanagedType.U8)] ulong iuWeekendStart,
         [In][MarshalAs(UnmanagedType.U8)] ulong iuWeekendEnd,
         [In][MarshalAs(UnmanagedType.Bool)]bool bWeekendBusinessEnabled,
-        [In]int iWeekendNonBusinessHour,
+        [In]int iWeekendBusinessHour,
         [In][MarshalAs(UnmanagedType.Bool)]bool bWeekendNonBusinessEnabled,
-        [In]int iWeekendBusinessHour);
+        [In]int iWeekendNonBusinessHour);
 
     /// <summary>
     /// The agent is identified by a GUID written as a string, not by a Guid value.
