@@ -1321,10 +1321,6 @@ namespace dfsSharpClient
 						listViewAgentList.Items.AddRange(itemArr);
 						listViewAgentList.EndUpdate();
 						
-						// Undoes the busy state that AsyncRefreshAgentList set before the worker
-						// started.
-						SetUIComponentsCursor(false);
-						
 						// Refresh the buttons
 						RefreshAgentListButtons();
 					}
@@ -1333,6 +1329,12 @@ namespace dfsSharpClient
 			catch (Exception e)
 			{
 				System.Windows.Forms.MessageBox.Show(string.Format("Error populating agent list: {0}", e.Message), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
+			finally
+			{
+				// Undoes the busy state that AsyncRefreshAgentList set before the worker
+				// started, whatever the list held.
+				SetUIComponentsCursor(false);
 			}
 		}
 
@@ -2670,7 +2672,7 @@ namespace dfsSharpClient
 			// Returns the subset of arrTargets that may be queued for this type, in their original
 			// order, and shows one warning per reason for the rest. Conflicts are looked up by
 			// lower-cased target URI in the per-type lists. Deploy is refused where
-			// m_CurrentAgentList already holds the URI. Uninstall is refused where Upgrade,
+			// m_CurrentAgentList already holds the URI or a deploy to it is queued. Uninstall is refused where Upgrade,
 			// SetCredentials, SetListeningPort, SetAppSnapSaveLocation or Uninstall is queued.
 			// Upgrade is refused where Uninstall or Upgrade is queued, and Purge where Uninstall
 			// or Purge is queued. Each Set action is refused where Uninstall or the same Set
@@ -2682,7 +2684,7 @@ namespace dfsSharpClient
 			// and tell the user.
 			if (type == InstructionType.Deploy)
 			{
-				// Deploys are only checked against the agents that already exist.
+				// Deploys are checked against the agents that already exist and the deploys already queued.
 				StringCollection archiveList = new StringCollection();
 				StringCollection targetList = new StringCollection();
 				
@@ -2693,7 +2695,7 @@ namespace dfsSharpClient
 					string sKey = target.ToLower();
 					// The URI includes the agent type, so a machine with a monitoring agent can
 					// still be given a replication agent.
-					if (m_CurrentAgentList.ContainsKey(sKey) == true)
+					if ( (m_CurrentAgentList.ContainsKey(sKey) == true) || (m_DeployList.ContainsKey(sKey) == true) )
 					{
 						sInvalidAdds = AddMachineNameFromUri(sInvalidAdds, target, false);
 						targetList.Add(target);
@@ -3975,13 +3977,48 @@ namespace dfsSharpClient
 				}
 			}
 			
+			// Refresh the buttons and cursors on the UI thread.
+			if (InvokeRequired)
+			{
+				if (IsHandleCreated)
+				{
+					Invoke(new ApplyActionListCursorDelegate(ApplyActionListCursor), new object[] { bBusy });
+				}
+			}
+			else
+			{
+				ApplyActionListCursor(bBusy);
+			}
+			
+		}
+
+		/////////////////////////////////////////////////////////////////////////////////
+		private delegate void ApplyActionListCursorDelegate(bool bBusy);
+
+		/////////////////////////////////////////////////////////////////////////////////
+		private void ApplyActionListCursor(bool bBusy)
+		{
 			// Refresh the buttons.
 			RefreshAgentListButtons();
 			RefreshActionListButtons();
-			
+
 			Cursor = bBusy ? Cursors.WaitCursor : Cursors.Default;
 			listViewActionList.Cursor = bBusy ? Cursors.WaitCursor : Cursors.Default;
 			listViewActionList.Enabled = bBusy ? false : true;
+		}
+
+		/////////////////////////////////////////////////////////////////////////////////
+		private delegate void RemoveActionListItemDelegate(ListViewItem lvItem);
+
+		/////////////////////////////////////////////////////////////////////////////////
+		private void RemoveActionListItem(ListViewItem lvItem)
+		{
+			lock (this)
+			{
+				listViewActionList.Items.Remove(lvItem);
+			}
+			// Refresh the action list buttons.
+			RefreshActionListButtons();
 		}
 		
 		/////////////////////////////////////////////////////////////////////////////////
@@ -4224,13 +4261,11 @@ namespace dfsSharpClient
 					}
 				}
 
-				// Remove the instruction from the view.
-				lock (this)
+				// Remove the instruction from the view on the UI thread.
+				if (IsHandleCreated)
 				{
-					listViewActionList.Items.Remove(retLvItem);
+					Invoke(new RemoveActionListItemDelegate(RemoveActionListItem), new object[] { retLvItem });
 				}
-				// Refresh the action list buttons.
-				RefreshActionListButtons();
 			}
 			catch (Exception e)
 			{
