@@ -778,6 +778,13 @@ namespace dfsSharpClient
 			}
 			catch (Exception e)
 			{
+				lock (this)
+				{
+					Capture = false;
+					Cursor.Current = Cursors.Default;
+
+					m_bInAsyncOperation = false;
+				}
 				MessageBox.Show(String.Format("Error refreshing item: {0}", e.Message), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
@@ -1057,6 +1064,7 @@ namespace dfsSharpClient
                         
 						return; // leave now
 					}
+					listView1.SelectedItems.Clear();
 				}
 			}
 
