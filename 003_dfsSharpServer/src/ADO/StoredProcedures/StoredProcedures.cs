@@ -166,7 +166,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 				//======================================================================
 				parm = new SqlParameter();
 				parm.ParameterName		= "machine_throttlescheduleweekdaybusinesshourvalue";
-				parm.DbType				= DbType.UInt64;
+				parm.DbType				= DbType.Int32;
 				parm.Direction			= ParameterDirection.Input;
 				parm.Value				= iThrottleSchedule_WeekdayBusinessHour;
 				arrInputParameters.Add( parm );
