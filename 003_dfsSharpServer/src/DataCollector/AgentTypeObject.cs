@@ -47,6 +47,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                CollectProperties();
                 m_bHasChanged = true;
                 m_iDefaultListenPort = value;
             }
@@ -65,6 +66,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                CollectProperties();
                 m_bHasChanged = true;
                 m_sDefaultUser = value;
             }
