@@ -72,13 +72,14 @@ namespace dfsSharp.Server.DataCollector
     {
       get
       {
-        // Each read first lets the base class collect properties from the database; setters do
-        // not, so a set before any read can be overwritten by a later collection.
+        // Each read and each set first lets the base class collect properties from the database,
+        // so a set is not overwritten by a later collection.
         PropertyCollectionDriver();
         return m_bPublish;
       }
       set
       {
+        PropertyCollectionDriver();
         m_bPublish = value;
         m_bHasChanged = true;
       }
@@ -95,6 +96,7 @@ namespace dfsSharp.Server.DataCollector
       }
       set
       {
+        PropertyCollectionDriver();
         m_iArchiveCount = value;
         m_bHasChanged = true;
       }
@@ -111,6 +113,7 @@ namespace dfsSharp.Server.DataCollector
       }
       set
       {
+        PropertyCollectionDriver();
         m_bHasChanged = true;
         m_strReportType = value;
       }
@@ -127,6 +130,7 @@ namespace dfsSharp.Server.DataCollector
       }
       set
       {
+        PropertyCollectionDriver();
         m_iAlternateOutput = value;
         m_bHasChanged = true;
       }
@@ -143,6 +147,7 @@ namespace dfsSharp.Server.DataCollector
       }
       set
       {
+        PropertyCollectionDriver();
         m_bHasChanged = true;
         m_strAlternateOutputBatch = value;
       }
@@ -159,6 +164,7 @@ namespace dfsSharp.Server.DataCollector
       }
       set
       {
+        PropertyCollectionDriver();
         m_bHasChanged = true;
         m_strMetadata = value;
       }
@@ -175,6 +181,7 @@ namespace dfsSharp.Server.DataCollector
       }
       set
       {
+        PropertyCollectionDriver();
         m_bHasChanged = true;
         m_DbScopeGroupId = value;
       }
@@ -191,6 +198,7 @@ namespace dfsSharp.Server.DataCollector
       }
       set
       {
+        PropertyCollectionDriver();
         m_bHasChanged = true;
         base.Name = value;
       }
@@ -206,6 +214,7 @@ namespace dfsSharp.Server.DataCollector
       }
       set
       {
+        PropertyCollectionDriver();
         m_bHasChanged = true;
         m_DbReportFolderId = value;
 
