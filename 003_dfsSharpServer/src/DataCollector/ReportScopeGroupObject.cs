@@ -64,6 +64,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 base.Name = value;
             }
@@ -92,6 +93,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 m_strPreBatch = value;
             }
@@ -108,6 +110,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 m_strPostBatch = value;
             }
@@ -125,6 +128,7 @@ namespace dfsSharp.Server.DataCollector
             // update, so changing it is not persisted.
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 m_strDatabaseName = value;
             }
@@ -140,6 +144,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 m_arrScopePaths = value;
             }
@@ -155,6 +160,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 m_dtLastStartTime = value;
             }
@@ -170,6 +176,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 m_dtLastEndTime = value;
             }
