@@ -212,8 +212,8 @@ namespace renvaTix.Server.DataCollector
 		///<return>the item from the cache, or null if not there</return>
 		public CacheItem GetItem(Uri uri,bool bAutoCreate)
 		{
-			// A zero max age makes every lookup through this overload refresh the item.
-			return GetItem(uri,bAutoCreate, System.TimeSpan.Zero);
+			// No override is given, so the container's refresh frequency applies.
+			return GetItem(uri,bAutoCreate, System.TimeSpan.MaxValue);
 		}
 		public CacheItem GetItem(Uri uri,bool bAutoCreate, System.TimeSpan maxAgeOverride)
 		{
