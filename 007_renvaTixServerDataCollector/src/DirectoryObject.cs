@@ -118,10 +118,8 @@ namespace renvaTix.Server.DataCollector
 
 				exportDir.Get(this.Id.InstanceData,out subDirectories,out files);
 
-				// The interfaces are checked here, where the UNC branch checks the concrete
-				// classes. IsAssignableFrom then differs, for example a request for
-				// DirectoryObject skips this block.
-				if (typeToCollect.IsAssignableFrom(typeof(IDirectoryObject)))
+				// The concrete classes are checked here, as in the UNC branch.
+				if (typeToCollect.IsAssignableFrom(typeof(DirectoryObject)))
 				{
 					if (subDirectories != null)
 					{
@@ -143,7 +141,7 @@ namespace renvaTix.Server.DataCollector
 					}
 				}
 
-				if (files != null && typeToCollect.IsAssignableFrom(typeof(IFileObject)))
+				if (files != null && typeToCollect.IsAssignableFrom(typeof(FileObject)))
 				{
 					foreach(string file in files)
 					{
