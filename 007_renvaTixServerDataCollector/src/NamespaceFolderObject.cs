@@ -56,6 +56,11 @@ namespace renvaTix.Server.DataCollector
                 // Commit without changes does no database call.
                 if (m_HasChanged == true)
                 {
+                    if (m_bHavePropertiesBeenCollected == false)
+                    {
+                        CollectProperties();
+                    }
+
                     // The final argument is the is-link flag, false for folders. The id is the
                     // numeric instance part of the Uri, so it must parse as an int.
                     nv_Update_NamespaceFolders
@@ -251,7 +256,10 @@ namespace renvaTix.Server.DataCollector
                     // Exactly one row is expected for this id. None or several throws.
                     if (table.RecordCount == 1)
                     {
-                        m_FolderName = table.FolderName;
+                        if (m_HasChanged == false)
+                        {
+                            m_FolderName = table.FolderName;
+                        }
                         m_ParentID = (int)table.ParentId;
                     }
                     else
