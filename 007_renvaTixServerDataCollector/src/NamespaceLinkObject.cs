@@ -103,6 +103,7 @@ namespace renvaTix.Server.DataCollector
             {
                 if (m_HasChanged == true)
                 {
+                    CollectProperties();
                     // The final true keeps the row flagged as a link when the update is written.
                     nv_Update_NamespaceFolders.ExecuteWithThrow((int)int.Parse(Id.InstanceData), m_LinkName, m_FolderID, true);
 
@@ -155,7 +156,10 @@ namespace renvaTix.Server.DataCollector
                     // Exactly one row must match this link's id. None or several throws.
                     if (table.RecordCount == 1)
                     {
-                        m_LinkName = table.FolderName;
+                        if (m_HasChanged == false)
+                        {
+                            m_LinkName = table.FolderName;
+                        }
                         m_FolderID = (int)table.ParentId;
                     }
                     else
