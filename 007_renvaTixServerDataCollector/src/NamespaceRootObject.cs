@@ -34,6 +34,10 @@ namespace renvaTix.Server.DataCollector
 			}
 			set
 			{
+				if(!m_bHavePropertiesBeenCollected)
+				{
+					CollectProperties();
+				}
 				m_RootName = value;
 				m_HasChanged = true;
 			}
@@ -94,6 +98,10 @@ namespace renvaTix.Server.DataCollector
 			}
 			set
 			{
+				if(!m_bHavePropertiesBeenCollected)
+				{
+					CollectProperties();
+				}
 				m_RootName = value;
 				m_HasChanged = true;
 			}
