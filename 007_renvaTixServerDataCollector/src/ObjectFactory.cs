@@ -131,9 +131,15 @@ namespace renvaTix.Server.DataCollector
 		/// </summary>
 		public void ClearCache()
 		{
-			// Drops the MachineObjectCache and the NetworkNames container too. Later requests then
-			// get default containers, and machine-name resolution is lost.
-			m_caches.Clear();
+			// Recreates the MachineObjectCache and the NetworkNames container with their own
+			// policies, so later requests do not get default containers for them.
+			lock( m_caches.SyncRoot )
+			{
+				m_caches.Clear();
+				System.Type t = typeof( MachineObject );
+				AddContainer( t, new MachineObjectCache( this, t, TimeSpan.MaxValue, TimeSpan.FromMinutes(1) ) );
+				AddContainerFor( typeof( NetworkNamesObject ), TimeSpan.MaxValue, TTL_PracticallyForEver );
+			}
 		}
 
 		private CacheItemContainer GetContainerFor( Type containedType )
