@@ -117,6 +117,10 @@ namespace renvaTix.Server.DataCollector
 			}
 			set
 			{
+				if(!m_bHavePropertiesBeenCollected)
+				{
+					CollectProperties();
+				}
 				m_Path = value;
 				m_HasChanged = true;
 			}
@@ -137,6 +141,10 @@ namespace renvaTix.Server.DataCollector
 			}
 			set
 			{
+				if(!m_bHavePropertiesBeenCollected)
+				{
+					CollectProperties();
+				}
 				m_Path = value;
 				m_HasChanged = true;
 			}
@@ -154,6 +162,10 @@ namespace renvaTix.Server.DataCollector
 			}
 			set
 			{
+				if(!m_bHavePropertiesBeenCollected)
+				{
+					CollectProperties();
+				}
 				m_Online = value;
 				m_HasChanged = true;
 			}
