@@ -110,7 +110,7 @@ namespace renvaTix.Server.RemotingServices
 						Logging.LogException(x, "Removing delegate that caused error from invocation list");
 						// A failing handler, for example a disconnected remote client, is dropped
 						// so it is not called again.
-						this.messageArrived	-= messageArrived;
+						this.MessageArrived	-= messageArrived;
 					}
 				}
 			}		
