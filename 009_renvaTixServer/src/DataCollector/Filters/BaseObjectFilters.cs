@@ -216,6 +216,10 @@ namespace renvaTix.Server.DataCollector.Filters
 						propertyFilterSatisfied = true;
 					}
 				}
+				else if (this.ConstraintType == ConstraintTypes.Include)
+				{
+					propertyFilterSatisfied = true;
+				}
 
 			}
 			catch (System.Exception)
