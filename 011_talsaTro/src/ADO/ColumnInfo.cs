@@ -86,6 +86,22 @@ namespace talsaTro.ADO
                                 {
                                     f.SetValue(this, "");
                                 }
+                                else if (f.FieldType.IsAssignableFrom(typeof(Int64)))
+                                {
+                                    f.SetValue(this, default(Int64));
+                                }
+                                else if (f.FieldType.IsAssignableFrom(typeof(Decimal)))
+                                {
+                                    f.SetValue(this, default(Decimal));
+                                }
+                                else if (f.FieldType.IsAssignableFrom(typeof(Double)))
+                                {
+                                    f.SetValue(this, default(Double));
+                                }
+                                else if (f.FieldType.IsAssignableFrom(typeof(DateTime)))
+                                {
+                                    f.SetValue(this, default(DateTime));
+                                }
                                 // After a null column, the remaining attributes on this field are
                                 // not read.
                                 break;
