@@ -273,6 +273,9 @@ namespace talsaTro.ADO{
 			if( m_oCurrentRow == null ){
 				throw new DatabaseReadValuesFromBOFRecordException();
 			}
+			if ( m_oCurrentRow.ItemArray[m_oCurrentRow.Table.Columns[strColumnName].Ordinal] == System.DBNull.Value ){
+				return DateTime.MinValue;
+			}
 			return (DateTime)m_oCurrentRow.ItemArray[m_oCurrentRow.Table.Columns[strColumnName].Ordinal];
 		}
 
@@ -284,6 +287,9 @@ namespace talsaTro.ADO{
 		protected bool GetDataTableBit( string strColumnName ){
 			if( m_oCurrentRow == null ){
 				throw new DatabaseReadValuesFromBOFRecordException();
+			}
+			if ( m_oCurrentRow.ItemArray[m_oCurrentRow.Table.Columns[strColumnName].Ordinal] == System.DBNull.Value ){
+				return false;
 			}
 			return (bool)m_oCurrentRow.ItemArray[m_oCurrentRow.Table.Columns[strColumnName].Ordinal];
 		}
