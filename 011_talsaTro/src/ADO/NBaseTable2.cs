@@ -212,6 +212,7 @@ public class NBaseTable2 : ColumnInfo, IDisposable
 			// Cleared before Fill so that a failed fill does not leave the previous query recorded
 			// as the last one.
 			m_strLastQuery = null;
+			m_oDataTable = new DataTable();
 			m_oAdapter.Fill(m_oDataTable);  
 
 			m_strLastQuery = strCommand;
@@ -284,20 +285,20 @@ public class NBaseTable2 : ColumnInfo, IDisposable
       m_eRowState = DataRowState.Unchanged ;
     }
 
-    bool bSuccess = m_oIEnumerator.MoveNext();
-    if (bSuccess == false)
-    {
-      m_oCurrentRow = null;
-      m_bIsEof = true;
-      return bSuccess;
-    }
-
     // if the current row is modified save it (EndInsertRow() and MoveNext() are equivalent save for moving to the next record)
     // but don't it's not an insert
     if (m_bWritable && m_oCurrentRow != null && !m_bIsEof && m_eRowState!=DataRowState.Unchanged)
     {
       SaveFields(m_oCurrentRow);
       m_eRowState = DataRowState.Unchanged ;
+    }
+
+    bool bSuccess = m_oIEnumerator.MoveNext();
+    if (bSuccess == false)
+    {
+      m_oCurrentRow = null;
+      m_bIsEof = true;
+      return bSuccess;
     }
 
     // yes, this can be done via a tuple, but that construct is not readily
@@ -401,14 +402,14 @@ public class NBaseTable2 : ColumnInfo, IDisposable
     return GetDataTableDateTime(strColumnName);
   }
 
-  /// <summary>
-  /// There is no DBNull check here, so a NULL column makes the cast throw.
-  /// </summary>
   protected DateTime GetDataTableDateTime(string strColumnName)
   {
     // check if we are in a valid record first
     if (m_oCurrentRow == null)
       throw new DatabaseReadValuesFromBOFRecordException();
+
+    if (m_oCurrentRow.ItemArray[m_oCurrentRow.Table.Columns[strColumnName].Ordinal] == System.DBNull.Value)
+      return DateTime.MinValue;
 
     return (DateTime)m_oCurrentRow.ItemArray[m_oCurrentRow.Table.Columns[strColumnName].Ordinal];
   }
@@ -418,14 +419,14 @@ public class NBaseTable2 : ColumnInfo, IDisposable
     return GetDataTableBit(strColumnName);
   }
 
-  /// <summary>
-  /// There is no DBNull check here, so a NULL column makes the cast throw.
-  /// </summary>
   protected bool GetDataTableBit(string strColumnName)
   {
     // check if we are in a valid record first
     if (m_oCurrentRow == null)
       throw new DatabaseReadValuesFromBOFRecordException();
+
+    if (m_oCurrentRow.ItemArray[m_oCurrentRow.Table.Columns[strColumnName].Ordinal] == System.DBNull.Value)
+      return false;
 
     return (bool)m_oCurrentRow.ItemArray[m_oCurrentRow.Table.Columns[strColumnName].Ordinal];
   }
@@ -745,6 +746,7 @@ public class NBaseTable2 : ColumnInfo, IDisposable
 		if (m_oConnection != null)
 		{
 			m_oDataTable.RejectChanges();
+			m_eRowState = DataRowState.Unchanged;
 			if (m_oOldRow != null)
 			{
         m_oCurrentRow = m_oOldRow;
