@@ -299,7 +299,6 @@ namespace talsaTro.ErrorHandling
 		public override void GetObjectData( SerializationInfo info, StreamingContext context ) 
 		{ 
 			base.GetObjectData( info, context );
-			info.AddValue( "HRESULT", m_HResult );
 			info.AddValue( "ObjectUri", m_Uri );
 			info.AddValue( "AllatorException", m_Exception );
 		}
