@@ -107,9 +107,9 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
-				// Every setter marks the object dirty but does not collect first, so a setter
-				// called before any getter can have its value overwritten by a later
-				// CollectProperties.
+				// Every setter collects first and then marks the object dirty, so a later
+				// CollectProperties cannot overwrite the value set.
+				CollectProperties();
 				m_bHasChanged = true;
 				m_bChangeJournalEnabled = value;
 			}
@@ -126,6 +126,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_strExtendedInfo = value;
 			}
@@ -142,6 +143,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_FileSystemsSupported = value;
 			}
@@ -158,6 +160,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_HostingFiler = value;
 			}
@@ -174,6 +177,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_IsImpossibleToDeploy = value;
 			}
@@ -190,6 +194,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_IsReplAgentDeployable = value;
 			}
@@ -206,6 +211,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_LastModification = value;
 			}
@@ -253,6 +259,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_ShellPassword = value;
 			}
@@ -297,6 +304,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_ShellUser = value;
 			}
@@ -313,6 +321,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_PlatformId = value;
 			}
@@ -338,6 +347,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_PPKFile = value;
 			}
@@ -354,6 +364,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_ShellType = value;
 			}
@@ -381,6 +392,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_NfsUserId = value;
 			}
@@ -406,6 +418,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_NfsGroupId = value;
 			}
@@ -422,6 +435,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_SNMPCommunity = value;
 			}
@@ -438,6 +452,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_TriedToDeploy = value;
 			}
@@ -453,6 +468,7 @@ namespace dfsSharp.Server.DataCollector
 				}
 				set
 				{
+					CollectProperties();
 					m_bHasChanged = true;
 					m_bThrottleHasChanged = true;
 					m_bWeekdayBusinessHourThrottlingEnabled = value;
@@ -473,6 +489,7 @@ namespace dfsSharp.Server.DataCollector
 				}
 				set
 				{
+					CollectProperties();
 					m_bHasChanged = true;
 					m_bThrottleHasChanged = true;
 					m_bWeekdayNonBusinessHourThrottlingEnabled = value;
@@ -493,6 +510,7 @@ namespace dfsSharp.Server.DataCollector
 				}
 				set
 				{
+					CollectProperties();
 					m_bHasChanged = true;
 					m_bThrottleHasChanged = true;
 					m_bWeekendBusinessHourThrottlingEnabled = value;
@@ -513,6 +531,7 @@ namespace dfsSharp.Server.DataCollector
 				}
 				set
 				{
+					CollectProperties();
 					m_bHasChanged = true;
 					m_bThrottleHasChanged = true;
 					m_bWeekendNonBusinessHourThrottlingEnabled = value;	
@@ -534,6 +553,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 			set
 			{
+				CollectProperties();
 				m_bHasChanged = true;
 				m_bThrottleHasChanged = true;
 				// Setting a value to -1 has the same effect as disabling the slot, because the
@@ -553,6 +573,7 @@ namespace dfsSharp.Server.DataCollector
 				}
 				set
 				{
+					CollectProperties();
 					m_bHasChanged = true;
 					m_bThrottleHasChanged = true;
 					m_WeekdayNonBusinessHourValue = value;
@@ -570,6 +591,7 @@ namespace dfsSharp.Server.DataCollector
 				}
 				set
 				{
+					CollectProperties();
 					m_bHasChanged = true;
 					m_bThrottleHasChanged = true;
 					m_WeekendBusinessHourValue = value;
@@ -587,6 +609,7 @@ namespace dfsSharp.Server.DataCollector
 				}
 				set
 				{
+					CollectProperties();
 					m_bHasChanged = true;
 					m_bThrottleHasChanged = true;
 					m_WeekendNonBusinessHourValue = value;
@@ -604,6 +627,7 @@ namespace dfsSharp.Server.DataCollector
 				}
 				set
 				{
+					CollectProperties();
 					m_bHasChanged = true;
 					m_bThrottleHasChanged = true;
 					m_WeekdayEnd = value;
@@ -621,6 +645,7 @@ namespace dfsSharp.Server.DataCollector
 				}
 				set
 				{
+					CollectProperties();
 					m_bHasChanged = true;
 					m_bThrottleHasChanged = true;
 					m_WeekdayStart = value;
@@ -638,6 +663,7 @@ namespace dfsSharp.Server.DataCollector
 				}
 				set
 				{
+					CollectProperties();
 					m_bHasChanged = true;
 					m_bThrottleHasChanged = true;
 					m_WeekendEnd = value;
@@ -655,6 +681,7 @@ namespace dfsSharp.Server.DataCollector
 				}
 				set
 				{
+					CollectProperties();
 					m_bHasChanged = true;
 					m_bThrottleHasChanged = true;
 					m_WeekendStart = value;

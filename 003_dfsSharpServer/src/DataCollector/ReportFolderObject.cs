@@ -52,6 +52,7 @@ namespace dfsSharp.Server.DataCollector
       }
       set
       {
+        PropertyCollectionDriver();
         m_bHasChanged = true;
         base.Name = value;
       }
@@ -66,6 +67,7 @@ namespace dfsSharp.Server.DataCollector
       }
       set
       {
+        PropertyCollectionDriver();
         m_bHasChanged = true;
         base.ParentId = value;
       }

@@ -64,8 +64,9 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
-                // Every setter marks the object dirty, so Commit writes it back; CollectProperties
-                // clears the flag again after loading.
+                // Every setter loads the values first and then marks the object dirty, so Commit
+                // writes the new value beside the stored ones.
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 m_ScheduleGroup = value;
             }
@@ -82,6 +83,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 base.Name = value;
             }
@@ -97,6 +99,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 m_strPreBatch = value;
             }
@@ -113,6 +116,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 m_strPostBatch = value;
             }
@@ -129,6 +133,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 m_EvalAgent = value;
             }
@@ -144,6 +149,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 m_dtLastStartTime = value;
             }
@@ -159,6 +165,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 m_dtLastEndTime = value;
             }
@@ -174,6 +181,7 @@ namespace dfsSharp.Server.DataCollector
             }
             set
             {
+                PropertyCollectionDriver();
                 m_bHasChanged = true;
                 m_dtNextRunTime = value;
             }
@@ -454,8 +462,7 @@ namespace dfsSharp.Server.DataCollector
                 }
                 Uri allatorUri = new Uri(typeof(ReportScopeGroupObject), iOutputId.ToString());
                 // The second argument presumably asks the factory to create the object if it is
-                // not cached. The fields are then set from the insert results, avoiding another
-                // database read.
+                // not cached. The fields are then set from the insert results.
                 newObj = this.Factory.GetObject(allatorUri, true);
                 ((ReportScopeGroupObject)newObj).ParentId = this.Id;
                 ((ReportScopeGroupObject)newObj).Name = strScopeGroupName;

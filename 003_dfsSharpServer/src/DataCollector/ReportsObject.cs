@@ -161,8 +161,8 @@ namespace dfsSharp.Server.DataCollector
                     out intScheduleGroup, out oNewScheduleGroup);
 
                 // Properties are set on the object straight from the inputs so it matches the new
-                // row without another read. HasChanged is cleared last so these assignments are
-                // not treated as pending edits.
+                // row. HasChanged is cleared last so these assignments are not treated as pending
+                // edits.
                 if (ok)
                 {
                     Uri coChildUri = new Uri(typeof (ReportScheduleGroupObject), intScheduleGroup.ToString());
