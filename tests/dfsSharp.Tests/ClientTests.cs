@@ -48,6 +48,10 @@ namespace dfsSharp.Tests
 		{
 			// job J16: a deployed agent is listed; "Set Listening Port" queued and committed moves it on the server
 			string strMachine = "j16-" + Guid.NewGuid().ToString( "N" ).Substring( 0, 8 );
+			// before the deploy the refresh lists no agent of the machine, and gives the list back to the user
+			string[] astrBefore = m_Served.Client.ListAgents( m_Served.Port );
+			Assert.NotNull( astrBefore );
+			Assert.DoesNotContain( strMachine, astrBefore );
 			m_Served.Server.Deploy( strMachine, 7001 );
 			try
 			{
@@ -162,8 +166,8 @@ namespace dfsSharp.Tests
 	public class DialogsClientSide : MarshalByRefObject
 	{
 		/// <summary>
-		/// BrowseForm with a machine filter: enters the root's only child, types the machine's name and
-		/// presses Open. Gives the dialog's result, the root's listing ('|'-joined) and SelectedItems.
+		/// BrowseForm with a machine filter: enters the root's only child, selects its first item, types the
+		/// machine's name and presses Open. Gives the dialog's result, the root's listing ('|'-joined) and SelectedItems.
 		/// </summary>
 		public string[] Browse( int iPort, string strMachine )
 		{
@@ -190,9 +194,10 @@ namespace dfsSharp.Tests
 				},
 				delegate()
 				{
-					// the child is listed: pick the machine by its name
+					// the child is listed: pick the machine by its name, while one of the listed items is still selected
 					if ( lookIn.Items.Count != 2 || list.Items.Count == 0 || string.Join( "|", Names( list ) ) == strRoot )
 						return false;
+					list.Items[ 0 ].Selected = true;
 					Find( form, "textBoxName" ).Text = strMachine;
 					Click( form, "buttonOpen" );
 					return true;
@@ -200,6 +205,28 @@ namespace dfsSharp.Tests
 			string[] astrSelected = new string[ form.SelectedItems.Count ];
 			form.SelectedItems.CopyTo( astrSelected, 0 );
 			return new string[] { result.ToString(), strRoot, string.Join( "|", astrSelected ) };
+		}
+
+		/// <summary>AgentMgmtForm: gives the machines listed once the refresh has enabled the agent list, or null.</summary>
+		public string[] ListAgents( int iPort )
+		{
+			AgentMgmtForm form = new AgentMgmtForm();
+			form.ServerName = "127.0.0.1";
+			form.FormatAllaTorMessageFunction = new AgentMgmtForm.FormatAllaTorMessageDelegate( Program.FormatAllaTorMessage );
+			PointAt( form, iPort );
+			ListView agents = (ListView)Find( form, "listViewAgentList" );
+			string[] astrListed = null;
+
+			Drive( form,
+				delegate()
+				{
+					if ( !agents.Enabled )
+						return false;
+					astrListed = Names( agents );
+					form.Close();
+					return true;
+				} );
+			return astrListed;
 		}
 
 		/// <summary>

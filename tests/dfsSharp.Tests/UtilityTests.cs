@@ -64,6 +64,14 @@ namespace dfsSharp.Tests
 			SnapshotBasedReplicationException received = (SnapshotBasedReplicationException)new BinaryFormatter().Deserialize( stream );
 			Assert.Equal( e.Message, received.Message );
 			Assert.Equal( "1", received.SnapshotId );
+
+			// and so does the error of a commit that wraps it, as SetProperties throws it
+			stream.SetLength( 0 );
+			new BinaryFormatter().Serialize( stream, new ObjectCommitOperationException( "policy", e ) );
+			stream.Position = 0;
+			ObjectCommitOperationException commit = (ObjectCommitOperationException)new BinaryFormatter().Deserialize( stream );
+			Assert.Equal( "policy", commit.ObjectUri );
+			Assert.Equal( "1", ( (SnapshotBasedReplicationException)commit.AllatorException ).SnapshotId );
 		}
 	}
 }
