@@ -1,5 +1,5 @@
 -- The server's database "sx" for MariaDB: every table, view and stored procedure that the table and
--- procedure classes of 003_dfsSharpServer (src/ADO) and 007 (nsTables.cs, nsProcedures.cs,
+-- procedure classes of dfsSharp.Server (src/ADO) and renvaTix.Server.DataCollector (nsTables.cs, nsProcedures.cs,
 -- NamespaceFoldersTable.cs) name, and the statements of their callers use.
 -- Column types give the CLR types of the classes' fields (INT Int32, BIGINT Int64, BOOL Boolean,
 -- DATETIME DateTime, CHAR(36) Guid, VARCHAR/TEXT String).
@@ -295,7 +295,7 @@ CREATE VIEW PhysicalViewFoldersNetMachinesView AS
 		JOIN PhysicalViewFoldersNetMachines ON PhysicalViewFoldersNetMachines.pvfolder_id = PhysicalViewFolders.pvfolder_id
 		JOIN FsNodes ON FsNodes.fsnode_id = PhysicalViewFoldersNetMachines.machine_fsnodeid;
 
--- ---------------------------------------------------------------- namespaces (007)
+-- ---------------------------------------------------------------- namespaces (renvaTix.Server.DataCollector)
 
 CREATE TABLE NamespaceFolders (
 	namespacefolders_id INT AUTO_INCREMENT PRIMARY KEY,
@@ -704,7 +704,7 @@ BEGIN
 	SET return_value = (ROW_COUNT() = 0);
 END //
 
--- ---------------------------------------------------------------- namespace procedures (007)
+-- ---------------------------------------------------------------- namespace procedures (renvaTix.Server.DataCollector)
 
 CREATE PROCEDURE nv_Insert_NamespaceFolders(namespacefolders_name VARCHAR(255), namespacefolders_parentid INT,
 	namespacefolders_islink BOOL, OUT namespacefolders_id INT, OUT return_value INT)

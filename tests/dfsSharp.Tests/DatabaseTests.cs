@@ -10,7 +10,7 @@ using static RemotingTypes.Enums;
 namespace dfsSharp.Tests
 {
 	/// <summary>
-	/// The ADO layer of talsaTro and 003 against the schema db/sx.sql (db/setup.sh makes it); the
+	/// The ADO layer of talsaTro and dfsSharp.Server against the schema db/sx.sql (db/setup.sh makes it); the
 	/// connection string is the ConnectionString setting of App.config.
 	/// </summary>
 	public class DatabaseTests
