@@ -15,7 +15,7 @@ using Uri = renvaTix.Server.DataCollector.Uri;
 namespace dfsSharp.Tests
 {
 	/// <summary>
-	/// Agents (J7) through the server's tree, in process, with the native core's stand-in in the
+	/// Agents through the server's tree, in process, with the native core's stand-in in the
 	/// slots as the server's start fills them.
 	/// </summary>
 	public class AgentsTests
@@ -95,7 +95,7 @@ namespace dfsSharp.Tests
 		}
 	}
 
-	/// <summary>Snapshots in use (J12) through the server's tree.</summary>
+	/// <summary>Snapshots in use through the server's tree.</summary>
 	public class SnapshotsInUseTests
 	{
 		[Fact]
@@ -161,7 +161,7 @@ namespace dfsSharp.Tests
 		}
 	}
 
-	/// <summary>Logical resources (J4) through the server's tree: the DFS roots that the database names.</summary>
+	/// <summary>Logical resources through the server's tree: the DFS roots that the database names.</summary>
 	public class LogicalResourcesTests
 	{
 		[Fact]

@@ -10,7 +10,7 @@ using Uri = renvaTix.Server.DataCollector.Uri;
 namespace dfsSharp.Tests
 {
 	/// <summary>
-	/// Jobs J2 (browse physical resources) and J13 (network names) through the server's own factory, on the
+	/// Browsing physical resources and resolving network names through the server's own factory, on the
 	/// network's stand-ins (stubs/network.tbl, the directory of stubs/ldap; see README, The network).
 	/// </summary>
 	public class BrowseTests
@@ -155,7 +155,7 @@ namespace dfsSharp.Tests
 			Assert.Equal( new string[] { "alice", "bob" }, Names( engineers.GetChildren( null ) ) );
 		}
 
-		/// <summary>Job J13: the names of one machine give one machine object.</summary>
+		/// <summary>The names of one machine give one machine object.</summary>
 		[Fact]
 		public void NamesOfOneMachineGiveOneMachineObject()
 		{

@@ -32,7 +32,7 @@ namespace dfsSharp.Tests
 		[Fact]
 		public void BrowseDialogOpensRootEntersChildAndPicksMachine()
 		{
-			// job J17: the root lists only what can hold machines, "Physical Resources" is entered, a machine is picked
+			// the root lists only what can hold machines, "Physical Resources" is entered, a machine is picked
 			string[] astrResult = m_Served.Client.Browse( m_Served.Port, @"\\fs1" );
 
 			Assert.Equal( "OK", astrResult[ 0 ] );
@@ -46,8 +46,8 @@ namespace dfsSharp.Tests
 		[Fact]
 		public void AgentDialogListsAgentsAndCommitsSetListeningPort()
 		{
-			// job J16: a deployed agent is listed; "Set Listening Port" queued and committed moves it on the server
-			string strMachine = "j16-" + Guid.NewGuid().ToString( "N" ).Substring( 0, 8 );
+			// a deployed agent is listed; "Set Listening Port" queued and committed moves it on the server
+			string strMachine = "agent-" + Guid.NewGuid().ToString( "N" ).Substring( 0, 8 );
 			// before the deploy the refresh lists no agent of the machine, and gives the list back to the user
 			string[] astrBefore = m_Served.Client.ListAgents( m_Served.Port );
 			Assert.NotNull( astrBefore );
@@ -122,7 +122,7 @@ namespace dfsSharp.Tests
 		/// <summary>Deploys a monitoring agent through the served Agents object.</summary>
 		public void Deploy( string strMachine, int iPort )
 		{
-			Agents().AgentInstall( "j16", "j16", iPort, AgentUri( strMachine ) );
+			Agents().AgentInstall( "svc-test", "svc-test", iPort, AgentUri( strMachine ) );
 		}
 
 		/// <summary>The agent's listening port as the server reads it afresh.</summary>
@@ -134,7 +134,7 @@ namespace dfsSharp.Tests
 		public void Purge( string strMachine )
 		{
 			Agents().PurgeAgent( AgentUri( strMachine ) );
-			sx_Delete_VaultedCredentials.Execute( "j16" );
+			sx_Delete_VaultedCredentials.Execute( "svc-test" );
 		}
 
 		private static IAgentsObject Agents()

@@ -10,7 +10,7 @@ using Uri = renvaTix.Server.DataCollector.Uri;
 namespace dfsSharp.Tests
 {
 	/// <summary>
-	/// Job J14: namespace conversion. A DFS namespace of the network table (\\fs1\dfs) and automap files
+	/// Namespace conversion. A DFS namespace of the network table (\\fs1\dfs) and automap files
 	/// go into and out of the namespace roots store (database sx).
 	/// </summary>
 	public class ConversionTests

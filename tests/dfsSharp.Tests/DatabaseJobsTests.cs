@@ -15,7 +15,7 @@ using Uri = renvaTix.Server.DataCollector.Uri;
 namespace dfsSharp.Tests
 {
 	/// <summary>
-	/// The server's database jobs (J3, J6, J8, J9, J10, J11), each reached from the root of the server's
+	/// The server's database jobs, each reached from the root of the server's
 	/// factory as a client reaches it, and read back through a factory of its own that reads afresh.
 	/// </summary>
 	public class DatabaseJobsTests
@@ -94,7 +94,7 @@ namespace dfsSharp.Tests
 		}
 
 		[Fact]
-		public void J3ReferencedResourcesListNestedUserFoldersAndTheirMachines()
+		public void ReferencedResourcesListNestedUserFoldersAndTheirMachines()
 		{
 			string strTop = Unique("folder-");
 			long lTop = Sql("INSERT INTO PhysicalViewFolders (pvfolder_name) VALUES (@p0)", strTop);
@@ -118,7 +118,7 @@ namespace dfsSharp.Tests
 		}
 
 		[Fact]
-		public void J6MachineConfigurationIsSavedWithEncryptedCredentialsChangedAndPurged()
+		public void MachineConfigurationIsSavedWithEncryptedCredentialsChangedAndPurged()
 		{
 			// a machine of the network, stored and read under the name that its network name resolves to
 			string strMachine = "ws1";
@@ -143,7 +143,7 @@ namespace dfsSharp.Tests
 		}
 
 		[Fact]
-		public void J8AgentTypeDefaultsAreSavedPerTypeAndPlatform()
+		public void AgentTypeDefaultsAreSavedPerTypeAndPlatform()
 		{
 			Sql("DELETE FROM AgentTypes WHERE Type = @p0 AND PlatformType = @p1", (int)AgentType.Replication, (int)PlatformType.PlatformIdEMCCelerra);
 			string strInstance = UriHelpers.CreateAgentTypeUriInstanceData(AgentType.Replication, PlatformType.PlatformIdEMCCelerra);
@@ -172,7 +172,7 @@ namespace dfsSharp.Tests
 		}
 
 		[Fact]
-		public void J9CredentialsAreVaultedListedLookedUpAndRemoved()
+		public void CredentialsAreVaultedListedLookedUpAndRemoved()
 		{
 			string strUser = Unique("user-");
 			CredentialsManagerObject vault = (CredentialsManagerObject)Walk(ms_Server, "Server", "Infrastructure", "Credentials Manager");
@@ -193,7 +193,7 @@ namespace dfsSharp.Tests
 		}
 
 		[Fact]
-		public void J10ConfigurationValuesAreSetAndReadBackTyped()
+		public void ConfigurationValuesAreSetAndReadBackTyped()
 		{
 			string strName = Unique("value-");
 			IConfigurationObject config = (IConfigurationObject)Walk(ms_Server, "Server", "Configuration");
@@ -220,7 +220,7 @@ namespace dfsSharp.Tests
 		}
 
 		[Fact]
-		public void J11ReportsScheduleGroupsScopeGroupsFoldersAndDefinitionsAreCreatedChangedAndDeleted()
+		public void ReportsScheduleGroupsScopeGroupsFoldersAndDefinitionsAreCreatedChangedAndDeleted()
 		{
 			IReportsObject reports = (IReportsObject)Walk(ms_Server, "Reports");
 			bool bExisted;

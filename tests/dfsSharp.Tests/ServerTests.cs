@@ -29,7 +29,7 @@ namespace dfsSharp.Tests
 				Assert.True( TestPorts.WaitListening( service.ListenPort ) );
 				TreeClientSide client = (TreeClientSide)domain.CreateInstanceAndUnwrap( typeof( TreeClientSide ).Assembly.FullName, typeof( TreeClientSide ).FullName );
 
-				// job J1: the root, its four children, a property of one, a refresh
+				// the root, its four children, a property of one, a refresh
 				string[] astrTree = client.Walk( service.ListenPort );
 				Assert.Equal( Dns.GetHostName(), astrTree[ 0 ] );
 				Assert.Equal( new string[] { "Logical Resources", "Physical Resources", "Reports", "Server" }, astrTree[ 1 ].Split( '|' ) );
@@ -39,7 +39,7 @@ namespace dfsSharp.Tests
 			finally
 			{
 				AppDomain.Unload( domain );
-				// job J18: the console run ends on the shutdown signal, and the port is free again
+				// the console run ends on the shutdown signal, and the port is free again
 				talsaTro.ServiceProcess.ServiceBase.SignalAppShutdown( Win32API.ServiceControl.SERVICE_CONTROL_STOP );
 				Assert.True( runner.Join( TimeSpan.FromSeconds( 30 ) ) );
 			}

@@ -13,7 +13,7 @@ using Uri = renvaTix.Server.DataCollector.Uri;
 namespace dfsSharp.Tests
 {
 	/// <summary>
-	/// Job J19: the library utilities of talsaTro and RemotingTypes.
+	/// The library utilities of talsaTro and RemotingTypes.
 	/// </summary>
 	public class UtilityTests
 	{

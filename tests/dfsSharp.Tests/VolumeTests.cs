@@ -5,7 +5,7 @@ using Xunit;
 namespace dfsSharp.Tests
 {
 	/// <summary>
-	/// Job J15: VSS volumes, this machine's mounted file systems through WMI's stand-in.
+	/// VSS volumes, this machine's mounted file systems through WMI's stand-in.
 	/// </summary>
 	public class VolumeTests
 	{
