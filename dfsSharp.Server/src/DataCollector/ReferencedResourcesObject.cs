@@ -32,8 +32,8 @@ namespace dfsSharp.Server.DataCollector
       {
         using (PhysicalViewFolders folders = new PhysicalViewFolders())
         {
-          // The second assignment replaces the first, so only "pvfolder_id" is set as the selected
-          // field here.
+          // SelectFields appends each assignment, so both "pvfolder_name" and "pvfolder_id" are
+          // selected here.
           folders.SelectFields = "pvfolder_name";
           folders.SelectFields = "pvfolder_id";
           folders.Criteria = String.Format("{0} is null", "pvfolder_parentid");

@@ -82,8 +82,8 @@ namespace dfsSharp.Server.DataCollector
 			    }
 			}
 
-			// This block repeats the infrastructure lookup above. A request that matches
-			// InfrastructureObject adds it twice, once for each block.
+			// This block repeats the infrastructure lookup above. AddChildOfType keeps one entry
+			// per id, so the infrastructure object is still listed once.
 			if ( typeToCollect.IsAssignableFrom( typeof(InfrastructureObject) ) )
 			{
 				BaseObject child = null;
