@@ -81,7 +81,7 @@ namespace RemotingTypes
 	public class Schedule
 	{
 		private int			m_iScheduleGroupId;
-		private int			m_iScheduleId;				// Index Position
+		private int			m_iScheduleId;				// database id of the schedule (schedule_id)
 		private int			m_iIndex;					// Index into ListView Object
 		private int			m_iDuration;
 		private int			m_iFrequency;

@@ -62,7 +62,7 @@ namespace RemotingTypes
             // separator is read as type 0, which is Unknown.
             int index = uri.InstanceData.IndexOf("|");
             if (index == -1)
-                return 0;
+                return (int)Enums.AgentType.Unknown;
             // Throws FormatException if the text before the separator is not an integer.
             return Convert.ToInt32(uri.InstanceData.Substring(0, index));
         }

@@ -24,11 +24,11 @@ namespace raltaVio
 
         public unsafe Buffer(void* p,uint length)
         {
-            m_length = (uint)0;
+            m_length = 0;
             // The copy is owned by this Buffer; a zero-length request that returns null also
             // throws here.
             m_p = Module.qe(length);
-            if(((nint)m_p) == (nint)0)
+            if(((nint)m_p) == 0)
             {
                 throw new OutOfMemoryException();
             }
@@ -38,9 +38,9 @@ namespace raltaVio
 
         public unsafe Buffer(NBuffer* buffer)
         {
-            m_length = (uint)0;
+            m_length = 0;
             m_p = Module.qe(buffer->Length);
-            if(((nint)m_p) == (nint)0)
+            if(((nint)m_p) == 0)
             {
                 throw new OutOfMemoryException();
             }
@@ -61,7 +61,7 @@ namespace raltaVio
 
         public unsafe uint GetPtrOffset(void* p)
         {
-            if(((nint)m_p) == (nint)0)
+            if(((nint)m_p) == 0)
             {
                 throw new ArgumentNullException();
             }
@@ -106,7 +106,7 @@ namespace raltaVio
             m_offset = offset;
             // An offset at or past the end gives an empty view rather than wrapping to a huge
             // unsigned length.
-            m_length = m_buff.Length() > offset ? m_buff.Length() - offset : (uint)0;
+            m_length = m_buff.Length() > offset ? m_buff.Length() - offset : 0;
         }
 
         public BufferReference(BufferReference @ref)
@@ -127,13 +127,13 @@ namespace raltaVio
         {
             m_buff = @ref;
             m_offset = offset;
-            m_length = m_buff.Length() > offset ? m_buff.Length() - offset : (uint)0;
+            m_length = m_buff.Length() > offset ? m_buff.Length() - offset : 0;
         }
 
         public BufferReference(Buffer @ref)
         {
             m_buff = @ref;
-            m_offset = (uint)0;
+            m_offset = 0;
             m_length = m_buff.Length();
         }
 

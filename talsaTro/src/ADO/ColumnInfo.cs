@@ -20,17 +20,17 @@ namespace talsaTro.ADO
             // attributes, and unmarked fields get an empty array.
             FieldInfo[] fldInfo = t.GetFields();
             FieldInfo f;
-            Attribute[] o;
-            object[,] ar = new object[fldInfo.Length, 2];
+            Attribute[] arrColumnAttributes;
+            object[,] arrFieldTable = new object[fldInfo.Length, 2];
             try
             {
                 for (int i = 0; i < fldInfo.Length; i++)
                 {
                     f = fldInfo[i];
-                    o = Attribute.GetCustomAttributes(f, typeof(talsaTro.ADO.ColumnAttributes), false);
+                    arrColumnAttributes = Attribute.GetCustomAttributes(f, typeof(talsaTro.ADO.ColumnAttributes), false);
 
-                    ar[i, 0] = f;
-                    ar[i, 1] = o;
+                    arrFieldTable[i, 0] = f;
+                    arrFieldTable[i, 1] = arrColumnAttributes;
                 }
             }
             catch (Exception ex)
@@ -38,7 +38,7 @@ namespace talsaTro.ADO
                 Logging.LogExceptionEx(ex);
                 throw new talsaTro.ErrorHandling.AllatorApplicationException(ex);
             }
-            return ar;
+            return arrFieldTable;
         }
         /// <summary>
         /// Sets fields
@@ -47,23 +47,23 @@ namespace talsaTro.ADO
         public void SetFields(System.Data.DataRow oRow)
         {
             FieldInfo f;
-            Attribute[] o;
+            Attribute[] arrColumnAttributes;
             // The runtime type is used, so fields declared by derived classes are included.
-            object[,] ar = GetFields(this.GetType());
+            object[,] arrFieldTable = GetFields(this.GetType());
             try
             {
-                for (int i = 0; i <= ar.GetUpperBound(0); i++)
+                for (int i = 0; i <= arrFieldTable.GetUpperBound(0); i++)
                 {
-                    f = (FieldInfo)ar[i, 0];
-                    o = (Attribute[])ar[i, 1];
-                    foreach (Attribute att in o)
+                    f = (FieldInfo)arrFieldTable[i, 0];
+                    arrColumnAttributes = (Attribute[])arrFieldTable[i, 1];
+                    foreach (Attribute att in arrColumnAttributes)
                     {
-                        ColumnAttributes a = (ColumnAttributes)att;
+                        ColumnAttributes columnAttribute = (ColumnAttributes)att;
                         // Columns missing from the row's table are skipped, and the field keeps
                         // its current value.
-                        if (oRow.Table.Columns.Contains(a.ColumnName))
+                        if (oRow.Table.Columns.Contains(columnAttribute.ColumnName))
                         {
-                            object oData = oRow[a.ColumnName];
+                            object oData = oRow[columnAttribute.ColumnName];
                             if (oData != System.DBNull.Value)
                             {
                                 f.SetValue(this, oData);
@@ -188,28 +188,28 @@ namespace talsaTro.ADO
         public void SaveFields(System.Data.DataRow oRow)
         {
             FieldInfo f;
-            Attribute[] o;
-            object[,] ar = GetFields(this.GetType());
+            Attribute[] arrColumnAttributes;
+            object[,] arrFieldTable = GetFields(this.GetType());
             try
             {
                 // Writing to a deleted row would throw, so those rows are left untouched.
                 if (oRow.RowState != DataRowState.Deleted)
                 {
-                    for (int i = 0; i <= ar.GetUpperBound(0); i++)
+                    for (int i = 0; i <= arrFieldTable.GetUpperBound(0); i++)
                     {
-                        f = (FieldInfo)ar[i, 0];
-                        o = (Attribute[])ar[i, 1];
-                        foreach (Attribute att in o)
+                        f = (FieldInfo)arrFieldTable[i, 0];
+                        arrColumnAttributes = (Attribute[])arrFieldTable[i, 1];
+                        foreach (Attribute att in arrColumnAttributes)
                         {
-                            ColumnAttributes a = (ColumnAttributes)att;
-                            System.Data.DataColumn oColumn = oRow.Table.Columns[a.ColumnName];
+                            ColumnAttributes columnAttribute = (ColumnAttributes)att;
+                            System.Data.DataColumn oColumn = oRow.Table.Columns[columnAttribute.ColumnName];
 
                             // Absent or read-only columns, such as computed ones, are skipped.
                             if (oColumn != null && !oColumn.ReadOnly)
                             {
                                 // Field values are written as they are. Empty strings and zeros
                                 // are not turned back into DBNull.
-                                oRow[a.ColumnName] = f.GetValue(this);
+                                oRow[columnAttribute.ColumnName] = f.GetValue(this);
                             }
                         }
                     }

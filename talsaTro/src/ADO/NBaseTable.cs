@@ -16,7 +16,7 @@ namespace talsaTro.ADO{
 			set{m_TableName = value;}
 		}
 
-	#region Private Interals
+	#region Protected Internals
 		protected string m_TableName = null;
 		protected SqlConnection m_oConnection = null;
 		
@@ -183,22 +183,21 @@ namespace talsaTro.ADO{
 			if( m_oDataTable == null ){
 				throw new NullReferenceException("No DataTable supplied to move to next record.");
 			}
-			bool b = m_oIEnumerator.MoveNext();
-			if( !b ){
+			bool bSuccess = m_oIEnumerator.MoveNext();
+			if( !bSuccess ){
 				m_oCurrentRow = null;
 				m_bIsEof = true;
-				return b;
+				return bSuccess;
 			}
-			Object o = m_oIEnumerator.Current;
-			if( o.GetType().Equals( typeof( DataRow ))){
-				m_oCurrentRow = (DataRow)o;
+			Object oTemp = m_oIEnumerator.Current;
+			if( oTemp.GetType().Equals( typeof( DataRow ))){
+				m_oCurrentRow = (DataRow)oTemp;
 				SetFields( m_oCurrentRow );
 			}else{
-				TypeInitializationException e = new TypeInitializationException(o.GetType().ToString(),null );
-				throw e;
+				throw new TypeInitializationException(oTemp.GetType().ToString(),null );
 			}
 			m_bIsEof = false;
-			return b;
+			return bSuccess;
 		}		
 
 		public bool IsEoF(){
@@ -467,6 +466,6 @@ namespace talsaTro.ADO{
 		}
 
 	#endregion
-	}// public class NBaseTable : NDb
+	}// public class NBaseTable : ColumnInfo, IDisposable
 
 }// end namespace

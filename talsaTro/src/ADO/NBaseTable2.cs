@@ -25,7 +25,7 @@ public class NBaseTable2 : ColumnInfo, IDisposable
 	private bool m_bDistinct;
 	private bool m_bWritable;
 
-  #region Public Properties
+  #region Protected Properties
 
   protected string InternalTableName
   {
@@ -35,7 +35,7 @@ public class NBaseTable2 : ColumnInfo, IDisposable
     }
   }
 
-  #endregion Public Properties
+  #endregion Protected Properties
 
 
 
@@ -162,7 +162,7 @@ public class NBaseTable2 : ColumnInfo, IDisposable
       strTempCommand += " ";
       strTempCommand += strCmdPostFix;
     }
-    return strTempCommand.ToString();
+    return strTempCommand;
   }
 
 	/// <summary>
@@ -285,8 +285,8 @@ public class NBaseTable2 : ColumnInfo, IDisposable
       m_eRowState = DataRowState.Unchanged ;
     }
 
-    // if the current row is modified save it (EndInsertRow() and MoveNext() are equivalent save for moving to the next record)
-    // but don't it's not an insert
+    // if the current row was modified, save it; a pending insert was dropped above, so an inserted
+    // row is not saved here
     if (m_bWritable && m_oCurrentRow != null && !m_bIsEof && m_eRowState!=DataRowState.Unchanged)
     {
       SaveFields(m_oCurrentRow);
@@ -392,7 +392,7 @@ public class NBaseTable2 : ColumnInfo, IDisposable
       throw new DatabaseReadValuesFromBOFRecordException();
 
     if (m_oCurrentRow.ItemArray[m_oCurrentRow.Table.Columns[strColumnName].Ordinal] == System.DBNull.Value)
-      return ((decimal)0);
+      return 0;
 
     return (decimal)m_oCurrentRow.ItemArray[m_oCurrentRow.Table.Columns[strColumnName].Ordinal];
   }
@@ -513,11 +513,11 @@ public class NBaseTable2 : ColumnInfo, IDisposable
       throw new DatabaseReadValuesFromBOFRecordException();
 
     m_oCurrentRow.BeginEdit();
-    m_oCurrentRow.ItemArray[m_oCurrentRow.Table.Columns[strColumnName].Ordinal] = ((Guid)value);
+    m_oCurrentRow.ItemArray[m_oCurrentRow.Table.Columns[strColumnName].Ordinal] = value;
     m_oCurrentRow.EndEdit();
 
     // Update the underlying field in the data table
-    SetField(strColumnName, (object)value);
+    SetField(strColumnName, value);
 
     m_eRowState = DataRowState.Modified;
   }
@@ -676,7 +676,7 @@ public class NBaseTable2 : ColumnInfo, IDisposable
 		if (m_bIsEof == true)
 			throw new DatabaseReadValuesFromEOFRecordException();
 
-		// this will leave the record to m_oChanges table which is removed when you update
+		// the row stays in m_oDataTable, marked Deleted, until Commit sends the delete
 		m_oCurrentRow.Delete();
 	}
 

@@ -31,10 +31,9 @@ namespace talsaTro.ADO
 						oCommand.CommandText = strCmdText;
 						oCommand.CommandType = CommandType.Text;
 
-						// execute non query does not return an output
+						// ExecuteNonQuery returns the number of affected rows
 						oConnection.Open();
-						int result = oCommand.ExecuteNonQuery();
-						return result;
+						return oCommand.ExecuteNonQuery();
 					}
 				}
 

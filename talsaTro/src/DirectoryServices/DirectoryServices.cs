@@ -55,7 +55,7 @@ namespace talsaTro.DirectoryServices
 				catch( Exception exx )
 				{
 					string strErr = "Error occured in set of Property:DisplayPath due to some system exception";
-					throw new talsaTro.DirectoryServices.StringFormatException( (string)value, strErr, (Exception)exx );
+					throw new talsaTro.DirectoryServices.StringFormatException( value, strErr, exx );
 				}
 			}
 		}
@@ -85,7 +85,7 @@ namespace talsaTro.DirectoryServices
 				catch( Exception exx )
 				{
 					string strErr = "Error occured in set of Property:DN due to some system exception";
-					throw new talsaTro.DirectoryServices.StringFormatException( (string)value, strErr, (Exception)exx );
+					throw new talsaTro.DirectoryServices.StringFormatException( value, strErr, exx );
 				}
 			}
 		}
@@ -104,7 +104,7 @@ namespace talsaTro.DirectoryServices
 			{
 				try
 				{
-					string strDomanNode = string.Empty;
+					string strDomainNode = string.Empty;
 
 					// Walking from the top-level component and prepending each value rebuilds DNS
 					// order: ".com", ".example.com", ".sales.example.com", after which the leading
@@ -114,16 +114,16 @@ namespace talsaTro.DirectoryServices
 						NamingAttribute nAttr = (NamingAttribute)m_arrayRDN[iIndex];
 						if( nAttr.AttrType == NamingAttributeType.DC )
 						{
-							strDomanNode = "." + nAttr.AttrValue + strDomanNode;
+							strDomainNode = "." + nAttr.AttrValue + strDomainNode;
 						}
 					}
 
-					if( strDomanNode.Length >= 2 ) // to take out the preceding '.'
+					if( strDomainNode.Length >= 2 ) // to take out the preceding '.'
 					{
-						strDomanNode = strDomanNode.Substring( 1 );
+						strDomainNode = strDomainNode.Substring( 1 );
 					}
 
-					return strDomanNode;
+					return strDomainNode;
 				}
 				catch(Exception exx )
 				{
@@ -436,33 +436,33 @@ namespace talsaTro.DirectoryServices
 		/// Parses a comma-separated DN. Empty or whitespace-only input leaves an empty name without
 		/// an error.
 		/// </summary>
-		private bool setFromDistinguishedName( string displayStr )
+		private bool setFromDistinguishedName( string dnStr )
 		{
 			bool bOK = true;
 
-			if( !displayStr.Trim().Equals( string.Empty ) )
+			if( !dnStr.Trim().Equals( string.Empty ) )
 			{
 				ArrayList arrRDN = new ArrayList();
 
 				int	iFirstRDN		= 0;
 				int iLastComma		= 0;
-				for( int iRDNIndex = 0; iRDNIndex < displayStr.Length; ++ iRDNIndex )
+				for( int iRDNIndex = 0; iRDNIndex < dnStr.Length; ++ iRDNIndex )
 				{
 					// A backslash escapes the next character, so "\," stays inside one RDN with
 					// the backslash kept.
-					if( displayStr[iRDNIndex].Equals( '\\' ) )
+					if( dnStr[iRDNIndex].Equals( '\\' ) )
 					{
-						if( ( displayStr.Length  - 1) != iRDNIndex )
-							++ iRDNIndex; // To skip the next '\' char
+						if( ( dnStr.Length  - 1) != iRDNIndex )
+							++ iRDNIndex; // skip the escaped character
 					}
-					else if( displayStr[iRDNIndex].Equals( ',' ) )
+					else if( dnStr[iRDNIndex].Equals( ',' ) )
 					{
 						iLastComma = iRDNIndex + 1;
-						arrRDN.Add( displayStr.Substring(iFirstRDN , iLastComma - iFirstRDN - 1 ) );
+						arrRDN.Add( dnStr.Substring(iFirstRDN , iLastComma - iFirstRDN - 1 ) );
 						iFirstRDN = iLastComma;
 					}
 				}
-				arrRDN.Add( displayStr.Substring( iFirstRDN , displayStr.Length - iLastComma ) );
+				arrRDN.Add( dnStr.Substring( iFirstRDN , dnStr.Length - iLastComma ) );
 
 				// The value is everything after the '='. .NET numbers unnamed groups before named
 				// ones, so the value capture is group "1".
@@ -484,27 +484,27 @@ namespace talsaTro.DirectoryServices
 								// A DN lists the leaf first, so inserting each part at the front
 								// puts the top-level DC at index 0. This is the same order
 								// setFromDisplayPath builds.
-								m_arrayRDN.Insert( 0, nAttr ); // serach in reverse from the end
+								m_arrayRDN.Insert( 0, nAttr ); // insert at the front
 							}
 							else
 							{
 								bOK = false;
 								string strMessage = "Error: Incorrect input string format, No value is set for one or more of the naming attribute type e.g. 'OU=,'";
-								throw new talsaTro.DirectoryServices.StringFormatException( displayStr, strMessage );
+								throw new talsaTro.DirectoryServices.StringFormatException( dnStr, strMessage );
 							}
 						}
 						else
 						{
 							bOK = false;
 							string strMessage = "Error: Incorrect input string format, Incorrect type of naming attribute is set e.g. 'Invalid=value'";
-							throw new talsaTro.DirectoryServices.StringFormatException( displayStr, strMessage );
+							throw new talsaTro.DirectoryServices.StringFormatException( dnStr, strMessage );
 						}
 					}
 					else
 					{
 						bOK = false;
 						string strMessage = "Error: Incorrect input string format";
-						throw new talsaTro.DirectoryServices.StringFormatException( displayStr, strMessage );
+						throw new talsaTro.DirectoryServices.StringFormatException( dnStr, strMessage );
 					}
 				}
 

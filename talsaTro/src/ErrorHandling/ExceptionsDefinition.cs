@@ -61,8 +61,7 @@ namespace talsaTro.ErrorHandling
 		{
             get
             {								
-				string hres = string.Format("HResult Value: {0}", m_HResult);
-				return base.Message +  Environment.NewLine + hres;
+				return base.Message +  Environment.NewLine + string.Format("HResult Value: {0}", m_HResult);
             }
 		}
 		protected UInt32 m_HResult = 0;

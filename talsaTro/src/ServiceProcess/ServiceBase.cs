@@ -278,24 +278,24 @@ namespace talsaTro.ServiceProcess
         {
             const String MODULE = "talsaTro.ServiceProcess.ServiceBase.SignalAppShutdown";
 
-            String str;
+            String strReason;
             switch ( CtrlCode )
             {
                 case talsaTro.NetUtils.Win32API.ServiceControl.SERVICE_CONTROL_STOP:
-                    str = "process stop";
+                    strReason = "process stop";
                     break;
                 case talsaTro.NetUtils.Win32API.ServiceControl.SERVICE_CONTROL_SHUTDOWN:
-                    str = "system shut down";
+                    strReason = "system shut down";
                     break;
                 case talsaTro.NetUtils.Win32API.ServiceControl.NV_SERVICE_ABNORMAL_TERMINATION:
-                    str = "abnormal termination";
+                    strReason = "abnormal termination";
                     break;
                 default:
-                    str = "???";
+                    strReason = "???";
                     break;
             }
 
-            Logging.PrintInfo( "{0}: terminating app due to '{1}' signal", MODULE, str );
+            Logging.PrintInfo( "{0}: terminating app due to '{1}' signal", MODULE, strReason );
             // Anyone may call this, including a service that hits a fatal error, to end the
             // console wait. Under the service control manager nothing waits on this event, so the
             // call only logs.
