@@ -278,7 +278,7 @@ namespace dfsVSS
 		/// is removed from table of used shadow copies.
 		/// </summary>
 		/// <param name="strShadowCopyId">[in]The id of the shadow copy.</param>
-		/// <returns>True if the shadow copy is not used anymore, False if not.</returns>
+		/// <returns>True unless an exception occurred (also when the id is unknown or still in use).</returns>
 		public static bool MarkShadowCopyAsNotInUse(String strShadowCopyId)
 		{
 			bool bLocked = false;

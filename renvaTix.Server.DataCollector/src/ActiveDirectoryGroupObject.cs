@@ -306,13 +306,13 @@ namespace renvaTix.Server.DataCollector
 			if (typeToCollect.IsAssignableFrom(typeof(WindowsDomainUserObject)))
 			{
 				ArrayList outputArray;
-				StringCollection haveNamesCollection;
+				StringCollection accountNames;
 
-				if (GetDomainUsers(out haveNamesCollection))
+				if (GetDomainUsers(out accountNames))
 				{
 					// The result of CreateBaseObjects is ignored. A partial outputArray from a
 					// failed run is still added.
-					CreateBaseObjects(typeof(WindowsDomainUserObject), TimeSpan.MaxValue, haveNamesCollection, out outputArray);
+					CreateBaseObjects(typeof(WindowsDomainUserObject), TimeSpan.MaxValue, accountNames, out outputArray);
 
 					if (outputArray != null)
 					{
@@ -327,11 +327,11 @@ namespace renvaTix.Server.DataCollector
 			if (typeToCollect.IsAssignableFrom(typeof(WindowsDomainGroupObject)))
 			{
 				ArrayList outputArray;
-				StringCollection haveNamesCollection;
+				StringCollection accountNames;
 
-				if (GetDomainGroups(out haveNamesCollection))
+				if (GetDomainGroups(out accountNames))
 				{
-					CreateBaseObjects(typeof(WindowsDomainGroupObject), TimeSpan.MaxValue, haveNamesCollection, out outputArray);
+					CreateBaseObjects(typeof(WindowsDomainGroupObject), TimeSpan.MaxValue, accountNames, out outputArray);
 
 					if (outputArray != null)
 					{

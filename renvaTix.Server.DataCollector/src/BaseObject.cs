@@ -547,7 +547,7 @@ namespace renvaTix.Server.DataCollector
             }
         }
 
-        /// <summary>Set a single property.</summary>
+        /// <summary>Sets the given properties, then commits once.</summary>
         /// <param name="arrProperties">An array of properties to set on the object.</param>
         public void SetProperties(BaseProperty[] arrProperties)
         {
@@ -568,8 +568,7 @@ namespace renvaTix.Server.DataCollector
                                 "You can not change the writable value of the property " + bp.PropertyName + " on object " + this.Id.ToString());
 
                         /*
-                            * Now get the value of this property, set its value in the 
-                            * AllatorProperty object, and add it to our list. 
+                            * Now set this property's value on this object.
                             */
 
                         object[] oa = new object[1];
@@ -663,7 +662,7 @@ namespace renvaTix.Server.DataCollector
         public string AssemblyVersion { get { return (System.Reflection.Assembly.GetExecutingAssembly().FullName); } }
 
         /// <summary>
-        /// Indicates if this object has superseded another. Used in Compare and Update operations.
+        /// Indicates if this object has been superseded (replaced by the object under its resolved name); SupersedableCtx then rejects calls to it.
         /// </summary>
         public bool IsSuperseded { get { return m_Superseded; } set { m_Superseded = value; } }
 

@@ -141,10 +141,8 @@ namespace renvaTix.Server.DataCollector
 			bo.InitialLeaseTimeOverride = m_container.InitialLeaseTime;
 			SupersedableCtx wrap = new SupersedableCtx(bo);
 
-			RemotedObjectProxy proxy = new RemotedObjectProxy((((ContextWrapper)wrap).OuterObject as IBaseObject), 
+			return new RemotedObjectProxy((wrap.OuterObject as IBaseObject), 
 								new RemotedObjectReconnector(ReconnectObject));
-
-			return proxy;
 		}
 		#endregion
 

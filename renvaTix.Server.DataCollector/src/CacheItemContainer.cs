@@ -39,17 +39,17 @@ namespace renvaTix.Server.DataCollector
 
 			counterDefs.Add(counter);
 
-			System.Diagnostics.CounterCreationData counter2 = new System.Diagnostics.CounterCreationData();
-			counter2.CounterType = System.Diagnostics.PerformanceCounterType.NumberOfItems32;
-			counter2.CounterName = "Total BaseObjects";
+			System.Diagnostics.CounterCreationData totalBaseObjectsCounter = new System.Diagnostics.CounterCreationData();
+			totalBaseObjectsCounter.CounterType = System.Diagnostics.PerformanceCounterType.NumberOfItems32;
+			totalBaseObjectsCounter.CounterName = "Total BaseObjects";
 
-			counterDefs.Add(counter2);
+			counterDefs.Add(totalBaseObjectsCounter);
 
-			System.Diagnostics.CounterCreationData counter3 = new System.Diagnostics.CounterCreationData();
-			counter3.CounterType = System.Diagnostics.PerformanceCounterType.NumberOfItems32;
-			counter3.CounterName = "Active BaseObjects";
+			System.Diagnostics.CounterCreationData activeBaseObjectsCounter = new System.Diagnostics.CounterCreationData();
+			activeBaseObjectsCounter.CounterType = System.Diagnostics.PerformanceCounterType.NumberOfItems32;
+			activeBaseObjectsCounter.CounterName = "Active BaseObjects";
 
-			counterDefs.Add(counter3);
+			counterDefs.Add(activeBaseObjectsCounter);
 
 
 			// Creating the category needs rights to write counter definitions. If this throws, the
@@ -179,8 +179,7 @@ namespace renvaTix.Server.DataCollector
 		/// <returns></returns>
 		protected virtual CacheItem CreateNewItem(Uri uri)
 		{
-			CacheItem item = new CacheItem(this,m_typeToContain,uri.InstanceData);
-			return item;
+			return new CacheItem(this,m_typeToContain,uri.InstanceData);
 		}
 
 		/// <summary>

@@ -69,17 +69,18 @@ namespace renvaTix.Server.DataCollector
 		}
 
 		/// <summary>
-		/// This function converts \\machine\name into just plain a machine
+		/// Returns the machine part of the Uri: with leading backslashes dropped, the text after the
+		/// first backslash (domain\machine gives machine), or the whole name (\\machine gives machine).
 		/// </summary>
 		/// <param name="uri"></param>
 		/// <returns></returns>
 		private string GetNameFromUri( renvaTix.Server.DataCollector.Uri uri )
 		{
 			// Look for the \ at the front of the path name
-			char[] locs = "\\".ToCharArray();
+			char[] backslash = "\\".ToCharArray();
 			// Splits at the first backslash only, so "domain\machine.fully.qualified.name" yields
 			// "machine.fully.qualified.name"; any later backslashes stay in the name.
-			string[] parts = uri.InstanceData.TrimStart( locs ).Split( (Char[])locs, 2 );
+			string[] parts = uri.InstanceData.TrimStart( backslash ).Split( backslash, 2 );
 			if ( parts != null && parts.Length == 2)
 			{
 				// This is a path
@@ -97,36 +98,36 @@ namespace renvaTix.Server.DataCollector
 		/// </summary>
 		private void OnNameResolved( object result, object context )
 		{
-			renvaTix.Server.DataCollector.Uri  newUri = (renvaTix.Server.DataCollector.Uri)context;
+			renvaTix.Server.DataCollector.Uri  requestedUri = (renvaTix.Server.DataCollector.Uri)context;
 			string newName = (string)result;
-			string oldName = GetNameFromUri( newUri );
+			string oldName = GetNameFromUri( requestedUri );
 
 			// The name comparison is case-sensitive, so a result that differs only in case still
 			// retires the cached object and adds a resolved entry.
 			if ( newName != oldName )
 			{
-				// Look in ourselves to see if we have the newer yerion in our cache as well
-				CacheItem item = GetItem( newUri, false );
+				// Look for the object cached under the requested (unresolved) Uri
+				CacheItem item = GetItem( requestedUri, false );
 				// The names are diferent esay enough, but we now need to actually fix up the URI.
-				renvaTix.Server.DataCollector.Uri resolvedUri = new renvaTix.Server.DataCollector.Uri( newUri.TypeName, newName );
+				renvaTix.Server.DataCollector.Uri resolvedUri = new renvaTix.Server.DataCollector.Uri( requestedUri.TypeName, newName );
 
 				// Add it to the hashtable so that the caller will use this version of the Uri the next time
 				lock (((IDictionary)m_resolvedUris).SyncRoot)
 				{
 					// Both keys point to the resolved Uri, so later lookups under either name
 					// return it and no new resolution is queued.
-					m_resolvedUris[ newUri.ToString() ] = resolvedUri;
+					m_resolvedUris[ requestedUri.ToString() ] = resolvedUri;
 					m_resolvedUris[ resolvedUri.ToString() ] = resolvedUri;
 				}
 
 				// The object is marked only once the resolved Uri is recorded and the item is gone, so that a
 				// proxy that reconnects on the mark reaches the resolved object and not the marked one again.
-				if ( item != null ) // We have the new value in our cache
+				if ( item != null ) // An object was cached under the requested name
 				{
 					// The cached value must implement ISupersedable or this cast throws. Marking
 					// it lets SupersedableCtx reject calls through proxies already handed out.
 					ISupersedable objSup = (ISupersedable)item.Value;
-					RemoveItem( newUri );
+					RemoveItem( requestedUri );
 					objSup.IsSuperseded = true;
 				}
 			}

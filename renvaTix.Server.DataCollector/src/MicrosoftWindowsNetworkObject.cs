@@ -35,14 +35,14 @@ namespace renvaTix.Server.DataCollector
             if (subDirectoryEntry.SchemaClassName == "Domain")
             {
               // create object for tree
-              BaseObject dummyBaseObject = null;
-              dummyBaseObject = objectFactory.GetObject(new Uri(typeof(WindowsDomainObject), subDirectoryEntry.Name));
+              BaseObject domainObject = null;
+              domainObject = objectFactory.GetObject(new Uri(typeof(WindowsDomainObject), subDirectoryEntry.Name));
 
               // Entries for which the factory returns null are skipped.
-              if (dummyBaseObject != null)
+              if (domainObject != null)
               {
-                dummyBaseObject.ParentId = Id;
-                this.AddChildOfType(typeToCollect, dummyBaseObject);
+                domainObject.ParentId = Id;
+                this.AddChildOfType(typeToCollect, domainObject);
               }
             }
 

@@ -21,8 +21,7 @@ namespace renvaTix.Server.DataCollector
 		public NFSExportObject( ObjectFactory owningFactory, Uri uri ) : base( owningFactory, uri )
 		{
 			// Need to validate the name here...
-			string locs = ":/";
-			char[] seps = locs.ToCharArray();
+			char[] seps = ":/".ToCharArray();
 			// Splits on ':' and on '/' alike, so "host:/export" yields "host", "", "export". Any
 			// data containing either separator passes the check.
 			string[] parts = uri.InstanceData.Split( seps );

@@ -64,7 +64,7 @@ namespace renvaTix.Server.DataCollector
                     // The final argument is the is-link flag, false for folders. The id is the
                     // numeric instance part of the Uri, so it must parse as an int.
                     nv_Update_NamespaceFolders
-                        .ExecuteWithThrow((int)int.Parse(Id.InstanceData), m_FolderName, m_ParentID, false);
+                        .ExecuteWithThrow(int.Parse(Id.InstanceData), m_FolderName, m_ParentID, false);
 
                     m_HasChanged = false;
                 }
@@ -78,9 +78,9 @@ namespace renvaTix.Server.DataCollector
                 Int32 folderId;
                 // Find-or-insert returns the id of an existing folder with the same name under
                 // this folder, so adding the same name twice yields the same child.
-                nv_FindOrInsert_NamespaceFolders.ExecuteWithThrow(folderName, (int)int.Parse(Id.InstanceData), false, out folderId);
+                nv_FindOrInsert_NamespaceFolders.ExecuteWithThrow(folderName, int.Parse(Id.InstanceData), false, out folderId);
 
-                Uri uri = new Uri(typeof(NamespaceFolderObject), (int)folderId);
+                Uri uri = new Uri(typeof(NamespaceFolderObject), folderId);
 
                 BaseObject boChild = Factory.GetObject(uri);
 
@@ -96,8 +96,7 @@ namespace renvaTix.Server.DataCollector
                 // Cached as an INamespaceFolderObject child whether or not that type has been
                 // collected yet.
                 this.AddChildOfType(typeof(INamespaceFolderObject), boChild);
-                INamespaceFolderObject folderObj = (INamespaceFolderObject)boChild;
-                return folderObj;
+                return (INamespaceFolderObject)boChild;
             }
         }
 
@@ -121,9 +120,9 @@ namespace renvaTix.Server.DataCollector
             {
                 Int32 linkId;
                 // The same table holds links, with the is-link flag true.
-                nv_FindOrInsert_NamespaceFolders.ExecuteWithThrow(linkName, (int)int.Parse(Id.InstanceData), true, out linkId);
+                nv_FindOrInsert_NamespaceFolders.ExecuteWithThrow(linkName, int.Parse(Id.InstanceData), true, out linkId);
 
-                Uri uri = new Uri(typeof(NamespaceLinkObject), (int)linkId);
+                Uri uri = new Uri(typeof(NamespaceLinkObject), linkId);
 
                 BaseObject boChild = Factory.GetObject(uri);
 
@@ -203,7 +202,7 @@ namespace renvaTix.Server.DataCollector
                     folders.Criteria = String.Format(
                         "{0} = {1}",
                         NamespaceFoldersTable.ms_fld_namespacefolders_parentid,
-                        (int)int.Parse(Id.InstanceData));
+                        int.Parse(Id.InstanceData));
 
                     folders.Query();
                     while (!folders.IsEoF())
@@ -213,11 +212,11 @@ namespace renvaTix.Server.DataCollector
                         // the matching object type.
                         if(folders.IsLink)
                         {
-                            uri = new Uri(typeof(NamespaceLinkObject), (int)folders.Id);
+                            uri = new Uri(typeof(NamespaceLinkObject), folders.Id);
                         }
                         else
                         {
-                            uri = new Uri(typeof(NamespaceFolderObject), (int)folders.Id);
+                            uri = new Uri(typeof(NamespaceFolderObject), folders.Id);
                         }
                         BaseObject boChild = Factory.GetObject(uri);
 
@@ -250,7 +249,7 @@ namespace renvaTix.Server.DataCollector
                 {
                     table.Criteria = String.Format(
                         "{0} = {1}", 
-                        NamespaceFoldersTable.ms_fld_namespacefolders_id,(int)int.Parse(Id.InstanceData));
+                        NamespaceFoldersTable.ms_fld_namespacefolders_id,int.Parse(Id.InstanceData));
 
                     table.Query();
                     // Exactly one row is expected for this id. None or several throws.
@@ -260,7 +259,7 @@ namespace renvaTix.Server.DataCollector
                         {
                             m_FolderName = table.FolderName;
                         }
-                        m_ParentID = (int)table.ParentId;
+                        m_ParentID = table.ParentId;
                     }
                     else
                         throw new ApplicationException("Error searching NamespaceFolders for id " + Id);
@@ -275,7 +274,7 @@ namespace renvaTix.Server.DataCollector
         {
             lock (this)
             {
-                nv_Delete_NamespaceFolders.ExecuteWithThrow((int)int.Parse(Id.InstanceData));
+                nv_Delete_NamespaceFolders.ExecuteWithThrow(int.Parse(Id.InstanceData));
             }
         }
     }

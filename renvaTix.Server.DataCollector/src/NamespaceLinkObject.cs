@@ -58,12 +58,12 @@ namespace renvaTix.Server.DataCollector
                     // against the targets table, with this link's id as the value.
                     targets.Criteria = String.Format(
                         "{0} = {1}", 
-                        NamespaceFoldersTable.ms_fld_namespacefolders_id,(int)int.Parse(Id.InstanceData));
+                        NamespaceFoldersTable.ms_fld_namespacefolders_id,int.Parse(Id.InstanceData));
 
                     targets.Query();
                     while (!targets.IsEoF())
                     {
-                        Uri uri = new Uri(typeof(NamespaceTargetObject), (int)targets.Id);
+                        Uri uri = new Uri(typeof(NamespaceTargetObject), targets.Id);
 
                         BaseObject boChild = Factory.GetObject(uri);
 
@@ -105,7 +105,7 @@ namespace renvaTix.Server.DataCollector
                 {
                     CollectProperties();
                     // The final true keeps the row flagged as a link when the update is written.
-                    nv_Update_NamespaceFolders.ExecuteWithThrow((int)int.Parse(Id.InstanceData), m_LinkName, m_FolderID, true);
+                    nv_Update_NamespaceFolders.ExecuteWithThrow(int.Parse(Id.InstanceData), m_LinkName, m_FolderID, true);
 
                     m_HasChanged = false;
                 }
@@ -119,9 +119,9 @@ namespace renvaTix.Server.DataCollector
                 Int32 targetId;
                 // Plain insert, not find-or-insert, so the same path added twice gives two
                 // targets.
-                nv_Insert_NamespaceTargets.ExecuteWithThrow(path, false, (int)int.Parse(Id.InstanceData), out targetId);
+                nv_Insert_NamespaceTargets.ExecuteWithThrow(path, false, int.Parse(Id.InstanceData), out targetId);
 
-                Uri uri = new Uri(typeof(NamespaceTargetObject), (int)targetId);
+                Uri uri = new Uri(typeof(NamespaceTargetObject), targetId);
 
                 BaseObject boChild = Factory.GetObject(uri);
 
@@ -132,8 +132,7 @@ namespace renvaTix.Server.DataCollector
                 }
                 // Null when the factory cannot resolve the new id, and then it is not cached
                 // either.
-                INamespaceTargetObject target = (INamespaceTargetObject)boChild;
-                return target;
+                return (INamespaceTargetObject)boChild;
             }
         }
 
@@ -150,7 +149,7 @@ namespace renvaTix.Server.DataCollector
                 {
                     table.Criteria = String.Format(
                         "{0} = {1}",
-                        NamespaceFoldersTable.ms_fld_namespacefolders_id, (int)int.Parse(Id.InstanceData));
+                        NamespaceFoldersTable.ms_fld_namespacefolders_id, int.Parse(Id.InstanceData));
 
                     table.Query();
                     // Exactly one row must match this link's id. None or several throws.
@@ -160,7 +159,7 @@ namespace renvaTix.Server.DataCollector
                         {
                             m_LinkName = table.FolderName;
                         }
-                        m_FolderID = (int)table.ParentId;
+                        m_FolderID = table.ParentId;
                     }
                     else
                         throw new ApplicationException("Error searching NamespaceLinks for key " + Id);
@@ -175,7 +174,7 @@ namespace renvaTix.Server.DataCollector
         {
             lock (this)
             {
-                nv_Delete_NamespaceFolders.ExecuteWithThrow((int)int.Parse(Id.InstanceData));
+                nv_Delete_NamespaceFolders.ExecuteWithThrow(int.Parse(Id.InstanceData));
             }
         }
     }

@@ -206,7 +206,7 @@ namespace renvaTix.Server.DataCollector
 					if ( item != null )
 					{
 						// Return the object
-						baseObj = (BaseObject)item.Value;
+						baseObj = item.Value;
 					}
 				}
 			}

@@ -7,7 +7,7 @@ using talsaTro;
 namespace renvaTix.Server.DataCollector
 {
 	/// <summary>
-	/// Object that represents a user group on a remote machine
+	/// Object that represents a group of a Windows domain
 	/// </summary>
 	public class WindowsDomainGroupObject : BaseObject, IWindowsDomainGroupObject
 	{
@@ -21,8 +21,7 @@ namespace renvaTix.Server.DataCollector
             : base(owningFactory, uri)
 		{
             // Need to validate the name here...
-            string locs = "\\";
-            char[] seps = locs.ToCharArray();
+            char[] seps = "\\".ToCharArray();
             // Splits at the first backslash into domain and group, so "dom\grp" gives domain "dom"
             // and name "grp". Input without a backslash throws.
             string[] parts = uri.InstanceData.Split(seps, 2);
@@ -57,7 +56,7 @@ namespace renvaTix.Server.DataCollector
             // Look up the Factory Object
             ObjectFactory factory = Factory;
 
-            // Using our active directory members enumerator, look up the machines in this domain
+            // List this group's members (groups, users, computers) through the WinNT provider
            using (DirectoryEntry myDirectoryEntry = new DirectoryEntry( Path ))
             {
                 // Calls the ADSI Members method; the result is treated as an enumerable of native

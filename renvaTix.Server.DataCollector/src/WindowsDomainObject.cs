@@ -263,10 +263,10 @@ namespace renvaTix.Server.DataCollector
                 // the block throws, bOK stays false and the WinNT listing below runs instead.
                 if(ActiveDirectory) {
                     try {
-                        String domainName = GetLdapString();
+                        String ldapPath = GetLdapString();
 
                         // bind to the specified domain
-                        DirectoryEntry entry = new DirectoryEntry(domainName);
+                        DirectoryEntry entry = new DirectoryEntry(ldapPath);
 
                         // create a searcher to find users
                         DirectorySearcher mySearcher = 
@@ -357,10 +357,10 @@ namespace renvaTix.Server.DataCollector
 
                     // First try AD, if that fails, fallback on NT 
                     try {
-                        String domainName = GetLdapString();
+                        String ldapPath = GetLdapString();
 
                         // bind to the specified domain
-                        DirectoryEntry entry = new DirectoryEntry(domainName);
+                        DirectoryEntry entry = new DirectoryEntry(ldapPath);
 
                         // create a searcher to find groups
                         DirectorySearcher mySearcher = 
@@ -446,10 +446,10 @@ namespace renvaTix.Server.DataCollector
                 bool bOK = false;
                 if(ActiveDirectory) {
                     try {
-                        String domainName = GetLdapString();
+                        String ldapPath = GetLdapString();
 
                         // bind to the specified domain
-                        DirectoryEntry entry = new DirectoryEntry(domainName);
+                        DirectoryEntry entry = new DirectoryEntry(ldapPath);
 
                         // create a searcher to find computers
                         DirectorySearcher mySearcher = 
@@ -524,14 +524,14 @@ namespace renvaTix.Server.DataCollector
                         // at least one entry.
                         if(result == 0 || result == 234 || iTotalRead > 0) {
 
-                            // calculate where the enumerated structures end and pData begins
+                            // start of the first SERVER_INFO_101 entry in the buffer
                             long iter = ptr_Info.ToInt64();
 
                             // iterate over the number we were returned creating structures
                             // and then pointing to the next array member
                             for (int i=0; i<iTotalRead; i++) {
 
-                                // address stable, create structure at ptr "it" and then
+                                // address stable, create structure at ptr "iter" and then
                                 // move pointer SERVER_INFO_101Size to next array offset
                                 Win32API.SERVER_INFO_101 si = (Win32API.SERVER_INFO_101)Marshal.PtrToStructure(
                                   new IntPtr(iter),
@@ -578,10 +578,10 @@ namespace renvaTix.Server.DataCollector
 
                 // Non-AD domains get no containers here, and there is no WinNT fallback.
                 if(ActiveDirectory) {
-                    String domainName = GetLdapString();
+                    String ldapPath = GetLdapString();
 
                     // bind to the specified domain
-                    DirectoryEntry entry = new DirectoryEntry(domainName);
+                    DirectoryEntry entry = new DirectoryEntry(ldapPath);
 
                     // create a searcher to find the groups and OU's
                     DirectorySearcher mySearcher = 

@@ -104,11 +104,8 @@ namespace renvaTix.Server.DataCollector
 
 		protected override IMessage Dispatch(IMessage im)
 		{
-			IMethodReturnMessage returnMessage = null;
-
 			// call into the remoted service.
-			returnMessage = (IMethodReturnMessage)RemotingServices.GetRealProxy(InnerObject).Invoke(im);
-			return returnMessage;
+			return (IMethodReturnMessage)RemotingServices.GetRealProxy(InnerObject).Invoke(im);
 		}
 
 		protected override void OnPostInvoke(IMessage im, ref IMessage retMsg, int cCallDepth)
@@ -159,9 +156,7 @@ namespace renvaTix.Server.DataCollector
 				rval = replacementReturnValue;
 				MethodReturnMessageWrapper wrapped = new MethodReturnMessageWrapper(msg);
 				wrapped.ReturnValue = rval;
-				IMethodReturnMessage replacedMsg = wrapped;
-
-				retMsg = replacedMsg;
+				retMsg = wrapped;
 			}
 		}
 
@@ -173,8 +168,7 @@ namespace renvaTix.Server.DataCollector
 
 			if (candidate is IBaseObject)
 			{
-				RemotedObjectProxy wrapper = new RemotedObjectProxy((IBaseObject)candidate, remoteObjectReconnector);
-				candidate = wrapper.GetTransparentProxy();
+				candidate = new RemotedObjectProxy((IBaseObject)candidate, remoteObjectReconnector).GetTransparentProxy();
 				return (candidate);
 			}
 			else if (candidate is IList)
@@ -215,9 +209,7 @@ namespace renvaTix.Server.DataCollector
 
 		public bool CanCastTo(Type fromType, object o)
 		{
-			bool canCast = fromType.IsInstanceOfType(InnerObject);
-
-			return (canCast);
+			return (fromType.IsInstanceOfType(InnerObject));
 		}
 
 		public string TypeName

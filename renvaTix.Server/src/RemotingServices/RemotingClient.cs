@@ -19,8 +19,8 @@ namespace renvaTix.Server.RemotingServices
 		private string m_strRemoteServiceUri = null;
 
 		private string		m_strProtocol = "tcp";
-		private int			m_iServerPort = 6005;
-		private int			m_iEventPort = 6006;
+		private int			m_iServerPort = (int)DefaultPorts.RemotingServer;
+		private int			m_iEventPort = (int)DefaultPorts.ObjectFactoryClientEventPort;
 		private string		m_strServer = "127.0.0.1";
 
 		#region Virtual Functions
@@ -273,7 +273,7 @@ namespace renvaTix.Server.RemotingServices
 
 		#endregion
 
-		#region Private Functions
+		#region Message Processing
 		public void ProcessMessage(renvaTix.Server.DataCollector.Message msg)
 		{
 			lock(this.m_lockMessaging)

@@ -196,7 +196,7 @@ namespace renvaTix.Server.DataCollector.Filters
 		/// <param name="o">An IBaseObject.</param>
 		public bool Evaluate(IBaseObject o)
 		{
-			bool propertyFilterSatisfied = false;
+			bool excluded = false;
 
 			try
 			{
@@ -213,12 +213,12 @@ namespace renvaTix.Server.DataCollector.Filters
 				{
 					if (this.ConstraintType == ConstraintTypes.Exclude)
 					{
-						propertyFilterSatisfied = true;
+						excluded = true;
 					}
 				}
 				else if (this.ConstraintType == ConstraintTypes.Include)
 				{
-					propertyFilterSatisfied = true;
+					excluded = true;
 				}
 
 			}
@@ -227,11 +227,11 @@ namespace renvaTix.Server.DataCollector.Filters
 				// probably didn't find a property
 				if (this.ConstraintType == ConstraintTypes.Include)
 				{
-					propertyFilterSatisfied = true;
+					excluded = true;
 				}
 			}
 
-			return propertyFilterSatisfied;
+			return excluded;
 		}
 		private string m_sPropertyName;
 		private object m_oPropertyValue;
