@@ -112,7 +112,7 @@ internal partial class ServerDelegates
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool LegacySubSystemsWrapperIsMachineNetAppFiler(String strMachineName)
     {
-        // True only when the probe returns exactly 13.
-        return (LegacySubSystemsWrapperNetProbeMachine(strMachineName) == 13);
+        // True only when the probe returns exactly PlatformIdNetAppFiler.
+        return (LegacySubSystemsWrapperNetProbeMachine(strMachineName) == (int)PlatformType.PlatformIdNetAppFiler);
     }
 }

@@ -29,8 +29,7 @@ namespace dfsSharp.Server.DataCollector
         {
             get 
             {
-                int i = UriHelpers.GetInt32AgentTypeFromAgentTypeUri(Id);
-                return (Enums.AgentType)i;
+                return (Enums.AgentType)UriHelpers.GetInt32AgentTypeFromAgentTypeUri(Id);
             }
         }
 
@@ -128,7 +127,7 @@ namespace dfsSharp.Server.DataCollector
                 }
                 catch (ApplicationException)
                 {
-                    Logging.LogPrintf((uint)LogCategories.Server.DataCollector, Logging.LogSeverity.Error, strError);
+                    Logging.LogPrintf(LogCategories.Server.DataCollector, Logging.LogSeverity.Error, strError);
                 }
                 catch (System.Exception ex)
                 {

@@ -130,7 +130,7 @@ namespace dfsSharp.Server.DataCollector
             {
                 string strError = string.Format("{0}: Error installing agent type {1} on machine {2} with user {3}.\n {4} : {5}",
                     CallerId, type, strMachineName, strUsername, ex.ToString(), ex.Message);
-                Logging.LogPrintf((uint)LogCategories.Server.DataCollector, Logging.LogSeverity.Error, strError);
+                Logging.LogPrintf(LogCategories.Server.DataCollector, Logging.LogSeverity.Error, strError);
                 throw ex;
             }
             catch(Exception ex)
@@ -143,9 +143,9 @@ namespace dfsSharp.Server.DataCollector
         }
         #endregion
         #region AgentUninstall
-        public void AgentUninstall(string strUsername, string strPassword, int iListenPort, Uri[] arrAgentsToInstall)
+        public void AgentUninstall(string strUsername, string strPassword, int iListenPort, Uri[] arrAgentsToUninstall)
         {
-            foreach (Uri uri in arrAgentsToInstall)
+            foreach (Uri uri in arrAgentsToUninstall)
             {
                 AgentUninstall(strUsername, strPassword, iListenPort, uri);
             }
@@ -160,7 +160,7 @@ namespace dfsSharp.Server.DataCollector
             string CallerId = "dfsSharp.Server.DataCollector.AgentsObject.AgentUninstall";
             dfsInterop.Server.AgentManagementWrapper agentMgmt = new dfsInterop.Server.AgentManagementWrapper();
 
-            // Create a URI for the instance to install
+            // Create a URI for the instance to uninstall
             Enums.AgentType type = UriHelpers.GetAgentTypeFromAgentUri(uri);
             string strMachineName = UriHelpers.GetMachineNameFromAgentUri(uri);
             INetworkNamesObject netObj = (INetworkNamesObject) Factory.GetObject(
@@ -198,7 +198,7 @@ namespace dfsSharp.Server.DataCollector
             {
                 string strError = string.Format("{0}: Error uninstalling agent type {1} on machine {2} with user {3}.\n {4} : {5}",
                     CallerId, type, strMachineName, strUsername, ex.ToString(), ex.Message);
-                Logging.LogPrintf((uint)LogCategories.Server.DataCollector, Logging.LogSeverity.Error, strError);
+                Logging.LogPrintf(LogCategories.Server.DataCollector, Logging.LogSeverity.Error, strError);
                 throw ex;
             }
             catch(Exception ex)
@@ -211,9 +211,9 @@ namespace dfsSharp.Server.DataCollector
         }
         #endregion
         #region AgentUpgrade
-        public void AgentUpgrade(string strUsername, string strPassword, int iListenPort, Uri[] arrAgentsToInstall)
+        public void AgentUpgrade(string strUsername, string strPassword, int iListenPort, Uri[] arrAgentsToUpgrade)
         {
-            foreach (Uri uri in arrAgentsToInstall)
+            foreach (Uri uri in arrAgentsToUpgrade)
             {
                 AgentUpgrade(strUsername, strPassword, iListenPort, uri);
             }
@@ -227,7 +227,7 @@ namespace dfsSharp.Server.DataCollector
             string CallerId = "dfsSharp.Server.DataCollector.AgentsObject.AgentUpgrade";
             dfsInterop.Server.AgentManagementWrapper agentMgmt = new dfsInterop.Server.AgentManagementWrapper();
 
-            // Create a URI for the instance to install
+            // Create a URI for the instance to upgrade
             Enums.AgentType type = UriHelpers.GetAgentTypeFromAgentUri(uri);
             string strMachineName = UriHelpers.GetMachineNameFromAgentUri(uri);
             INetworkNamesObject netObj = (INetworkNamesObject) Factory.GetObject(
@@ -262,7 +262,7 @@ namespace dfsSharp.Server.DataCollector
             {
                 string strError = string.Format("{0}: Error upgrading agent type {1} on machine {2} with user {3}.\n {4} : {5}",
                     CallerId,type, strMachineName, strUsername, ex.ToString(), ex.Message);
-                Logging.LogPrintf((uint)LogCategories.Server.DataCollector, Logging.LogSeverity.Error, strError);
+                Logging.LogPrintf(LogCategories.Server.DataCollector, Logging.LogSeverity.Error, strError);
                 throw ex;
             }
             catch(Exception ex)
@@ -294,7 +294,7 @@ namespace dfsSharp.Server.DataCollector
             // Initialized before the try so the catch blocks can log it even when the lookup
             // fails.
             string strUsername = "";
-            // Create a URI for the instance to install
+            // Create a URI for the instance to health-check
             Enums.AgentType type = UriHelpers.GetAgentTypeFromAgentUri(uri);
             string strMachineName = UriHelpers.GetMachineNameFromAgentUri(uri);
             INetworkNamesObject netObj = (INetworkNamesObject) Factory.GetObject(
@@ -335,7 +335,7 @@ namespace dfsSharp.Server.DataCollector
             {
                 string strError = string.Format("{0}: Error performing health check on agent type {1} on machine {2} with user {3}.\n {4} : {5}",
                     CallerId,type, strMachineName, strUsername, ex.ToString(), ex.Message);
-                Logging.LogPrintf((uint)LogCategories.Server.DataCollector, Logging.LogSeverity.Error, strError);
+                Logging.LogPrintf(LogCategories.Server.DataCollector, Logging.LogSeverity.Error, strError);
                 throw ex;
             }
             catch(Exception ex)
@@ -358,7 +358,7 @@ namespace dfsSharp.Server.DataCollector
 
             // Declared before the try so the catch blocks can log whatever was resolved before the
             // failure.
-            Enums.AgentType type = 0;
+            Enums.AgentType type = Enums.AgentType.Unknown;
             string strMachineName = null;
             renvaTix.Server.DataCollector.INetworkNamesObject netObj = null;
             Uri uriAgent = null;
@@ -371,7 +371,7 @@ namespace dfsSharp.Server.DataCollector
                 // need to make sure that any removed agents do not cause us to barf here
                 CollectChildrenOfType(typeof(AgentObject));
                 
-                // Create a URI for the instance to install
+                // Create a URI for the instance to purge
                 type = UriHelpers.GetAgentTypeFromAgentUri(uri);
                 strMachineName = UriHelpers.GetMachineNameFromAgentUri(uri);
                 netObj = (INetworkNamesObject) Factory.GetObject(
@@ -397,7 +397,7 @@ namespace dfsSharp.Server.DataCollector
             {
                 string strError = string.Format("{0}: Error purging agent type {1} on machine {2}.\n {3} : {4}",
                     CallerId,type, strMachineName, ex.ToString(), ex.Message);
-                Logging.LogPrintf((uint)LogCategories.Server.DataCollector, Logging.LogSeverity.Error, strError);
+                Logging.LogPrintf(LogCategories.Server.DataCollector, Logging.LogSeverity.Error, strError);
                 throw ex;
             }
             catch(Exception ex)

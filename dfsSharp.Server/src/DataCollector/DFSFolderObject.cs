@@ -17,7 +17,7 @@ using Uri = renvaTix.Server.DataCollector.Uri;
 namespace dfsSharp.Server.DataCollector
 {
 	/// <summary>
-	/// Summary description for DataCollectorObjectFolder.
+	/// Summary description for DFSFolderObject.
 	/// </summary>
 	public class DFSFolderObject : BaseObject, RemotingTypes.IDFSFolderObject, RemotingTypes.IDFSFolderObjectContainer, RemotingTypes.IDFSLinkObjectContainer
 	{
@@ -53,11 +53,11 @@ namespace dfsSharp.Server.DataCollector
 			
 			if( folderType.IsInstanceOfType( oChild ) )
 			{
-				AddChildOfType( folderType, (BaseObject)oChild );
+				AddChildOfType( folderType, oChild );
 			}
 			if( linkType.IsInstanceOfType( oChild ) )
 			{
-				AddChildOfType( linkType, (BaseObject)oChild );
+				AddChildOfType( linkType, oChild );
 			}
 
 		}

@@ -18,7 +18,7 @@ using Uri = renvaTix.Server.DataCollector.Uri;
 namespace dfsSharp.Server.DataCollector
 {
 	/// <summary>
-	/// Summary description for DataCollectorObjectLink.
+	/// Summary description for DFSLinkObject.
 	/// </summary>
 	public class DFSLinkObject : renvaTix.Server.DataCollector.BaseObject, RemotingTypes.IDFSLinkObject, renvaTix.Server.DataCollector.IDirectoryObjectContainer, renvaTix.Server.DataCollector.IFileObjectContainer
 	{
@@ -93,7 +93,7 @@ namespace dfsSharp.Server.DataCollector
 						if( oChildObject != null )
 						{
 							oChildObject.ParentId = Id;
-							AddChildOfType( typeToCollect, (BaseObject)oChildObject );
+							AddChildOfType( typeToCollect, oChildObject );
 						}
 						// look for backup thread shutdown here---and other places
 						if( Logging.IsShutdownSignaled() )
@@ -118,7 +118,7 @@ namespace dfsSharp.Server.DataCollector
 						if( oChildObject != null )
 						{
 							oChildObject.ParentId = Id;
-							AddChildOfType( typeToCollect, (BaseObject)oChildObject );
+							AddChildOfType( typeToCollect, oChildObject );
 						}
 						// look for backup thread shutdown here---and other places
 						if( Logging.IsShutdownSignaled() )

@@ -66,7 +66,7 @@ namespace dfsSharp.Server.DataCollector
 				RemotingTypes.IDFSLinkObject dfsLink = (RemotingTypes.IDFSLinkObject)subObject;
 
 				INamespaceLinkObject link;
-				link = parentFolder.AddLink(((IBaseObject)dfsLink).Name, null);
+				link = parentFolder.AddLink(dfsLink.Name, null);
 
 				// Reading StoragePaths loads the link properties from DFS; each target becomes a
 				// link target in order.

@@ -15,7 +15,7 @@ using Uri = renvaTix.Server.DataCollector.Uri;
 namespace dfsSharp.Server.DataCollector
 {
 	/// <summary>
-	/// Summary description for DataCollectorObject.
+	/// Summary description for DFSRootObject.
 	/// </summary>
 	public class DFSRootObject : BaseObject, RemotingTypes.IDFSRootObject, RemotingTypes.IDFSFolderObjectContainer, RemotingTypes.IDFSLinkObjectContainer
 	{
@@ -53,11 +53,11 @@ namespace dfsSharp.Server.DataCollector
 			
 			if( folderType.IsInstanceOfType( oChild ) )
 			{
-				AddChildOfType( folderType, (BaseObject)oChild );
+				AddChildOfType( folderType, oChild );
 			}
 			if( linkType.IsInstanceOfType( oChild ) )
 			{
-				AddChildOfType( linkType, (BaseObject)oChild );
+				AddChildOfType( linkType, oChild );
 			}
 
 		}

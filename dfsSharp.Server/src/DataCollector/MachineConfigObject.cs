@@ -235,7 +235,7 @@ namespace dfsSharp.Server.DataCollector
 
 					// Shell type 0 means unset and resolves to the configured default shell type.
 					// Any value other than SSH, including an unknown one, takes the RSH default.
-					if (type == (Enums.ShellType)0)
+					if (type == Enums.ShellType.Default)
 						type = (Enums.ShellType)Convert.ToInt32(config.GetValue(ConfigurationObject.DefaultCommandShellType));
 
 					string password = null;
@@ -280,7 +280,7 @@ namespace dfsSharp.Server.DataCollector
 					ConfigurationObject config = (ConfigurationObject)Factory.GetObject(new Uri(typeof(ConfigurationObject), ConfigurationObject.ms_ObjectName));
 					Enums.ShellType type = m_ShellType;
 
-					if (type == (Enums.ShellType)0)
+					if (type == Enums.ShellType.Default)
 						type = (Enums.ShellType)Convert.ToInt32(config.GetValue(ConfigurationObject.DefaultCommandShellType));
 
 					string user = null;
@@ -473,7 +473,7 @@ namespace dfsSharp.Server.DataCollector
 					m_bThrottleHasChanged = true;
 					m_bWeekdayBusinessHourThrottlingEnabled = value;
 					
-					//Bug Fix11106 : Changing throttle value -1 when disabled
+					// Disabling throttling sets the value to -1
 					if(!m_bWeekdayBusinessHourThrottlingEnabled)	m_WeekdayBusinessHourValue	=	-1;
 				}
 			}
@@ -494,7 +494,7 @@ namespace dfsSharp.Server.DataCollector
 					m_bThrottleHasChanged = true;
 					m_bWeekdayNonBusinessHourThrottlingEnabled = value;
 					
-					//Bug Fix11106 : Changing throttle value -1 when disabled
+					// Disabling throttling sets the value to -1
 					if(!m_bWeekdayNonBusinessHourThrottlingEnabled)	m_WeekdayNonBusinessHourValue	=	-1;
 				}
 			}
@@ -515,7 +515,7 @@ namespace dfsSharp.Server.DataCollector
 					m_bThrottleHasChanged = true;
 					m_bWeekendBusinessHourThrottlingEnabled = value;
 					
-					//Bug Fix11106 : Changing throttle value -1 when disabled
+					// Disabling throttling sets the value to -1
 					if(!m_bWeekendBusinessHourThrottlingEnabled)	m_WeekendBusinessHourValue	=	-1;
 				}
 			}
@@ -536,7 +536,7 @@ namespace dfsSharp.Server.DataCollector
 					m_bThrottleHasChanged = true;
 					m_bWeekendNonBusinessHourThrottlingEnabled = value;	
 					
-					//Bug Fix11106 : Changing throttle value -1 when disabled
+					// Disabling throttling sets the value to -1
 					if(!m_bWeekendNonBusinessHourThrottlingEnabled)	m_WeekendNonBusinessHourValue	=	-1;				
 				}
 			}
@@ -785,14 +785,14 @@ namespace dfsSharp.Server.DataCollector
 								m_IsReplAgentDeployable = true;
 								m_LastModification = System.DateTime.Now;
 								m_PPKFile = "";
-								m_ShellType = (Enums.ShellType)0;
+								m_ShellType = Enums.ShellType.Default;
 								m_NfsUserId = 0;
 								m_NfsGroupId = 0;
 								m_SNMPCommunity = "";
 								m_ShellPassword = "";
 								m_ShellUser = "";
 								m_TriedToDeploy = false;
-								m_PlatformId = (Enums.PlatformType)0;
+								m_PlatformId = Enums.PlatformType.PlatformUndecided;
 								m_WeekdayBusinessHourValue = 0;
 								m_WeekdayEnd = 0;
 								m_WeekdayNonBusinessHourValue = 0;
@@ -814,7 +814,7 @@ namespace dfsSharp.Server.DataCollector
 				}
 				catch (ApplicationException)
 				{
-					Logging.LogPrintf(0, (Logging.LogSeverity)4, strFailed);
+					Logging.LogPrintf(0, Logging.LogSeverity.NV_SEV_WARN, strFailed);
 				}
 				catch (Exception e)
 				{
@@ -925,7 +925,7 @@ namespace dfsSharp.Server.DataCollector
 								m_TriedToDeploy, m_PlatformId);
 							if(!bReturnValue)
 							{
-								Logging.LogPrintf(0, (Logging.LogSeverity)4, strFailed);
+								Logging.LogPrintf(0, Logging.LogSeverity.NV_SEV_WARN, strFailed);
 								throw new SingleRecordUpdateException("Error updating Machine record for " + Id.ToString());
 							}
 						}
@@ -942,7 +942,7 @@ namespace dfsSharp.Server.DataCollector
 								out m_iMachineId);
 							if(!bReturnValue)
 							{
-								Logging.LogPrintf(0, (Logging.LogSeverity)4, strFailed);
+								Logging.LogPrintf(0, Logging.LogSeverity.NV_SEV_WARN, strFailed);
 								throw new SingleRecordInsertionException("Error inserting Machine record for " + Id.ToString());
 							}
 							m_bExists = true;

@@ -27,16 +27,16 @@ namespace dfsSharp.Server.DataCollector
 		// retrieves entire namespace as a flat format
 		public static StringCollection NamespaceAsStringCollection(INamespaceRootObject sxRoot)
 		{
-			StringCollection hashParsedLines = new StringCollection();
+			StringCollection parsedLines = new StringCollection();
 			// The root folder's own name is never added, so every line starts with "/" followed by
 			// the first subfolder.
-			RecurseAndBuildLines("/", sxRoot.RootFolder, hashParsedLines, true);
-			return hashParsedLines;
+			RecurseAndBuildLines("/", sxRoot.RootFolder, parsedLines, true);
+			return parsedLines;
 		}
 
 		public static void Store(INamespaceRootObject sxRoot, string pathIn)
 		{
-			StringCollection hashStringsFromNamespace = NamespaceAsStringCollection(sxRoot);
+			StringCollection linesFromNamespace = NamespaceAsStringCollection(sxRoot);
 			ePathFormat eFormat = Path.GetFormat(pathIn);
 
 			// if it's NFS, parse it out
@@ -50,7 +50,7 @@ namespace dfsSharp.Server.DataCollector
 					throw new System.ApplicationException("Error getting MachineConfigObject for server " + path.Server);
 				}
 				// write the generated file out to machine
-				if(false == NetUtilWrapper.WriteRemoteFile(path.Server,path.GetPath(ePathFormat.Unc),machineConfig.ShellUser,machineConfig.ShellPassword,machineConfig.PPKFile,machineConfig.ShellType,machineConfig.PlatformId,hashStringsFromNamespace))
+				if(false == NetUtilWrapper.WriteRemoteFile(path.Server,path.GetPath(ePathFormat.Unc),machineConfig.ShellUser,machineConfig.ShellPassword,machineConfig.PPKFile,machineConfig.ShellType,machineConfig.PlatformId,linesFromNamespace))
 				{
 					throw new System.ApplicationException("Error writing remote file " + pathIn);
 				}
@@ -67,7 +67,7 @@ namespace dfsSharp.Server.DataCollector
 				}
 				using(StreamWriter writer = new StreamWriter(File.Open(pathIn,fileMode)))
 				{
-					foreach(string str in hashStringsFromNamespace)
+					foreach(string str in linesFromNamespace)
 					{
 						writer.WriteLine(str);
 					}
@@ -83,7 +83,7 @@ namespace dfsSharp.Server.DataCollector
 		private static void RecurseAndBuildLines(string fullFolderPath, INamespaceFolderObject folder, StringCollection lines, bool isRoot)
 		{
 			// check the children of the specified folder.  If it's a
-			// folder, recurse.  If it's a target, add it's path to the
+			// folder, recurse.  If it's a link, add a line per target to the
 			// collection
 			IEnumerator children = BaseObjectHelpers.GetChildrenOfType(folder, typeof(INamespaceLinkObject));
 			StringBuilder newFolderPath = new StringBuilder(fullFolderPath); 
@@ -100,14 +100,14 @@ namespace dfsSharp.Server.DataCollector
 				}
 				else if(children.Current is INamespaceLinkObject)
 				{
-					INamespaceLinkObject pTarget = (INamespaceLinkObject)children.Current;
-					IEnumerator oldTargets = BaseObjectHelpers.GetChildrenOfType(pTarget, typeof(INamespaceTargetObject));
+					INamespaceLinkObject pLink = (INamespaceLinkObject)children.Current;
+					IEnumerator oldTargets = BaseObjectHelpers.GetChildrenOfType(pLink, typeof(INamespaceTargetObject));
 					// One line is produced per target, so a link with three targets yields three
 					// lines sharing the same link path.
 					while(oldTargets.MoveNext())
 					{
 						INamespaceTargetObject pOldTarget = (INamespaceTargetObject)oldTargets.Current;
-						lines.Add(newFolderPath.ToString() + pTarget.Name + "\t" + pOldTarget.Name);
+						lines.Add(newFolderPath.ToString() + pLink.Name + "\t" + pOldTarget.Name);
 					}
 				}
 				else
@@ -123,7 +123,7 @@ namespace dfsSharp.Server.DataCollector
 		/// </summary>
 		public static void Load(INamespaceRootObject sxRoot, string pathIn)
 		{
-			StringCollection hashStringsFromFile = new StringCollection();
+			StringCollection linesFromFile = new StringCollection();
 			ePathFormat eFormat = Path.GetFormat(pathIn);
 
 			// if it's NFS, parse it out
@@ -133,14 +133,14 @@ namespace dfsSharp.Server.DataCollector
 			}
 			if(ePathFormat.Unc != eFormat && ePathFormat.Unknown != eFormat) // otherwise, it's a local file
 			{
-				// grab the entire file into a hashtable
+				// read the entire file into a string collection
 				using(StreamReader reader = new StreamReader(File.Open(pathIn,FileMode.Open)))
 				{
 					// Peek returns -1 at end of stream, so every line including a last one without
 					// a newline is read.
 					while(-1 != reader.Peek())
 					{
-						hashStringsFromFile.Add(reader.ReadLine());
+						linesFromFile.Add(reader.ReadLine());
 					}
 				}
 			}
@@ -150,7 +150,7 @@ namespace dfsSharp.Server.DataCollector
 			}
 
 			// walk across file contents
-			foreach(string str in hashStringsFromFile)
+			foreach(string str in linesFromFile)
 			{
 				// if it's not commented out
 				if(!str.StartsWith("#"))

@@ -263,8 +263,7 @@ namespace dfsSharp.Server.DataCollector
           {
             parentFolderId = Convert.ToInt32(this.ParentId.InstanceData);
           }
-          bool bUpdateResult = sx_Update_ReportFolder.Execute(Convert.ToInt32(Id.InstanceData), base.Name, parentFolderId);
-          if (!bUpdateResult)
+          if (!sx_Update_ReportFolder.Execute(Convert.ToInt32(Id.InstanceData), base.Name, parentFolderId))
           {
             // A false update result is raised as an exception so it takes the same path as other
             // failures and the changed flag stays set.

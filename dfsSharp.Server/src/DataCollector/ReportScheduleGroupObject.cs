@@ -229,17 +229,17 @@ namespace dfsSharp.Server.DataCollector
                             m_dtNextRunTime = oReportScheduleGroups.report_schedule_group_next_run_time;
                             m_strPreBatch = oReportScheduleGroups.report_schedule_group_prebatch;
                             m_strPostBatch = oReportScheduleGroups.report_schedule_group_postbatch;
-                            using (Link_ReportScheduleGroup_ScheduleGroup htSchedGroups = new Link_ReportScheduleGroup_ScheduleGroup())
+                            using (Link_ReportScheduleGroup_ScheduleGroup oLinkSchedGroups = new Link_ReportScheduleGroup_ScheduleGroup())
                             {
-                                htSchedGroups.Criteria = String.Format("{0}={1}", Link_ReportScheduleGroup_ScheduleGroup.xcs_COL_REPORT_SCHEDULE_GROUP_ID, oReportScheduleGroups.report_schedule_group_id);
-                                htSchedGroups.Query();
+                                oLinkSchedGroups.Criteria = String.Format("{0}={1}", Link_ReportScheduleGroup_ScheduleGroup.xcs_COL_REPORT_SCHEDULE_GROUP_ID, oReportScheduleGroups.report_schedule_group_id);
+                                oLinkSchedGroups.Query();
                                 // Only the first link row is used, so a report schedule group is
                                 // treated as having at most one schedule group.
-                                if (htSchedGroups.RecordCount != 0)
+                                if (oLinkSchedGroups.RecordCount != 0)
                                 {
                                     using (ScheduleGroups oSchedGroups = new ScheduleGroups())
                                     {
-                                        oSchedGroups.Criteria = String.Format("{0}={1}", "schedgrp_id", htSchedGroups.schedgrp_id);
+                                        oSchedGroups.Criteria = String.Format("{0}={1}", "schedgrp_id", oLinkSchedGroups.schedgrp_id);
                                         oSchedGroups.Query();
                                         if (oSchedGroups.RecordCount != 0)
                                         {
@@ -255,40 +255,40 @@ namespace dfsSharp.Server.DataCollector
                                             //
                                             //Fill in here the schedules in the schedule group!
                                             //
-                                            using (Schedules schedSched = new Schedules())
+                                            using (Schedules oSchedules = new Schedules())
                                             {
-                                                schedSched.Criteria = string.Format("{0}={1}", "schedgrp_id", oSchedGroups.schedgrp_id);
-                                                schedSched.Query();
+                                                oSchedules.Criteria = string.Format("{0}={1}", "schedgrp_id", oSchedGroups.schedgrp_id);
+                                                oSchedules.Query();
                                                 // With no schedule rows, the Schedules array is left
                                                 // as it was, which may be an array from an earlier
                                                 // load.
-                                                if (schedSched.RecordCount != 0)
+                                                if (oSchedules.RecordCount != 0)
                                                 {
                                                     // The array is sized from RecordCount before
                                                     // iterating. If IsEoF produced more rows than
                                                     // RecordCount, indexing past the end would throw.
-                                                    m_ScheduleGroup.Schedules = new Schedule[schedSched.RecordCount];
+                                                    m_ScheduleGroup.Schedules = new Schedule[oSchedules.RecordCount];
 
                                                     int i = 0;
-                                                    while (!schedSched.IsEoF())
+                                                    while (!oSchedules.IsEoF())
                                                     {
                                                         // The new Schedule is stored into the array and kept
                                                         // in a local in one statement, so each field
                                                         // assignment below fills the stored element.
                                                         Schedule buildingSchedule = m_ScheduleGroup.Schedules[i] = new Schedule();
-                                                        buildingSchedule.StartTime = schedSched.sched_startdatetime;
-                                                        buildingSchedule.EndTime = schedSched.sched_enddate;
-                                                        buildingSchedule.Duration = schedSched.sched_duration;
-                                                        buildingSchedule.Frequency = schedSched.sched_frequency;
-                                                        buildingSchedule.Modifier = schedSched.sched_modifier;
-                                                        buildingSchedule.Repeat = schedSched.sched_repeat;
-                                                        buildingSchedule.RepeatFrequency = schedSched.sched_repeatfrequency;
-                                                        buildingSchedule.RepeatModifier = schedSched.sched_repeatmodifier;
-                                                        buildingSchedule.Cancel = schedSched.sched_cancel;
-                                                        buildingSchedule.Index = schedSched.sched_index;
-                                                        buildingSchedule.ScheduleId = schedSched.schedule_id;
+                                                        buildingSchedule.StartTime = oSchedules.sched_startdatetime;
+                                                        buildingSchedule.EndTime = oSchedules.sched_enddate;
+                                                        buildingSchedule.Duration = oSchedules.sched_duration;
+                                                        buildingSchedule.Frequency = oSchedules.sched_frequency;
+                                                        buildingSchedule.Modifier = oSchedules.sched_modifier;
+                                                        buildingSchedule.Repeat = oSchedules.sched_repeat;
+                                                        buildingSchedule.RepeatFrequency = oSchedules.sched_repeatfrequency;
+                                                        buildingSchedule.RepeatModifier = oSchedules.sched_repeatmodifier;
+                                                        buildingSchedule.Cancel = oSchedules.sched_cancel;
+                                                        buildingSchedule.Index = oSchedules.sched_index;
+                                                        buildingSchedule.ScheduleId = oSchedules.schedule_id;
                                                         i = i + 1;
-                                                        schedSched.MoveNext();
+                                                        oSchedules.MoveNext();
                                                     }
                                                 }
                                             }

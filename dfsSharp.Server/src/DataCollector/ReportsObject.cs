@@ -141,7 +141,7 @@ namespace dfsSharp.Server.DataCollector
 
             // The three times start at DateTime.MinValue, meaning never run. The same values are
             // passed to the insert and copied onto the new object, so the two stay in step.
-            int intScheduleGroup = 0;
+            int intReportScheduleGroupId = 0;
             DateTime dtLastStart = DateTime.MinValue;
             DateTime dtLastEnd = DateTime.MinValue;
             DateTime dtNextRun = DateTime.MinValue;
@@ -158,14 +158,14 @@ namespace dfsSharp.Server.DataCollector
                     dtLastEnd, 
                     dtNextRun, 
                     oScheduleGroup, 
-                    out intScheduleGroup, out oNewScheduleGroup);
+                    out intReportScheduleGroupId, out oNewScheduleGroup);
 
                 // Properties are set on the object straight from the inputs so it matches the new
                 // row. HasChanged is cleared last so these assignments are not treated as pending
                 // edits.
                 if (ok)
                 {
-                    Uri coChildUri = new Uri(typeof (ReportScheduleGroupObject), intScheduleGroup.ToString());
+                    Uri coChildUri = new Uri(typeof (ReportScheduleGroupObject), intReportScheduleGroupId.ToString());
 
                     coChild = Factory.GetObject(coChildUri);
 

@@ -26,8 +26,7 @@ namespace dfsSharp.Server.DataCollector
 
 		protected override void CollectChildrenOfType( Type typeToCollect )
 		{
-		    // This label names AgentsObject, so log lines from this method will carry that name.
-		    string methodName = "dfsSharp.Server.DataCollector.AgentsObject.CollectChildrenOfType";
+		    string methodName = "dfsSharp.Server.DataCollector.RuntimeObject.CollectChildrenOfType";
 		    string errorMsg = string.Format( "{0}: Error retrieving children collection for object: {1}", methodName, Id );
 
 			BaseObject child = null;

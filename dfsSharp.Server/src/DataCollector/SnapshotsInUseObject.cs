@@ -807,7 +807,7 @@ namespace dfsSharp.Server.DataCollector
 					eFormat == ePathFormat.WindowsLocalLongFQ)
 				{
 					// A drive-letter path is already local, so its drive letter without the
-					// backslash is the volume. The platform stays NONE in this case, and no
+					// backslash is the volume. The platform stays PlatformUndecided in this case, and no
 					// machine lookup is done.
 					return pPath.Drive.Replace("\\","");
 				}
@@ -827,18 +827,18 @@ namespace dfsSharp.Server.DataCollector
 				if(eMachinePlatformType == PlatformType.PlatformUndecided || eMachinePlatformType == PlatformType.PlatformUndecided)
 				{
 					LegacySubSystemsWrapper subSystemWrapper = new LegacySubSystemsWrapper();
-					bool bHasAccess = false;
+					bool bPlatformFound = false;
 
 					// If the Platform was DEFAULT...put it back in...maybe it will get set after probbing
-					bHasAccess = subSystemWrapper.IsMachineNetAppFiler(pPath.Server);
-					if(bHasAccess)
+					bPlatformFound = subSystemWrapper.IsMachineNetAppFiler(pPath.Server);
+					if(bPlatformFound)
 					{
 						eMachinePlatformType = PlatformType.PlatformIdNetAppFiler;
 					}
 					else
 					{
-						bHasAccess = subSystemWrapper.IsMachineWin2k3(pPath.Server);
-						if(bHasAccess == true)
+						bPlatformFound = subSystemWrapper.IsMachineWin2k3(pPath.Server);
+						if(bPlatformFound == true)
 						{
 							eMachinePlatformType = PlatformType.PlatformIdNT;
 						}
@@ -858,7 +858,7 @@ namespace dfsSharp.Server.DataCollector
 						throw new SnapshotBasedReplicationException
 							(null, AgentType.Unknown, PlatformType.PlatformUndecided, null, null, null, 
 							null, null, 
-							"Error trying to get information for share [" + strInputPath + "] about it's local path", (uint) 0);
+							"Error trying to get information for share [" + strInputPath + "] about it's local path", 0);
 					}
 
 					// Update the path to the new format
@@ -886,7 +886,7 @@ namespace dfsSharp.Server.DataCollector
 						throw new SnapshotBasedReplicationException
 							(null, AgentType.Unknown, eMachinePlatformType, null, null, null, 
 							null, null, 
-							"Error getting local path on [" + strInputPath + "] for unsupported platform type ", (uint) 0);
+							"Error getting local path on [" + strInputPath + "] for unsupported platform type ", 0);
 					}
 				}
 			
@@ -894,7 +894,7 @@ namespace dfsSharp.Server.DataCollector
 				throw new SnapshotBasedReplicationException
 					(null, AgentType.Unknown, eMachinePlatformType, null, null, null, 
 					null, null, 
-					"Unrecognized format for file path [" + strInputPath + "]", (uint) 0);
+					"Unrecognized format for file path [" + strInputPath + "]", 0);
 			}
 			catch(AllatorApplicationException)
 			{
@@ -938,7 +938,7 @@ namespace dfsSharp.Server.DataCollector
 					{
 					throw new SnapshotBasedReplicationException
 						(config.MachineName, AgentType.Unknown, PlatformType.PlatformUndecided, null, null, null, 
-						null, null, "Unable to get root volume for " + pathIn.Server, (uint) 0);
+						null, null, "Unable to get root volume for " + pathIn.Server, 0);
 					}
 				}
 
@@ -1098,7 +1098,7 @@ namespace dfsSharp.Server.DataCollector
 					+ strServerName + ", source path " + strSourcePath + " for snapshot " + strSnapshotId);
 				throw new SnapshotBasedReplicationException(strServerName, AgentType.Unknown, PlatformType.PlatformUndecided, strSourcePath,
 					null, strExposedPath, strSnapshotId, null,
-					"Unable to retrieve share information for " + strResourceName, (uint) 0);
+					"Unable to retrieve share information for " + strResourceName, 0);
 			}
 
 			// Cast the pointer data to the SHARE_INFO_502 type
@@ -1120,7 +1120,7 @@ namespace dfsSharp.Server.DataCollector
 			Win32API.NetApiBufferFree(ptrShareInfo);
 
 
-			// Only NETAPPFILER takes the offset-matching branch. NETAPPFILER_V9 gets the generic
+			// Only PlatformIdNetAppFiler takes the offset-matching branch. PlatformIdNetAppVFiler gets the generic
 			// Subpath appending, even though other methods treat the two values alike.
 			if(PlatformType.PlatformIdNetAppFiler != ePlatformType)
 			{
@@ -1363,7 +1363,7 @@ namespace dfsSharp.Server.DataCollector
 						throw new SnapshotBasedReplicationException
 							(null, AgentType.Unknown, oOriginalSnapshotInformation.MachinePlatformId, null, null, null, 
 							null, null, 
-							"Error trying to get information for share [" + strNewSourcePath + "] about it's local path", (uint) 0);
+							"Error trying to get information for share [" + strNewSourcePath + "] about it's local path", 0);
 					}
 					// Update the exposed path
 					Path pPath = new Path(strNewSourcePath);

@@ -49,9 +49,8 @@ namespace dfsSharp.Server.RemotingServices
 			{
 				// The root is fetched by its type and the fixed instance data "Top". SxRootObject
 				// takes its displayed name from the host, not from this value.
-				Uri Uri = new Uri(	typeof( DataCollector.SxRootObject ),
-														"Top" );
-				return GetObject( Uri );
+				return GetObject( new Uri(	typeof( DataCollector.SxRootObject ),
+														"Top" ) );
 			}
 		}
 	}

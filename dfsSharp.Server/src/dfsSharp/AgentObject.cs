@@ -227,13 +227,13 @@ namespace DataCollector
 							// Without a row, the agent reads as a new AgentObject starts.
 							m_strAgentVersion = m_strAgentUsername = m_strAgentServer = null;
 							m_bAmIAllowedToTalk = m_bAmITheOwner = false;
-							m_eStatus = 0;
-							m_eBrandValue = 0;
+							m_eStatus = RemotingTypes.Enums.AgentStatus.Unknown;
+							m_eBrandValue = RemotingTypes.Enums.Brand.Unknown;
 							m_iListenPort = m_iEventRecordId = 0;
 							m_dtInstalled = m_dtHealthCheck = DateTime.MinValue;
-							m_eRole = 0;
+							m_eRole = RemotingTypes.Enums.AgentRole.Undefined;
 							m_AgentGuid = Guid.Empty;
-							m_ePlatformType = 0;
+							m_ePlatformType = RemotingTypes.Enums.PlatformType.PlatformUndecided;
 						}
 
 						dfsInteropServer.AgentInfoHelper agentInfo = new dfsInteropServer.AgentInfoHelper();
@@ -290,7 +290,7 @@ namespace DataCollector
 				{
 					// Reading these properties triggers CollectProperties. Values set on this
 					// object before Commit are not overwritten by that load.
-					RemotingTypes.Enums.AgentType eAccessTypeValue = AgentType;
+					RemotingTypes.Enums.AgentType eAgentType = AgentType;
 					String strMachineName = MachineName;
 					String strUsername = Username;
 
@@ -302,7 +302,7 @@ namespace DataCollector
 					if (m_bListenPortHasChanged)
 					{
 						// throw an exception if there is a problem setting the listen port
-						pAgentManagementWrapper.ChangeServiceListenPort(eAccessTypeValue, strMachineName, m_iOldListenPort, m_iListenPort);
+						pAgentManagementWrapper.ChangeServiceListenPort(eAgentType, strMachineName, m_iOldListenPort, m_iListenPort);
 
 						// Once the service has really moved, the new port becomes the old one. Any
 						// later port change in this object then starts from the port the service
@@ -321,7 +321,7 @@ namespace DataCollector
 					if (m_bCredentialHasChanged)
 					{
 						// throw an exception if there is a problem changing the credentials
-                        pAgentManagementWrapper.ChangeServiceCredentials(eAccessTypeValue, strMachineName, m_strAgentUsername, m_strAgentPassword);
+                        pAgentManagementWrapper.ChangeServiceCredentials(eAgentType, strMachineName, m_strAgentUsername, m_strAgentPassword);
 						
 						// The credentials manager stores the new password here. On restart the
 						// password is read back from it, so it must be stored before the restart
@@ -354,7 +354,7 @@ namespace DataCollector
 						{ 
 							// strUsername was read before the credential block, but it comes from
 							// m_strAgentUsername, so it is already the new account name.
-							pAgentManagementWrapper.Shutdown(eAccessTypeValue, m_ePlatformType, strMachineName, strUsername, m_strAgentPassword, /*bStart*/true, ms_DefaultTimeout); 
+							pAgentManagementWrapper.Shutdown(eAgentType, m_ePlatformType, strMachineName, strUsername, m_strAgentPassword, /*bWaitForCompletion*/true, ms_DefaultTimeout); 
 
 							Status = RemotingTypes.Enums.AgentStatus.NotStarted; 
 						}
@@ -370,19 +370,19 @@ namespace DataCollector
 						Status = RemotingTypes.Enums.AgentStatus.ManagementOperationInProcess;
 
 						// get password from credentials manager
-                        dfsSharpServer.DataCollector.CredentialsManagerObject c = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));
+                        dfsSharpServer.DataCollector.CredentialsManagerObject credMan = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));
 
 						// This overwrites m_strAgentPassword with the stored value. When Password
 						// was never set, the value passed to ChangeServiceCredentials was null,
 						// and this read supplies the real password for Start.
-						if(c != null)
-							c.GetPasswordForUser(m_strAgentUsername, out m_strAgentPassword);
+						if(credMan != null)
+							credMan.GetPasswordForUser(m_strAgentUsername, out m_strAgentPassword);
 						else
 							throw new NullReferenceException("Unable to get credentials manager object from object factory");
 
 						try 
 						{ 
-							pAgentManagementWrapper.Start(eAccessTypeValue, m_ePlatformType, strMachineName, m_strAgentUsername, m_strAgentPassword, /*bStop*/true, ms_DefaultTimeout); 
+							pAgentManagementWrapper.Start(eAgentType, m_ePlatformType, strMachineName, m_strAgentUsername, m_strAgentPassword, /*bWaitForCompletion*/true, ms_DefaultTimeout); 
 
 							Status = RemotingTypes.Enums.AgentStatus.Running; 
 						}
@@ -405,7 +405,7 @@ namespace DataCollector
 
 						if(m_bExists)
 						{
-                            bRetVal = dfsSharpADO.StoredProcedures.sx_Update_Agent.Execute(eAccessTypeValue, strMachineName, m_strAgentVersion, m_strAgentUsername, m_strAgentServer, 
+                            bRetVal = dfsSharpADO.StoredProcedures.sx_Update_Agent.Execute(eAgentType, strMachineName, m_strAgentVersion, m_strAgentUsername, m_strAgentServer, 
 								m_bAmIAllowedToTalk, m_bAmITheOwner, m_eStatus, m_eBrandValue, m_iListenPort, m_dtInstalled, m_dtHealthCheck, m_iEventRecordId, 
 								m_eRole, m_AgentGuid,m_ePlatformType);
 
@@ -418,7 +418,7 @@ namespace DataCollector
 						}
 						else
 						{
-                            bRetVal = dfsSharpADO.StoredProcedures.sx_Insert_Agent.Execute(eAccessTypeValue, strMachineName, m_strAgentVersion, m_strAgentUsername, m_strAgentServer, 
+                            bRetVal = dfsSharpADO.StoredProcedures.sx_Insert_Agent.Execute(eAgentType, strMachineName, m_strAgentVersion, m_strAgentUsername, m_strAgentServer, 
 								m_bAmIAllowedToTalk, m_bAmITheOwner, m_eStatus, m_eBrandValue, m_iListenPort, m_dtInstalled, m_dtHealthCheck, m_iEventRecordId, 
 								m_eRole, m_AgentGuid,m_ePlatformType);
 
@@ -559,14 +559,14 @@ namespace DataCollector
 					Status = RemotingTypes.Enums.AgentStatus.ManagementOperationInProcess;
 
 					// get password from credentials manager
-					dfsSharpServer.DataCollector.CredentialsManagerObject c = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));
+					dfsSharpServer.DataCollector.CredentialsManagerObject credMan = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));
 
-					if(c != null)
-						c.GetPasswordForUser(m_strAgentUsername, out m_strAgentPassword);
+					if(credMan != null)
+						credMan.GetPasswordForUser(m_strAgentUsername, out m_strAgentPassword);
 					else
 						throw new NullReferenceException("Unable to get credentials manager object from object factory");
 
-					pAgentManagementWrapper.Shutdown(eAgentType, m_ePlatformType, strMachineName, strUsername, m_strAgentPassword, /*start*/true, ms_DefaultTimeout);
+					pAgentManagementWrapper.Shutdown(eAgentType, m_ePlatformType, strMachineName, strUsername, m_strAgentPassword, /*bWaitForCompletion*/true, ms_DefaultTimeout);
                     
 					Status = RemotingTypes.Enums.AgentStatus.NotStarted;
                    
@@ -609,14 +609,14 @@ namespace DataCollector
 					Status = RemotingTypes.Enums.AgentStatus.ManagementOperationInProcess;
 
 					// get password from credentials manager
-					dfsSharpServer.DataCollector.CredentialsManagerObject c = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));
+					dfsSharpServer.DataCollector.CredentialsManagerObject credMan = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));
 
-					if(c != null)
-						c.GetPasswordForUser(m_strAgentUsername, out m_strAgentPassword);
+					if(credMan != null)
+						credMan.GetPasswordForUser(m_strAgentUsername, out m_strAgentPassword);
 					else
 						throw new NullReferenceException("Unable to get credentials manager object from object factory");
 
-					pAgentManagementWrapper.Start(eAgentType, m_ePlatformType, strMachineName, strUsername, m_strAgentPassword, /*stop*/true, ms_DefaultTimeout);
+					pAgentManagementWrapper.Start(eAgentType, m_ePlatformType, strMachineName, strUsername, m_strAgentPassword, /*bWaitForCompletion*/true, ms_DefaultTimeout);
                     
 					Status = RemotingTypes.Enums.AgentStatus.Running;
                    
@@ -666,10 +666,10 @@ namespace DataCollector
 					Status = RemotingTypes.Enums.AgentStatus.ManagementOperationInProcess;
 
 					// get password from credentials manager
-                    dfsSharpServer.DataCollector.CredentialsManagerObject c = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));
+                    dfsSharpServer.DataCollector.CredentialsManagerObject credMan = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));
 
-					if(c != null)
-						c.GetPasswordForUser(m_strAgentUsername, out m_strAgentPassword);
+					if(credMan != null)
+						credMan.GetPasswordForUser(m_strAgentUsername, out m_strAgentPassword);
 					else
 						throw new NullReferenceException("Unable to get credentials manager object from object factory");
 
@@ -679,7 +679,7 @@ namespace DataCollector
 					if (machineConfig != null && machineConfig.Exists)
 						machineConfig.Commit();
 
-					// No Commit follows in this method, so the Pending status set above stays in
+					// No Commit follows in this method, so the ManagementOperationInProcess status set above stays in
 					// memory only.
 					pAgentManagementWrapper.SetThrottleValues(eAgentType, strMachineName, m_ePlatformType, strUsername, m_strAgentPassword, iuWeekdayStart, iuWeekdayEnd,bWeekdayBusinessEnabled, iWeekdayBusinessHour, bWeekdayNonBusinessEnabled, iWeekdayNonBusinessHour, iuWeekendStart, iuWeekendEnd, bWeekendBusinessEnabled, iWeekendNonBusinessHour, bWeekendNonBusinessEnabled, iWeekendBusinessHour); 
 
@@ -709,17 +709,17 @@ namespace DataCollector
 		{
 			// This throws when the factory has no credentials manager, and Commit turns that into
 			// a rollback.
-			dfsSharpServer.DataCollector.CredentialsManagerObject c = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));
+			dfsSharpServer.DataCollector.CredentialsManagerObject credMan = (dfsSharpServer.DataCollector.CredentialsManagerObject)Factory.GetObject(new nvAppTypesServer.DataCollector.Uri(typeof(dfsSharpServer.DataCollector.CredentialsManagerObject), dfsSharpServer.DataCollector.CredentialsManagerObject.ms_ObjectName));
 
-			if(c != null)
+			if(credMan != null)
 			{
 				// With a null password the fetched value goes only into the local parameter, so
 				// nothing is stored and m_strAgentPassword is unchanged. Otherwise the pair is
 				// stored in the vault.
 				if(strPassword == null)
-					c.GetPasswordForUser(strUsername, out strPassword);
+					credMan.GetPasswordForUser(strUsername, out strPassword);
 				else
-					c.VaultCredentials(strUsername, strPassword);
+					credMan.VaultCredentials(strUsername, strPassword);
 			}
 			else
 				throw new NullReferenceException("Unable to get credentials manager object from object factory");
@@ -734,18 +734,18 @@ namespace DataCollector
 			{
 				dfsInteropServer.AgentSnapshotingWrapper pAgentSnapshotingWrapper = new dfsInteropServer.AgentSnapshotingWrapper();
 
-				System.Collections.ArrayList stlpszVolumes = null;
-				pAgentSnapshotingWrapper.GetVolumeList(strMachineName, out stlpszVolumes);
+				System.Collections.ArrayList arrVolumeList = null;
+				pAgentSnapshotingWrapper.GetVolumeList(strMachineName, out arrVolumeList);
 
 				// fill the return parameters array (if no snapshot volumes were found, members are not initialized)
-				if (stlpszVolumes != null)
+				if (arrVolumeList != null)
 				{
-					arrVolumes = new string[stlpszVolumes.Count];
+					arrVolumes = new string[arrVolumeList.Count];
 					int nIdx = 0;
 					// Each element is cast to string. A non-string entry throws
 					// InvalidCastException, which the caller receives wrapped as an application
 					// exception.
-					foreach (string strVolume in stlpszVolumes)
+					foreach (string strVolume in arrVolumeList)
 					{
 						arrVolumes[nIdx] = strVolume;	
 						nIdx++;
@@ -773,17 +773,17 @@ namespace DataCollector
 			{
 				dfsInteropServer.AgentSnapshotingWrapper pAgentSnapshotingWrapper = new dfsInteropServer.AgentSnapshotingWrapper();
 
-				System.Collections.ArrayList stlpszSnapshots = null;
-				pAgentSnapshotingWrapper.GetSnapshotList(strMachineName, eSnapshotProvider, strVolume, out stlpszSnapshots);
+				System.Collections.ArrayList arrSnapshotList = null;
+				pAgentSnapshotingWrapper.GetSnapshotList(strMachineName, eSnapshotProvider, strVolume, out arrSnapshotList);
 
 				// fill the return parameters array
-				if (stlpszSnapshots != null)
+				if (arrSnapshotList != null)
 				{
-					arrSnapshotIds = new Guid[stlpszSnapshots.Count];
+					arrSnapshotIds = new Guid[arrSnapshotList.Count];
 					int nIdx = 0;
 					// The ids come as strings; one that is no Guid throws, and the error is wrapped
 					// below.
-					foreach (string strSnapshotId in stlpszSnapshots)
+					foreach (string strSnapshotId in arrSnapshotList)
 					{
 						arrSnapshotIds[nIdx] = new Guid(strSnapshotId);
 						nIdx++;

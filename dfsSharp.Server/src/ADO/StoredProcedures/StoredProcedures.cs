@@ -836,14 +836,14 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 					foreach(ReportScopePathObject oScopePath in arrScopePaths)
 					{
 						oScopePath.GroupId = iReportScopeGroupId;
-						int	iScopeId = 0;
+						int	iScopePathId = 0;
 
 						if (!sx_Insert_ReportScopePath.Execute
 							(
 							iReportScopeGroupId,
 							oScopePath.Path,
 							oScopePath.PathType,
-							out iScopeId
+							out iScopePathId
 							))
 						{
 							// A failed path insert returns false without restoring anything, so
@@ -852,7 +852,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 							// holds updated GroupId and PathId values for earlier entries.
 							return false;
 						}
-						oScopePath.PathId = iScopeId;
+						oScopePath.PathId = iScopePathId;
 					}
 					arrReturnScopePaths = arrScopePaths;
 				}

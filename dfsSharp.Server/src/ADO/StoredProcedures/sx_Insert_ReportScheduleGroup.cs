@@ -22,21 +22,21 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 		}
 		/// <summary>
 		/// Creates a report schedule group and, when oScheduleGroup is given, also its schedule
-		/// group, the link between them and each schedule. newSchedule returns copies that carry
+		/// group, the link between them and each schedule. newScheduleGroup returns copies that carry
 		/// the new ids. On failure the rows created so far are deleted where shown, and false is
 		/// returned.
 		/// </summary>
 		public static bool Execute(string strDisplayName, string strPreBatch, string strPostBatch, Guid evalAgent,
 								   DateTime dtLastStartTime, DateTime dtLastEndTime, DateTime dtNextRunTime,
 									ScheduleGroupObject oScheduleGroup,
-									out int iReportScheduleGroupId, out ScheduleGroupObject newSchedule)
+									out int iReportScheduleGroupId, out ScheduleGroupObject newScheduleGroup)
 		{
 			int iRet;
-			int iScheduleId = 0;
+			int iScheduleGroupId = 0;
 			SqlParameterArray outputParameters;
 			SqlParameterArray parameters = new SqlParameterArray();
 			iReportScheduleGroupId = 0;
-			newSchedule = null;
+			newScheduleGroup = null;
 
 			try
 			{
@@ -112,16 +112,16 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 
 				iReportScheduleGroupId = (int) NStoredProcedure.GetReturnValue(outputParameters, "report_schedule_group_id");
 
-				//Insert Schedule Group for each schedule for this group (if we were passed any)
+				//Insert the schedule group for this group (if we were passed one)
 				if (oScheduleGroup != null)
 				{
 					//generate UID and pass as a parameter
 					Guid gScheduleGroup = new Guid();
 					// Each new schedule group gets a fresh Guid, which is returned in
-					// newSchedule.UID.
+					// newScheduleGroup.UID.
 					gScheduleGroup = Guid.NewGuid();	
 
-					if (!sx_Insert_ScheduleGroup.Execute(oScheduleGroup.Enabled, gScheduleGroup, out iScheduleId))
+					if (!sx_Insert_ScheduleGroup.Execute(oScheduleGroup.Enabled, gScheduleGroup, out iScheduleGroupId))
 					{
 						// Only the report schedule group exists at this point, so it is the only
 						// row removed.
@@ -131,23 +131,23 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 						return false;
 					}
 
-					//Insert the link from ReportScheduleGroup to Schedule
-					if (!sx_Insert_Link_ReportScheduleGroup_ScheduleGroup.Execute(iReportScheduleGroupId, iScheduleId))
+					//Insert the link from ReportScheduleGroup to ScheduleGroup
+					if (!sx_Insert_Link_ReportScheduleGroup_ScheduleGroup.Execute(iReportScheduleGroupId, iScheduleGroupId))
 					{
 						sx_Delete_ReportScheduleGroup.Execute(iReportScheduleGroupId);
 						// Both the report schedule group and the new schedule group are removed,
 						// because the link between them was never written.
-						sx_Delete_ScheduleGroup.Execute(iScheduleId);
+						sx_Delete_ScheduleGroup.Execute(iScheduleGroupId);
 						Logging.LogPrintf(0, Logging.LogSeverity.CRITICAL, 
 							"Error executing stored procedure sx_Insert_Link_ReportScheduleGroup_ScheduleGroup");
 						return false;
 					}
 
 					//now save our output ScheduleGroupObject
-					newSchedule = new ScheduleGroupObject();
-					newSchedule.Enabled = oScheduleGroup.Enabled;
-					newSchedule.UID = gScheduleGroup;
-					newSchedule.Id = iScheduleId;
+					newScheduleGroup = new ScheduleGroupObject();
+					newScheduleGroup.Enabled = oScheduleGroup.Enabled;
+					newScheduleGroup.UID = gScheduleGroup;
+					newScheduleGroup.Id = iScheduleGroupId;
 
 					//Insert each schedule (usually there will be at least one)
 					if (oScheduleGroup.Schedules != null)
@@ -156,7 +156,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 						{
 							// The output array is sized to the input, so slot i always matches the
 							// i-th input schedule.
-							newSchedule.Schedules = new Schedule[oScheduleGroup.Schedules.Length];
+							newScheduleGroup.Schedules = new Schedule[oScheduleGroup.Schedules.Length];
 
 							int i = 0;
 							int iInsertScheduleId = 0;
@@ -164,7 +164,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 							{
 								// The caller's Schedule objects are changed in place so that they
 								// point at the new schedule group.
-								s.ScheduleGroupId = iScheduleId;
+								s.ScheduleGroupId = iScheduleGroupId;
 
 								if (!sx_Insert_Schedule.Execute(s.ScheduleGroupId, s.Index,
 									s.Frequency, s.Modifier,
@@ -176,7 +176,7 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 									sx_Delete_ReportScheduleGroup.Execute(iReportScheduleGroupId);
 									// Schedules already inserted for this group are not deleted
 									// one by one here; only the two group rows are removed.
-									sx_Delete_ScheduleGroup.Execute(iScheduleId);
+									sx_Delete_ScheduleGroup.Execute(iScheduleGroupId);
 
 									Logging.LogPrintf(0, Logging.LogSeverity.CRITICAL, 
 										"Error executing stored procedure sx_Insert_Schedule");
@@ -184,19 +184,19 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 								}
 
 								//build the return value
-								newSchedule.Schedules[i] = new Schedule();
-								newSchedule.Schedules[i].ScheduleId = iInsertScheduleId;
-								newSchedule.Schedules[i].ScheduleGroupId = s.ScheduleGroupId;
-								newSchedule.Schedules[i].Index = s.Index;
-								newSchedule.Schedules[i].Frequency = s.Frequency;
-								newSchedule.Schedules[i].Modifier = s.Modifier;
-								newSchedule.Schedules[i].StartTime = s.StartTime;
-								newSchedule.Schedules[i].EndTime = s.EndTime;
-								newSchedule.Schedules[i].Duration = s.Duration;
-								newSchedule.Schedules[i].Cancel = s.Cancel;
-								newSchedule.Schedules[i].Repeat = s.Repeat;
-								newSchedule.Schedules[i].RepeatFrequency = s.RepeatFrequency;
-								newSchedule.Schedules[i].RepeatModifier = s.RepeatModifier;
+								newScheduleGroup.Schedules[i] = new Schedule();
+								newScheduleGroup.Schedules[i].ScheduleId = iInsertScheduleId;
+								newScheduleGroup.Schedules[i].ScheduleGroupId = s.ScheduleGroupId;
+								newScheduleGroup.Schedules[i].Index = s.Index;
+								newScheduleGroup.Schedules[i].Frequency = s.Frequency;
+								newScheduleGroup.Schedules[i].Modifier = s.Modifier;
+								newScheduleGroup.Schedules[i].StartTime = s.StartTime;
+								newScheduleGroup.Schedules[i].EndTime = s.EndTime;
+								newScheduleGroup.Schedules[i].Duration = s.Duration;
+								newScheduleGroup.Schedules[i].Cancel = s.Cancel;
+								newScheduleGroup.Schedules[i].Repeat = s.Repeat;
+								newScheduleGroup.Schedules[i].RepeatFrequency = s.RepeatFrequency;
+								newScheduleGroup.Schedules[i].RepeatModifier = s.RepeatModifier;
 
 								i++;
 							}
@@ -212,9 +212,9 @@ namespace dfsSharp.Server.ADO.StoredProcedures
 				{
 					sx_Delete_ReportScheduleGroup.Execute(iReportScheduleGroupId);
 				}
-				if (iScheduleId != 0)
+				if (iScheduleGroupId != 0)
 				{
-					sx_Delete_ScheduleGroup.Execute(iScheduleId);
+					sx_Delete_ScheduleGroup.Execute(iScheduleGroupId);
 				}
 
 				Logging.LogException(exception, string.Format("Error executing stored procedure {0} ", ms_strProcedureName));
