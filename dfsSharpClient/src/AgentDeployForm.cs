@@ -216,10 +216,10 @@ namespace dfsSharpClient
 			{
 				int iIndex = listBoxTargets.SelectedIndices[0];
 				string strKey = null;
-				int iKey = 0;
+				int iPos = 0;
 				foreach (DictionaryEntry de in m_Targets)
 				{
-					if (iKey++ == iIndex)
+					if (iPos++ == iIndex)
 					{
 						strKey = (string)de.Key;
 						break;

@@ -459,8 +459,8 @@ namespace dfsSharpClient
 		/////////////////////////////////////////////////////////////////////////////////
         public string ServerName
         {
-            set { ((RemotingClient)m_RemotingClient).ServerName = value; }
-            get { return ((RemotingClient)m_RemotingClient).ServerName;  }
+            set { m_RemotingClient.ServerName = value; }
+            get { return m_RemotingClient.ServerName;  }
         }
 
         /////////////////////////////////////////////////////////////////////////////////
@@ -543,7 +543,7 @@ namespace dfsSharpClient
                 // If construction throws, the exception is swallowed and m_RemotingClient stays
                 // null, so later remote calls fail inside their own handlers.
                 m_RemotingClient = new ObjectFactoryClient();
-                m_ActionListIncrement = 0;
+                m_InstructionsInFlight = 0;
             }
             catch (Exception)
             {
@@ -1080,7 +1080,6 @@ namespace dfsSharpClient
 			// Returns the basic properties of the direct children whose type matches. With
 			// bForceRefresh the parent is re-read on the server first, so newly added or removed
 			// children are seen. iObject must not be null.
-			BaseObjectBasicProperties []childBasicProps = null;
 			
 			if (bForceRefresh)
 			{
@@ -1090,8 +1089,7 @@ namespace dfsSharpClient
 			// Add the filter for the requested type
 			BaseObjectFilter filter = new BaseObjectFilter();
 			filter.AddTypeConstraint(type, ConstraintTypes.Include);
-			childBasicProps = iObject.GetBasicPropertiesOfChildren(filter);
-			return childBasicProps;
+			return iObject.GetBasicPropertiesOfChildren(filter);
 		}
 
 		/////////////////////////////////////////////////////////////////////////////////
@@ -1146,18 +1144,17 @@ namespace dfsSharpClient
 		/////////////////////////////////////////////////////////////////////////////////
 		protected renvaTix.Server.DataCollector.IBaseObject GetAgentsObjectRef(bool bForceRefresh)
 		{
-			// First we get the IEntireNetworkObject.  We can do this because we
-			// know the Uri passed in being null will give us the default
-			// IEntireNetworkObject.
+			// First we get the root object.  A null Uri gives the server's
+			// root object (SxRootObject).
 			renvaTix.Server.DataCollector.IBaseObject iObject = null;
-			renvaTix.Server.DataCollector.IBaseObject iEntireNetwork = m_RemotingClient.GetObject((renvaTix.Server.DataCollector.Uri)null);
+			renvaTix.Server.DataCollector.IBaseObject iRoot = m_RemotingClient.GetObject(null);
 			
-			// Just get out here if we couldn't get the Entire Network.
-			if (iEntireNetwork == null)
+			// Just get out here if we couldn't get the root.
+			if (iRoot == null)
 				return iObject;
 				
-			// Now we can get children of IEntireNetworkObject that are of type IServerObject
-			renvaTix.Server.DataCollector.IBaseObject iServer = GetBaseObjectChildrenOf(iEntireNetwork, typeof(RemotingTypes.IServerObject), bForceRefresh);
+			// Now we can get children of the root that are of type IServerObject
+			renvaTix.Server.DataCollector.IBaseObject iServer = GetBaseObjectChildrenOf(iRoot, typeof(RemotingTypes.IServerObject), bForceRefresh);
 			
 			// Just get out here if we couldn't get the Server.
 			if (iServer == null)
@@ -1568,8 +1565,7 @@ namespace dfsSharpClient
 													iAgent.SetProperties(propUpdates);
 
 													// Refresh the details of the agent.
-													AgentMgmtForm.TagItem targetItem = GetAgentTagItemByUri(uri);
-													RefreshObject(targetItem);
+													RefreshObject(GetAgentTagItemByUri(uri));
 												}
 											}
 											catch (AgentManagementException ex)
@@ -1619,8 +1615,7 @@ namespace dfsSharpClient
 													iAgent.SetProperties(propUpdates);
 
 													// Refresh the details of the agent.
-													AgentMgmtForm.TagItem targetItem = GetAgentTagItemByUri(uri);
-													RefreshObject(targetItem);
+													RefreshObject(GetAgentTagItemByUri(uri));
 												}
 											}
 											catch (AgentManagementException ex)
@@ -1662,8 +1657,7 @@ namespace dfsSharpClient
 											// Do the refresh regardless of whether it succeeded (in case the
 											// last attempt didn't go well and a re-try would), or failed (so
 											// that the latest status gets updated).
-											AgentMgmtForm.TagItem targetItem = GetAgentTagItemByUri(uri);
-											RefreshObject(targetItem);
+											RefreshObject(GetAgentTagItemByUri(uri));
 										}
 									}
 								}
@@ -1695,8 +1689,7 @@ namespace dfsSharpClient
 											// Do the refresh regardless of whether it succeeded (in case the
 											// last attempt didn't go well and a re-try would), or failed (so
 											// that the latest status gets updated).
-											AgentMgmtForm.TagItem targetItem = GetAgentTagItemByUri(uri);
-											RefreshObject(targetItem);
+											RefreshObject(GetAgentTagItemByUri(uri));
 										}
 									}
 								}
@@ -1744,8 +1737,7 @@ namespace dfsSharpClient
 											// Do the refresh regardless of whether it succeeded (in case the
 											// last attempt didn't go well and a re-try would), or failed (so
 											// that the latest status gets updated).
-											AgentMgmtForm.TagItem targetItem = GetAgentTagItemByUri(uri);
-											RefreshObject(targetItem);
+											RefreshObject(GetAgentTagItemByUri(uri));
 										}
 									}
 								}
@@ -1777,8 +1769,7 @@ namespace dfsSharpClient
 											// Do the refresh regardless of whether it succeeded (in case the
 											// last attempt didn't go well and a re-try would), or failed (so
 											// that the latest status gets updated).
-											AgentMgmtForm.TagItem targetItem = GetAgentTagItemByUri(uri);
-											RefreshObject(targetItem);
+											RefreshObject(GetAgentTagItemByUri(uri));
 										}
 									}
 								}
@@ -1810,8 +1801,7 @@ namespace dfsSharpClient
 											// Do the refresh regardless of whether it succeeded (in case the
 											// last attempt didn't go well and a re-try would), or failed (so
 											// that the latest status gets updated).
-											AgentMgmtForm.TagItem targetItem = GetAgentTagItemByUri(uri);
-											RefreshObject(targetItem);
+											RefreshObject(GetAgentTagItemByUri(uri));
 										}
 									}
 								}
@@ -1882,8 +1872,7 @@ namespace dfsSharpClient
 				renvaTix.Server.DataCollector.IBaseObject iObject = GetAgentsObjectRef(true);
 				if (iObject != null)
 				{
-					IAgentsObject iAgent = (IAgentsObject)iObject;
-					iAgent.AgentHealthCheck(uri);
+					((IAgentsObject)iObject).AgentHealthCheck(uri);
 				}
 			}
 			catch (AgentManagementException ex)
@@ -1913,23 +1902,23 @@ namespace dfsSharpClient
 				if (listViewAgentList.SelectedItems.Count > 0)
 				{
 					// Determine what the state is based on the selected items.
-					bool bNotDeploy = false;
+					bool bNotUpgrade = false;
 					bool bNotUninstall = false;
 					bool bNotPurge = false;
-					bool bNotFirewall = false;
+					bool bNotSetCred = false;
 					bool bNotSetSaveLoc = false;
 					foreach (ListViewItem item in listViewAgentList.SelectedItems)
 					{
 						TagItem tag = (TagItem)item.Tag;
 						if (tag.Type == AgentType.PrimaryServer)
 						{
-							bNotDeploy = true;
+							bNotUpgrade = true;
 							bNotUninstall = true;
 							bNotPurge = true;
 						}
 						else if (tag.Type == AgentType.MonitoringAgent)
 						{
-							bNotDeploy = true;
+							bNotUpgrade = true;
 							bNotUninstall = true;
 						}
 						else if (tag.Type == AgentType.ReplicationAgent)
@@ -1938,16 +1927,16 @@ namespace dfsSharpClient
 							if ( (tag.PlatformType != PlatformType.PlatformIdNT) &&
 								 (tag.PlatformType != PlatformType.PlatformIdRA) )
 							{
-								bNotFirewall = true;
+								bNotSetCred = true;
 							}
 						}
 					}
 					
 					buttonDeploy.Enabled = true;
-					buttonUpgrade.Enabled = !bNotDeploy;
+					buttonUpgrade.Enabled = !bNotUpgrade;
 					buttonUninstall.Enabled = !bNotUninstall;
 					buttonPurge.Enabled = !bNotPurge;
-					buttonSetCred.Enabled = !bNotFirewall;
+					buttonSetCred.Enabled = !bNotSetCred;
 					buttonSetPort.Enabled = true;
 					buttonSetSaveLoc.Enabled = !bNotSetSaveLoc;
 				}
@@ -2164,8 +2153,8 @@ namespace dfsSharpClient
 		protected RemotingTypes.Enums.AgentType AgentTypeToRemotingAgentType(AgentType type)
 		{
 			// The server is itself a monitoring agent with the PRIMARY role, so it maps to
-			// MONITORING. Every URI rebuilt from a row relies on this to match the URI the server
-			// uses for that agent.
+			// AgentType.Server (the monitoring agent type). Every URI rebuilt from a row relies
+			// on this to match the URI the server uses for that agent.
 			switch (type)
 			{
 				case AgentType.MonitoringAgent:
@@ -2349,7 +2338,7 @@ namespace dfsSharpClient
 			
 			// Add it to the list.
 			ListViewItem lvItem = new ListViewItem(arrItemString, -1);
-			lvItem.Tag = (Instruction)m_InstructionList[nIndex];
+			lvItem.Tag = m_InstructionList[nIndex];
 			listViewActionList.Items.Add(lvItem);
 			
 			// Refresh the buttons
@@ -2685,8 +2674,8 @@ namespace dfsSharpClient
 			if (type == InstructionType.Deploy)
 			{
 				// Deploys are checked against the agents that already exist and the deploys already queued.
-				StringCollection archiveList = new StringCollection();
-				StringCollection targetList = new StringCollection();
+				StringCollection acceptedList = new StringCollection();
+				StringCollection refusedList = new StringCollection();
 				
 				// Collect the machines that already have agents so the user can be told.
 				string sInvalidAdds = "";
@@ -2698,11 +2687,11 @@ namespace dfsSharpClient
 					if ( (m_CurrentAgentList.ContainsKey(sKey) == true) || (m_DeployList.ContainsKey(sKey) == true) )
 					{
 						sInvalidAdds = AddMachineNameFromUri(sInvalidAdds, target, false);
-						targetList.Add(target);
+						refusedList.Add(target);
 					}
 					else
 					{
-						archiveList.Add(target);
+						acceptedList.Add(target);
 					}
 				}
 				if (sInvalidAdds.Length > 0)
@@ -2710,9 +2699,9 @@ namespace dfsSharpClient
 					System.Windows.Forms.MessageBox.Show(string.Format("Your action for the following machines is ignored because you already have agents on them: {0}", sInvalidAdds), "Conflict", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				}
 
-				targets = new string[archiveList.Count];
+				targets = new string[acceptedList.Count];
 				int cnt = 0;
-				foreach (string target in archiveList)
+				foreach (string target in acceptedList)
 				{
 					targets[cnt] = target;
 					cnt++;
@@ -2723,7 +2712,7 @@ namespace dfsSharpClient
 				// UNINSTALLS can be 'checked out' by the machine having Upgrade,
 				// SetCred, SetPort, or SetSaveLocation in the list.  Must tell the user what
 				// to do when the instruction was ignored.
-				StringCollection archiveList = new StringCollection();
+				StringCollection acceptedList = new StringCollection();
 				StringCollection upgradeList = new StringCollection();
 				StringCollection uninstallList = new StringCollection();
 				string sTargetUpgradeAddErrors = "";
@@ -2749,7 +2738,7 @@ namespace dfsSharpClient
 					}
 					else
 					{
-						archiveList.Add(target);
+						acceptedList.Add(target);
 					}
 				}
 				
@@ -2765,9 +2754,9 @@ namespace dfsSharpClient
 				}
 				
 				// Create the new targets.
-				targets = new string[archiveList.Count];
+				targets = new string[acceptedList.Count];
 				int cnt = 0;
-				foreach (string target in archiveList)
+				foreach (string target in acceptedList)
 				{
 					targets[cnt] = target;
 					cnt++;
@@ -2776,7 +2765,7 @@ namespace dfsSharpClient
 			else if (type == InstructionType.Upgrade)
 			{
 				// UPGRADES can be 'checked out' by the machine having Uninstall in the list.
-				StringCollection archiveList = new StringCollection();
+				StringCollection acceptedList = new StringCollection();
 				StringCollection uninstallList = new StringCollection();
 				StringCollection upgradeList = new StringCollection();
 				string sTargetUninstallAddErrors = "";
@@ -2797,7 +2786,7 @@ namespace dfsSharpClient
 					}
 					else
 					{
-						archiveList.Add(target);
+						acceptedList.Add(target);
 					}
 				}
 				
@@ -2812,9 +2801,9 @@ namespace dfsSharpClient
 				}
 				
 				// Create the new targets.
-				targets = new string[archiveList.Count];
+				targets = new string[acceptedList.Count];
 				int cnt = 0;
-				foreach (string target in archiveList)
+				foreach (string target in acceptedList)
 				{
 					targets[cnt] = target;
 					cnt++;
@@ -2823,7 +2812,7 @@ namespace dfsSharpClient
 			else if (type == InstructionType.Purge)
 			{
 				// PURGES can be 'checked out' by the machine having Uninstall or Purge in the list.
-				StringCollection archiveList = new StringCollection();
+				StringCollection acceptedList = new StringCollection();
 				StringCollection uninstallList = new StringCollection();
 				StringCollection purgeList = new StringCollection();
 				string sTargetUninstallAddErrors = "";
@@ -2846,7 +2835,7 @@ namespace dfsSharpClient
 					}
 					else
 					{
-						archiveList.Add(target);
+						acceptedList.Add(target);
 					}
 				}
 				
@@ -2862,9 +2851,9 @@ namespace dfsSharpClient
 				}
 				
 				// Create the new targets.
-				targets = new string[archiveList.Count];
+				targets = new string[acceptedList.Count];
 				int cnt = 0;
-				foreach (string target in archiveList)
+				foreach (string target in acceptedList)
 				{
 					targets[cnt] = target;
 					cnt++;
@@ -2873,7 +2862,7 @@ namespace dfsSharpClient
 			else if (type == InstructionType.SetCredentials)
 			{
 				// Set CREDENTIALS can be 'checked out' by the machine having Uninstall in the list.
-				StringCollection archiveList = new StringCollection();
+				StringCollection acceptedList = new StringCollection();
 				StringCollection uninstallList = new StringCollection();
 				StringCollection setCredList = new StringCollection();
 				string sTargetUninstallAddErrors = "";
@@ -2896,7 +2885,7 @@ namespace dfsSharpClient
 					}
 					else
 					{
-						archiveList.Add(target);
+						acceptedList.Add(target);
 					}
 				}
 				
@@ -2912,9 +2901,9 @@ namespace dfsSharpClient
 				}
 				
 				// Create the new targets.
-				targets = new string[archiveList.Count];
+				targets = new string[acceptedList.Count];
 				int cnt = 0;
-				foreach (string target in archiveList)
+				foreach (string target in acceptedList)
 				{
 					targets[cnt] = target;
 					cnt++;
@@ -2923,7 +2912,7 @@ namespace dfsSharpClient
 			else if (type == InstructionType.SetListeningPort)
 			{
 				// Set LISTENING PORT can be 'checked out' by the machine having Uninstall in the list.
-				StringCollection archiveList = new StringCollection();
+				StringCollection acceptedList = new StringCollection();
 				StringCollection uninstallList = new StringCollection();
 				StringCollection setPortList = new StringCollection();
 				string sTargetUninstallAddErrors = "";
@@ -2946,7 +2935,7 @@ namespace dfsSharpClient
 					}
 					else
 					{
-						archiveList.Add(target);
+						acceptedList.Add(target);
 					}
 				}
 				
@@ -2962,9 +2951,9 @@ namespace dfsSharpClient
 				}
 				
 				// Create the new targets.
-				targets = new string[archiveList.Count];
+				targets = new string[acceptedList.Count];
 				int cnt = 0;
-				foreach (string target in archiveList)
+				foreach (string target in acceptedList)
 				{
 					targets[cnt] = target;
 					cnt++;
@@ -2973,7 +2962,7 @@ namespace dfsSharpClient
 			else if (type == InstructionType.SetAppSnapSaveLocation)
 			{
 				// Set SAVE LOCATION can be 'checked out' by the machine having Uninstall in the list.
-				StringCollection archiveList = new StringCollection();
+				StringCollection acceptedList = new StringCollection();
 				StringCollection uninstallList = new StringCollection();
 				StringCollection setSaveLocList = new StringCollection();
 				string sTargetUninstallAddErrors = "";
@@ -2996,7 +2985,7 @@ namespace dfsSharpClient
 					}
 					else
 					{
-						archiveList.Add(target);
+						acceptedList.Add(target);
 					}
 				}
 				
@@ -3012,9 +3001,9 @@ namespace dfsSharpClient
 				}
 				
 				// Create the new targets.
-				targets = new string[archiveList.Count];
+				targets = new string[acceptedList.Count];
 				int cnt = 0;
-				foreach (string target in archiveList)
+				foreach (string target in acceptedList)
 				{
 					targets[cnt] = target;
 					cnt++;
@@ -3027,7 +3016,7 @@ namespace dfsSharpClient
                 (type == InstructionType.ResumeAgent))
             {
 				// Start, stop, restart, pause and resume are checked against each other's lists.
-				StringCollection archiveList = new StringCollection();
+				StringCollection acceptedList = new StringCollection();
 				StringCollection conflictList = new StringCollection();
 				string sTargetStartAddErrors = "";
 				string sTargetStopAddErrors = "";
@@ -3073,7 +3062,7 @@ namespace dfsSharpClient
 					}
 					else
 					{
-						archiveList.Add(target);
+						acceptedList.Add(target);
 					}
 				}
 				
@@ -3104,9 +3093,9 @@ namespace dfsSharpClient
 				}
 				
 				// Create the new targets.
-				targets = new string[archiveList.Count];
+				targets = new string[acceptedList.Count];
 				int cnt = 0;
-				foreach (string target in archiveList)
+				foreach (string target in acceptedList)
 				{
 					targets[cnt] = target;
 					cnt++;
@@ -3345,8 +3334,7 @@ namespace dfsSharpClient
 						// If the user changed the port, do it, otherwise just get out here.
 						if (dlg.ListeningPort != port)
 						{
-							string param = dlg.ListeningPort.ToString();
-							AddInstruction(InstructionType.SetListeningPort, targets, param);
+							AddInstruction(InstructionType.SetListeningPort, targets, dlg.ListeningPort.ToString());
 						}
 					}
 				}
@@ -3540,7 +3528,7 @@ namespace dfsSharpClient
 				if (dlg.ShowDialog(this) == DialogResult.OK)
 				{
 					bool bSetCreds = false;
-					bool bSetNMSPort = false;
+					bool bSetPort = false;
 					
 					// If the user changed the credentials, do it.
 					if ( (dlg.UsernameChanged == true) ||
@@ -3558,12 +3546,12 @@ namespace dfsSharpClient
 					// If the user changed the listening port, do it.
 					if (dlg.ListeningPort != nOldPort)
 					{
-						bSetNMSPort = true;
+						bSetPort = true;
 					}
 
 					// Only need to do this if it was changed...
 					if ( (bSetCreds == true) ||
-						 (bSetNMSPort == true) )
+						 (bSetPort == true) )
 					{
 						string[] targets = new string[listViewAgentList.SelectedItems.Count];
 				        			
@@ -3591,13 +3579,12 @@ namespace dfsSharpClient
 							}
 						}
 						
-						if (bSetNMSPort == true)
+						if (bSetPort == true)
 						{
 							string[] portTargets = CheckAgainstInstructionList(InstructionType.SetListeningPort, targets);
 							if (portTargets.Length > 0)
 							{
-								string param = dlg.ListeningPort.ToString();
-								AddInstruction(InstructionType.SetListeningPort, portTargets, param);
+								AddInstruction(InstructionType.SetListeningPort, portTargets, dlg.ListeningPort.ToString());
 							}
 						}
 					}
@@ -3965,14 +3952,14 @@ namespace dfsSharpClient
 			{
 				if (bInstructionDone == true)
 				{
-					m_ActionListIncrement--;
-					if (m_ActionListIncrement > 0)
+					m_InstructionsInFlight--;
+					if (m_InstructionsInFlight > 0)
 						bBusy = true;
 				}
 				else
 				{
-					m_ActionListIncrement++;
-					if (m_ActionListIncrement > 0)
+					m_InstructionsInFlight++;
+					if (m_InstructionsInFlight > 0)
 						bBusy = true;
 				}
 			}
@@ -4024,7 +4011,7 @@ namespace dfsSharpClient
 		/////////////////////////////////////////////////////////////////////////////////
 		protected bool IsActionListBusy()
 		{
-			return (m_ActionListIncrement > 0) ? true : false;
+			return (m_InstructionsInFlight > 0) ? true : false;
 		}
 
 		/////////////////////////////////////////////////////////////////////////////////
@@ -4308,7 +4295,7 @@ namespace dfsSharpClient
 			try
 			{
 				// Center the dialog over its owner window.
-				IntPtr handleActive = Win32Api.GetWindow(this.Handle, 4);	// GW_OWNER
+				IntPtr handleActive = Win32Api.GetWindow(this.Handle, Win32Api.GW_OWNER);
 				if (handleActive == IntPtr.Zero)
 					handleActive = Win32Api.GetDesktopWindow();
 				
@@ -4637,15 +4624,15 @@ namespace dfsSharpClient
 		{
 			// Determine which items need to be grayed out or enabled.
 			// Each flag marks its menu item to be grayed out.
-			bool bEnableUpgrade = false;
-			bool bEnableUninstall = false;
-			bool bEnablePurge = false;
-			bool bEnableSetCredentials = false;
-			bool bEnableStart = false;
-			bool bEnableStop = false;
-			bool bEnablePause = false;
-			bool bEnableResume = false;
-			bool bEnableSetSaveLoc = false;
+			bool bDisableUpgrade = false;
+			bool bDisableUninstall = false;
+			bool bDisablePurge = false;
+			bool bDisableSetCredentials = false;
+			bool bDisableStart = false;
+			bool bDisableStop = false;
+			bool bDisablePause = false;
+			bool bDisableResume = false;
+			bool bDisableSetSaveLoc = false;
 			bool bRefreshOnly = false;
 
 			// While instructions are running, only Refresh stays usable.
@@ -4665,26 +4652,26 @@ namespace dfsSharpClient
 					// is DFSWIN or DFSRA.
 					if (tag.Type == AgentType.PrimaryServer)
 					{
-						bEnableUpgrade = true;
-						bEnableUninstall = true;
-						bEnablePurge = true;
-						bEnableStop = true;
-						bEnablePause = true;
-						bEnableResume = true;
+						bDisableUpgrade = true;
+						bDisableUninstall = true;
+						bDisablePurge = true;
+						bDisableStop = true;
+						bDisablePause = true;
+						bDisableResume = true;
 					}
 					if (tag.Type == AgentType.MonitoringAgent)
 					{
-						bEnableUpgrade = true;
-						bEnableUninstall = true;
+						bDisableUpgrade = true;
+						bDisableUninstall = true;
 					}
 					if (tag.Type == AgentType.ReplicationAgent)
 					{
-						bEnableSetSaveLoc = true;
+						bDisableSetSaveLoc = true;
 						// Not allowed on NetApp, NT4, Solaris.
 						if ( (tag.PlatformType != PlatformType.PlatformIdNT) &&
 							 (tag.PlatformType != PlatformType.PlatformIdRA) )
 						{
-							bEnableSetCredentials = true;
+							bDisableSetCredentials = true;
 						}
 					}
 					// Status rules, applied per selected agent and combined over the selection.
@@ -4694,28 +4681,28 @@ namespace dfsSharpClient
 					switch (tag.StatusCode)
 					{
 						case AgentStatus.NotStarted:
-                            bEnableStop = true;
-                            bEnablePause = true;
-							bEnableResume = true;
+                            bDisableStop = true;
+                            bDisablePause = true;
+							bDisableResume = true;
 							break;
 						case AgentStatus.NotResponding:
-                            bEnablePause = true;
-							bEnableResume = true;
+                            bDisablePause = true;
+							bDisableResume = true;
 							break;
 						case AgentStatus.Running:
-                            bEnableStart = true;
-							bEnableResume = true;
+                            bDisableStart = true;
+							bDisableResume = true;
 							break;
 						case AgentStatus.Paused:
-                            bEnableStart = true;
-							bEnablePause = true;
+                            bDisableStart = true;
+							bDisablePause = true;
 							break;
 						case AgentStatus.Unknown:
 						default:
-                            bEnableStart = true;
-                            bEnableStop = true;
-							bEnablePause = true;
-							bEnableResume = true;
+                            bDisableStart = true;
+                            bDisableStop = true;
+							bDisablePause = true;
+							bDisableResume = true;
 							break;
 					}
 				}
@@ -4748,40 +4735,40 @@ namespace dfsSharpClient
 					// grays Restart. Each item is grayed by the first rule that matches and
 					// enabled otherwise, so Set Port, Refresh and the separators are always
 					// enabled in this branch.
-					if ( (bEnableUpgrade == true) && (menuItem.Text.IndexOf("Upgrade") >= 0) )
+					if ( (bDisableUpgrade == true) && (menuItem.Text.IndexOf("Upgrade") >= 0) )
 					{
 						menuItem.Enabled = false;
 					}
-					else if ( (bEnableUninstall == true) && (menuItem.Text.IndexOf("U&ninstall") >= 0) )
+					else if ( (bDisableUninstall == true) && (menuItem.Text.IndexOf("U&ninstall") >= 0) )
 					{
 						menuItem.Enabled = false;
 					}
-					else if ( (bEnablePurge == true) && (menuItem.Text.IndexOf("Pur&ge") >= 0) )
+					else if ( (bDisablePurge == true) && (menuItem.Text.IndexOf("Pur&ge") >= 0) )
 					{
 						menuItem.Enabled = false;
 					}
-                    else if ((bEnableStart == true) && (menuItem.Text.IndexOf("&Start") >= 0))
+                    else if ((bDisableStart == true) && (menuItem.Text.IndexOf("&Start") >= 0))
                     {
                         menuItem.Enabled = false;
                     }
-                    else if ((bEnableStop == true) && ((menuItem.Text.IndexOf("S&top") >= 0) ||
+                    else if ((bDisableStop == true) && ((menuItem.Text.IndexOf("S&top") >= 0) ||
 													menuItem.Text.IndexOf("Restart") >= 0))
                     {
                         menuItem.Enabled = false;
                     }
-                    else if ((bEnablePause == true) && (menuItem.Text.IndexOf("P&ause") >= 0))
+                    else if ((bDisablePause == true) && (menuItem.Text.IndexOf("P&ause") >= 0))
                     {
                         menuItem.Enabled = false;
                     }
-                    else if ((bEnableResume == true) && (menuItem.Text.IndexOf("R&esume") >= 0))
+                    else if ((bDisableResume == true) && (menuItem.Text.IndexOf("R&esume") >= 0))
                     {
                         menuItem.Enabled = false;
                     }
-                    else if ( (bEnableSetCredentials == true) && (menuItem.Text.IndexOf("Set &Credentials") >= 0) )
+                    else if ( (bDisableSetCredentials == true) && (menuItem.Text.IndexOf("Set &Credentials") >= 0) )
 					{
 						menuItem.Enabled = false;
 					}
-					else if ( (bEnableSetSaveLoc == true) && (menuItem.Text.IndexOf("Sa&ve Location") >= 0) )
+					else if ( (bDisableSetSaveLoc == true) && (menuItem.Text.IndexOf("Sa&ve Location") >= 0) )
 					{
 						menuItem.Enabled = false;
 					}
@@ -4985,7 +4972,7 @@ namespace dfsSharpClient
 		// This is a counter used (under a lock) while the action
 		// list has instructions being worked on - used to ensure minimal
 		// interruption to the user while allowing multiple agents in the actionlist.
-		private int m_ActionListIncrement;
+		private int m_InstructionsInFlight;
 		#endregion
 
 		#endregion

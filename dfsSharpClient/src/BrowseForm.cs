@@ -453,37 +453,37 @@ namespace dfsSharpClient
 		/// </summary>
 		protected int GetImageIndex(renvaTix.Server.DataCollector.Uri uri)
 		{
-			int bRetVal = 0;
+			int iRetVal = 0;
 
 			// check containers first
 
 			if (uri.TypeName.IndexOf("EntireNetworkObject") >= 0)
 			{
-				bRetVal = 1;
+				iRetVal = 1;
 			}
 			else if (uri.TypeName.IndexOf("MicrosoftWindowsNetworkObject") >= 0)
 			{
-				bRetVal = 2;
+				iRetVal = 2;
 			}
 			else if (uri.TypeName.IndexOf("WindowsDomainObject") >= 0)
 			{
-				bRetVal = 3;
+				iRetVal = 3;
 			}
 			else if (uri.TypeName.IndexOf("MachineObject") >= 0)
 			{
-				bRetVal = 4;
+				iRetVal = 4;
 			}
 			else if (uri.TypeName.IndexOf("WindowsShareObject") >= 0)
 			{
-				bRetVal = 5;
+				iRetVal = 5;
 			}
 			else if (uri.TypeName.IndexOf("NFSExportObject") >= 0)
 			{
-				bRetVal = 6;
+				iRetVal = 6;
 			}
 			else if (uri.TypeName.IndexOf("DirectoryObject") >= 0)
 			{
-				bRetVal = 7;
+				iRetVal = 7;
 			}
 			else if (uri.TypeName.IndexOf("FileObject") >= 0)
 			{
@@ -500,8 +500,8 @@ namespace dfsSharpClient
 					{
 						Icon ic = Icon.FromHandle(fileInfo.hIcon);
 						imageListObjectSmall.Images.Add(ic);
-						bRetVal = imageListObjectSmall.Images.Count - 1;
-						fileTypesIconIndexes.Add(sExtension, bRetVal);
+						iRetVal = imageListObjectSmall.Images.Count - 1;
+						fileTypesIconIndexes.Add(sExtension, iRetVal);
 					}
 					catch (Exception e)
 					{
@@ -510,55 +510,55 @@ namespace dfsSharpClient
 				}
 				else
 				{
-					bRetVal = (int)fileTypesIconIndexes[sExtension];
+					iRetVal = (int)fileTypesIconIndexes[sExtension];
 				}
 			}
 			else if (uri.TypeName.IndexOf("WindowsDomainGroupObject") >= 0)
 			{
-				bRetVal = 8;
+				iRetVal = 8;
 			}
 			else if (uri.TypeName.IndexOf("WindowsDomainUserObject") >= 0)
 			{
-				bRetVal = 9;
+				iRetVal = 9;
 			}
 			else if (uri.TypeName.IndexOf("WindowsLocalGroupObject") >= 0)
 			{
-				bRetVal = 8;
+				iRetVal = 8;
 			}
 			else if (uri.TypeName.IndexOf("WindowsLocalUserObject") >= 0)
 			{
-				bRetVal = 9;
+				iRetVal = 9;
 			}
 			else if (uri.TypeName.IndexOf("DFSRootObject") >= 0)
 			{
-				bRetVal = 10;
+				iRetVal = 10;
 			}
 			else if (uri.TypeName.IndexOf("DFSLinkObject") >= 0)
 			{
-				bRetVal = 11;
+				iRetVal = 11;
 			}
 			else if (uri.TypeName.IndexOf("DFSFolderObject") >= 0)
 			{
-				bRetVal = 7;
+				iRetVal = 7;
 			}
 			else if (uri.TypeName.IndexOf("UserDefinedFolderObject") >= 0)
 			{
-				bRetVal = 7;
+				iRetVal = 7;
 			}
 			else if (uri.TypeName.IndexOf("LogicalNamespaceObject") >= 0)
 			{
-				bRetVal = 0;
+				iRetVal = 0;
 			}
 			else if (uri.TypeName.IndexOf("ReferencedResourcesObject") >= 0)
 			{
-				bRetVal = 0;
+				iRetVal = 0;
 			}
 			else if (uri.TypeName.IndexOf("ActiveDirectoryGroupObject") >= 0)
 			{
-				bRetVal = 12;
+				iRetVal = 12;
 			}
 
-			return bRetVal;
+			return iRetVal;
 		} // GetImageIndex 
 
 		protected void FinishDialog(DialogResult result)
@@ -589,8 +589,7 @@ namespace dfsSharpClient
 
 				TagItem tag = del.EndInvoke(ar);
 
-				PopulateListViewDelegate del2 = new PopulateListViewDelegate(PopulateListView);
-				Invoke(del2, new Object[1] {tag});
+				Invoke(new PopulateListViewDelegate(PopulateListView), new Object[1] {tag});
 			}
 			catch (Exception)
 			{
@@ -656,11 +655,11 @@ namespace dfsSharpClient
 				{
 					comboBoxLookIn.Items.RemoveAt(comboBoxLookIn.Items.Count - 1);
 					tag = (TagItem)navigationStack.Pop();
-					TagItem tagTemp = (TagItem)navigationStack.Peek();
+					TagItem newTop = (TagItem)navigationStack.Peek();
 					if (bPopulateListView)
 					{
 						comboBoxLookIn.SelectedIndex = comboBoxLookIn.Items.Count - 1;
-						RefreshTagItem(tagTemp, false);
+						RefreshTagItem(newTop, false);
 					}
 				}
 
@@ -716,10 +715,10 @@ namespace dfsSharpClient
 						lvia = new ListViewItem[tag.Children.Count];
 
 						int i = 0;
-						foreach (TagItem lvi in tag.Children)
+						foreach (TagItem child in tag.Children)
 						{
-							lvia[i] = new ListViewItem(lvi.Name, GetImageIndex(lvi.Uri));
-							lvia[i].Tag = lvi;
+							lvia[i] = new ListViewItem(child.Name, GetImageIndex(child.Uri));
+							lvia[i].Tag = child;
 							i++;
 						}
 					}
@@ -1005,7 +1004,7 @@ namespace dfsSharpClient
 
 						listView1.SelectedItems.Clear();
 						item.Selected = true;
-						bOpenedByTextbox = true; // suppress clearing textbox after successful selection
+						bOpenedByTextbox = true; // the text box is cleared if this match is then entered as a container
 					}
 				}
 
@@ -1035,10 +1034,9 @@ namespace dfsSharpClient
 							// can by virtue of that object navigate to it's child
 							// types that we do want to select - so it's ok to go there
 
-							// if bOpened is true at this point, it means we encountered
-							// a genuine error before and don't want to go any further. 
-							// if it's false we can go into this container and forget
-							// about anything that might have been selected before
+							// bOpened may already be true here, when the object is itself
+							// targeted; that pick is dropped and the container is entered
+							// instead.
 
 							// oh and finally, clear the textbox after successfully selecting 
 							// an item and navigating to the container

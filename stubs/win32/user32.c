@@ -74,7 +74,7 @@ static Display *display(void)
 	return s_display;
 }
 
-/* Runs one query with X errors caught; returns nonzero when the query raised none. */
+/* Starts a query with X errors caught; returns the previous handler for end_query, which returns nonzero when the query raised none. */
 static XErrorHandler begin_query(Display *d)
 {
 	p_XSync(d, 0);

@@ -124,8 +124,7 @@ namespace dfsSharp.Tests
 			client.ServerName = "127.0.0.1";
 			client.ServerPort = iPort;
 			client.RemoteServiceUri = strServiceUri;
-			IBaseObject obj = client.GetObjectByName( strName );
-			return obj.Name;
+			return client.GetObjectByName( strName ).Name;
 		}
 	}
 
