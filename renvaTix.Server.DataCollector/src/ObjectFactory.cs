@@ -136,9 +136,7 @@ namespace renvaTix.Server.DataCollector
 			lock( m_caches.SyncRoot )
 			{
 				m_caches.Clear();
-				System.Type t = typeof( MachineObject );
-				AddContainer( t, new MachineObjectCache( this, t, TimeSpan.MaxValue, TimeSpan.FromMinutes(1) ) );
-				AddContainerFor( typeof( NetworkNamesObject ), TimeSpan.MaxValue, TTL_PracticallyForEver );
+				AddSystemContainers();
 			}
 		}
 
@@ -352,6 +350,14 @@ namespace renvaTix.Server.DataCollector
 			lock( m_objectAssemblies.SyncRoot )
 				m_objectAssemblies.Add( this.GetType().Assembly );
 
+			AddSystemContainers();
+		}
+
+		/// <summary>
+		/// Adds the containers of the system objects, each with its own policy.
+		/// </summary>
+		private void AddSystemContainers()
+		{
 			/*** Add the system objects to the ObjectFactory ***/
 
 			// Windows Machine Objects
