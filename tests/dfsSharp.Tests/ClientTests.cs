@@ -210,10 +210,7 @@ namespace dfsSharp.Tests
 		/// <summary>AgentMgmtForm: gives the machines listed once the refresh has enabled the agent list, or null.</summary>
 		public string[] ListAgents( int iPort )
 		{
-			AgentMgmtForm form = new AgentMgmtForm();
-			form.ServerName = "127.0.0.1";
-			form.FormatAllaTorMessageFunction = new AgentMgmtForm.FormatAllaTorMessageDelegate( Program.FormatAllaTorMessage );
-			PointAt( form, iPort );
+			AgentMgmtForm form = AgentDialog( iPort );
 			ListView agents = (ListView)Find( form, "listViewAgentList" );
 			string[] astrListed = null;
 
@@ -235,10 +232,7 @@ namespace dfsSharp.Tests
 		/// </summary>
 		public string[] SetPort( int iPort, string strMachine, int iNewPort )
 		{
-			AgentMgmtForm form = new AgentMgmtForm();
-			form.ServerName = "127.0.0.1";
-			form.FormatAllaTorMessageFunction = new AgentMgmtForm.FormatAllaTorMessageDelegate( Program.FormatAllaTorMessage );
-			PointAt( form, iPort );
+			AgentMgmtForm form = AgentDialog( iPort );
 			ListView agents = (ListView)Find( form, "listViewAgentList" );
 			ListView actions = (ListView)Find( form, "listViewActionList" );
 			string[] astrListed = null;
@@ -294,6 +288,16 @@ namespace dfsSharp.Tests
 		}
 
 		#region Helpers
+
+		/// <summary>AgentMgmtForm set up as the client program opens it, pointed at the test's port.</summary>
+		private static AgentMgmtForm AgentDialog( int iPort )
+		{
+			AgentMgmtForm form = new AgentMgmtForm();
+			form.ServerName = "127.0.0.1";
+			form.FormatAllaTorMessageFunction = new AgentMgmtForm.FormatAllaTorMessageDelegate( Program.FormatAllaTorMessage );
+			PointAt( form, iPort );
+			return form;
+		}
 
 		/// <summary>Points the dialog's remoting client (port 6005 as the program has it) at the test's port.</summary>
 		private static void PointAt( Form form, int iPort )
