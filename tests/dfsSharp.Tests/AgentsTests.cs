@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using MySqlConnector;
@@ -139,6 +140,76 @@ namespace dfsSharp.Tests
 				Assert.Equal( @"\\fs1.corp.example\SxSnapshot_" + strId + @"\data", strExposedPath );
 				Assert.Equal( Directory.GetFileSystemEntries( @"\\fs1\data" ).Select( Path.GetFileName ), Directory.GetFileSystemEntries( strExposedPath ).Select( Path.GetFileName ) );
 				snapshots.DestroySnapshot( strId, strPolicy );
+				Assert.Equal( File.ReadAllText( Path.Combine( strStubs, "network.tbl" ) ), File.ReadAllText( strTable ) );
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable( "DFSSHARP_NETWORK_TABLE", null );
+				File.Delete( strTable );
+			}
+		}
+
+		[Fact]
+		public void SnapshotsAreAdoptedOnceKeptWhileTheirUseIsUnknownAndRolledBack()
+		{
+			SxObjectFactoryServer server = AgentsTests.StartServer();
+			IBaseObject runtime = AgentsTests.Child( AgentsTests.Child( server.RootObject, "Server" ), "RuntimeObjects" );
+			ISnapshotsInUseObject snapshots = (ISnapshotsInUseObject)AgentsTests.Child( runtime, "SnapshotsInUse" );
+			string strMachine = ( (INetworkNamesObject)server.GetObject( new Uri( typeof( NetworkNamesObject ), NetworkNamesObject.ms_ObjectName ) ) ).ResolveNetworkName( "filer1" );
+			string strPolicy = "policy://" + Guid.NewGuid().ToString(), strOther = "policy://" + Guid.NewGuid().ToString();
+			string strId, strOtherId, strExposedPath;
+
+			// with no age limit, the newest of the machine's snapshots is adopted (alone, so none that the list holds
+			// comes first), and only it is recorded
+			AgentSnapshotingWrapper agent = new AgentSnapshotingWrapper();
+			string strOlder, strNewer;
+			agent.CreateSnapshot( strMachine, Enums.SnapshotProvider.LVM, "vol1", out strOlder );
+			agent.ExposeSnapshotAsVolume( strMachine, Enums.SnapshotProvider.LVM, "vol1", strOlder, out strExposedPath );
+			agent.CreateSnapshot( strMachine, Enums.SnapshotProvider.LVM, "vol1", out strNewer );
+			agent.ExposeSnapshotAsVolume( strMachine, Enums.SnapshotProvider.LVM, "vol1", strNewer, out strExposedPath );
+			snapshots.GetSnapshot( "filer1", "filer1:/vol/vol1/eng", strPolicy, true, -1, false, out strId, out strExposedPath );
+			Assert.Equal( strNewer, strId );
+			Assert.Equal( "filer1:/vol/vol1/.snapshot/" + strId, strExposedPath );
+			Assert.Null( Find( (ISnapshotsInUseObject)server.RefreshObject( snapshots.Id ), strOlder ) );
+			snapshots.DestroySnapshot( strId, strPolicy );
+			agent.DestroySnapshot( strMachine, Enums.SnapshotProvider.LVM, "vol1", strOlder, true );
+
+			// a snapshot that one policy holds alone is not handed to another
+			snapshots.GetSnapshot( "filer1", "filer1:/vol/vol1/eng", strPolicy, true, 0, true, out strId, out strExposedPath );
+			snapshots.GetSnapshot( "filer1", "filer1:/vol/vol1/eng", strOther, true, 3600, true, out strOtherId, out strExposedPath );
+			Assert.NotEqual( strId, strOtherId );
+			snapshots.DestroySnapshot( strOtherId, strOther );
+
+			// a snapshot whose use its machine doesn't answer for stays recorded
+			string strUnanswered = Guid.NewGuid().ToString();
+			long lRow = DatabaseJobsTests.Sql( "INSERT INTO SnapshotsInUse (machine_name, snapshotinuse_sourcevolume, snapshotinuse_sourcepath, snapshotinuse_id) VALUES ('nosuch', 'vol1', 'nosuch:/vol/vol1', @p0)", strUnanswered );
+			try
+			{
+				snapshots.CleanUpRoutine();
+				snapshots = (ISnapshotsInUseObject)server.RefreshObject( snapshots.Id );
+				Assert.NotNull( Find( snapshots, strId ) );
+				Assert.NotNull( Find( snapshots, strUnanswered ) );
+			}
+			finally
+			{
+				DatabaseJobsTests.Sql( "DELETE FROM SnapshotsInUse WHERE snapshotinuse_dbid = @p0", lRow );
+				snapshots.DestroySnapshot( strId, strPolicy );
+			}
+
+			// a snapshot made for a path that has no share to expose it under is destroyed again, and its share
+			// goes, on a copy of the network table
+			ArrayList arrBefore, arrAfter;
+			string strFs1 = ( (INetworkNamesObject)server.GetObject( new Uri( typeof( NetworkNamesObject ), NetworkNamesObject.ms_ObjectName ) ) ).ResolveNetworkName( "fs1" );
+			string strStubs = Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "..", "stubs" );
+			string strTable = Path.Combine( strStubs, "network." + Guid.NewGuid().ToString( "N" ) + ".tbl" );
+			File.Copy( Path.Combine( strStubs, "network.tbl" ), strTable );
+			Environment.SetEnvironmentVariable( "DFSSHARP_NETWORK_TABLE", strTable );
+			try
+			{
+				agent.GetSnapshotList( strFs1, Enums.SnapshotProvider.LVM, null, out arrBefore );
+				Assert.ThrowsAny<Exception>( () => snapshots.GetSnapshot( "fs1", @"C:\data", strPolicy, false, 0, true, out strId, out strExposedPath ) );
+				agent.GetSnapshotList( strFs1, Enums.SnapshotProvider.LVM, null, out arrAfter );
+				Assert.Equal( arrBefore.Count, arrAfter.Count );
 				Assert.Equal( File.ReadAllText( Path.Combine( strStubs, "network.tbl" ) ), File.ReadAllText( strTable ) );
 			}
 			finally

@@ -76,7 +76,7 @@ namespace dfsSharp.Tests
 		}
 
 		/// <summary>Runs a statement with its values as parameters @p0, @p1...; gives the id it inserted.</summary>
-		static long Sql(string strText, params object[] arrValues)
+		internal static long Sql(string strText, params object[] arrValues)
 		{
 			using (MySqlConnection connection = new MySqlConnection(NDb.GetConnectionString()))
 			{

@@ -41,6 +41,9 @@ namespace dfsSharp.Tests
 				string strName = "\\\\machine\\share\\" + new string( 'x', 200000 ) + "\u00fc\u4e2d end";
 
 				Assert.Equal( strName, client.NameOf( iPort, "Echo" + iPort, strName ) );
+				// a handler of the client's is an object reference, which the server refuses to read
+				Assert.Throws<System.Security.SecurityException>( () => client.Subscribe( iPort, "Echo" + iPort ) );
+				Assert.Equal( strName, client.NameOf( iPort, "Echo" + iPort, strName ) );
 			}
 			finally
 			{
@@ -125,6 +128,15 @@ namespace dfsSharp.Tests
 			client.ServerPort = iPort;
 			client.RemoteServiceUri = strServiceUri;
 			return client.GetObjectByName( strName ).Name;
+		}
+
+		public void Subscribe( int iPort, string strServiceUri )
+		{
+			ObjectFactoryClient client = new ObjectFactoryClient();
+			client.ServerName = "127.0.0.1";
+			client.ServerPort = iPort;
+			client.RemoteServiceUri = strServiceUri;
+			client.MessageArrived += delegate( Message msg ) { };
 		}
 	}
 

@@ -168,6 +168,7 @@ namespace dfsSharp.Server.DataCollector
 			string strVolumeToBeSnapped = null;
 			string strSnapshotIdNewlyCreated = null;
 			string strExposedPathNewlyCreated = null;
+			string strServerToUse = null;
 			PlatformType eMachinePlatformType = PlatformType.PlatformUndecided;
 
 			strSnapshotId = null;
@@ -221,7 +222,7 @@ namespace dfsSharp.Server.DataCollector
 					new Uri(typeof(NetworkNamesObject), NetworkNamesObject.ms_ObjectName));
 				// Snapshots in the list are keyed by the resolved server name. strMachine must be
 				// resolved the same way before it is compared with MachineName.
-				string strServerToUse = oNetworkNames.ResolveNetworkName(strMachine);
+				strServerToUse = oNetworkNames.ResolveNetworkName(strMachine);
 
 				// instantiate the wrapper object
 				AgentSnapshotingWrapper agentWrapper = new AgentSnapshotingWrapper();
@@ -350,6 +351,17 @@ namespace dfsSharp.Server.DataCollector
 						{
 							foreach (string strCurSnapshotId in oSnapshotList)
 							{
+								// A snapshot that the list holds was weighed above, by its exclusivity
+								// and its policies; adopting it again would record it twice.
+								bool bListed = false;
+								foreach(SnapshotInformationObject listed in m_SnapshotList)
+								{
+									if(listed.SnapshotId.Equals(new Guid(strCurSnapshotId)))
+										bListed = true;
+								}
+								if(bListed)
+									continue;
+
 								// Geta information for the snapshot
 								SnapshotInformationHelper oOutputSnapshotInformation = null;
 								iResult = agentWrapper.GetSnapshotInformation (strServerToUse, 
@@ -373,10 +385,16 @@ namespace dfsSharp.Server.DataCollector
 
 								// Each newer candidate replaces the current one, and ties go to
 								// the later entry. Every candidate that wins gets its own share
-								// and database rows straight away.
+								// and database rows straight away, and the one it replaces loses
+								// them again.
 								if(oTargetSnapshotInformationObject == null || 
 									DateTime.Compare(oOutputSnapshotInformation.m_dtUTCCreationTime, oTargetSnapshotInformationObject.CreationTime) >= 0)
 								{
+									if(oTargetSnapshotInformationObject != null)
+									{
+										CleanUpShare(oTargetSnapshotInformationObject.ExposedPath, strServerToUse, oTargetSnapshotInformationObject.PostExposeSharedAs);
+										sx_Delete_SnapshotInUse.Execute(oTargetSnapshotInformationObject.SnapshotDbId);
+									}
 									oTargetSnapshotInformationObject							= new SnapshotInformationObject();
 									oTargetSnapshotInformationObject.CreationTime				= oOutputSnapshotInformation.m_dtUTCCreationTime;
 									oTargetSnapshotInformationObject.MachineName				= strServerToUse;
@@ -390,10 +408,6 @@ namespace dfsSharp.Server.DataCollector
 									oTargetSnapshotInformationObject.PostExposeSharedAs			= "";
 									oTargetSnapshotInformationObject.SourcePath					= strSourcePath;
 									oTargetSnapshotInformationObject.MachinePlatformId			= eMachinePlatformType;
-									// For an adopted snapshot, the raw ExposedPath is returned,
-									// not the PostExposeSharedAs share path. Snapshots created
-									// below return the share path instead.
-									strExposedPath												= oTargetSnapshotInformationObject.ExposedPath;
 									strSnapshotId												= oTargetSnapshotInformationObject.SnapshotId.ToString();
 									if(strPolicyUri != null)
 									{
@@ -405,6 +419,14 @@ namespace dfsSharp.Server.DataCollector
 										oTargetSnapshotInformationObject.ExposedPath,
 										out strPostExposeSharedAs);
 									oTargetSnapshotInformationObject.PostExposeSharedAs			= strPostExposeSharedAs;
+									// As for a snapshot created below, the share (or export) is what
+									// is returned, and a Unix source keeps the export's "server:path"
+									// form, by which CleanUpShare deletes it.
+									strExposedPath												= strPostExposeSharedAs;
+									if (new Path(strSourcePath).IsUnixPath)
+									{
+										oTargetSnapshotInformationObject.ExposedPath = strExposedPath;
+									}
 
 									// Insert into Db
 									int iResultSnapshotInUseDbId = 0;
@@ -507,15 +529,12 @@ namespace dfsSharp.Server.DataCollector
 						oTargetSnapshotInformationObject.MachinePlatformId			= eMachinePlatformType;
 						oTargetSnapshotInformationObject.Policies					= new ArrayList();
 						oTargetSnapshotInformationObject.ExclusivePolicyUser		= bExclusivePolicyUser;
-						string strPostExposeSharedAs;
-						CreateSnapshotShare(strServerToUse, strVolumeToBeSnapped, eMachinePlatformType, strSourcePath, strSnapshotId, oTargetSnapshotInformationObject.ExposedPath, out strPostExposeSharedAs);
-						oTargetSnapshotInformationObject.PostExposeSharedAs			= strPostExposeSharedAs;
+						// CreateSnapshotShare gives the share as soon as it is made, so that
+						// CleanUpCreation removes it if a later step, or the rest of
+						// CreateSnapshotShare, fails.
+						CreateSnapshotShare(strServerToUse, strVolumeToBeSnapped, eMachinePlatformType, strSourcePath, strSnapshotId, oTargetSnapshotInformationObject.ExposedPath, out strExposedPathNewlyCreated);
+						oTargetSnapshotInformationObject.PostExposeSharedAs			= strExposedPathNewlyCreated;
 						strExposedPath												= oTargetSnapshotInformationObject.PostExposeSharedAs;
-
-						// Setting this lets CleanUpCreation remove the share if a later step
-						// fails. If CreateSnapshotShare itself throws, it stays null and no share
-						// cleanup is attempted.
-						strExposedPathNewlyCreated									= strExposedPath;
 					
 					
 						// Fix the ExposedPath needed internally for netapp snapshots
@@ -574,17 +593,17 @@ namespace dfsSharp.Server.DataCollector
 			}
 			catch(AllatorApplicationException)
 			{
-				// If this rollback runs after the snapshot was inserted, the DestroySnapshot call
-				// inside it also removes the policy's tracking row. The share name passed on is
-				// the UNC that was returned, so deletion uses its Share component.
-				CleanUpCreation(strPolicyUri, strSnapshotIdNewlyCreated, strMachine, strVolumeToBeSnapped, 
+				// The rollback works on the machine by its resolved name, under which the snapshot
+				// and its share were made. The share name passed on is the UNC that was returned,
+				// so deletion uses its Share component.
+				CleanUpCreation(strPolicyUri, strSnapshotIdNewlyCreated, strServerToUse, strVolumeToBeSnapped, 
 					strExposedPathNewlyCreated, eMachinePlatformType);
 				throw;
 			}
 			catch(Exception eX)
 			{
 				Logging.LogExceptionEx(eX);
-				CleanUpCreation(strPolicyUri, strSnapshotIdNewlyCreated, strMachine, strVolumeToBeSnapped, 
+				CleanUpCreation(strPolicyUri, strSnapshotIdNewlyCreated, strServerToUse, strVolumeToBeSnapped, 
 					strExposedPathNewlyCreated, eMachinePlatformType);
 				// Other exceptions are logged once and wrapped, so that callers only see
 				// AllatorApplicationException.
@@ -1069,8 +1088,10 @@ namespace dfsSharp.Server.DataCollector
 					"]");
 				
 				// From here on, strExposedPath holds the UNC of the new share. The code below
-				// appends subpaths to it, and the result is returned as strPostExposedShareAs.
+				// appends subpaths to it, and the result is returned as strPostExposedShareAs;
+				// until then that holds the share, which the caller removes if this fails.
 				strExposedPath	= "\\\\" + strServerName + "\\" + strShareName;
+				strPostExposedShareAs = strExposedPath;
 			}
 
 			#region Get Root Location of Share (in case of root volume dir)
@@ -1186,6 +1207,7 @@ namespace dfsSharp.Server.DataCollector
 				AgentSnapshotingWrapper agentWrapper = new AgentSnapshotingWrapper();
 				string strServerToUse = null;
 				bool bInUse;
+				int iResult = 0;
 
 				// *************** Lock the list
 				lock(m_SnapshotList.SyncRoot)
@@ -1199,9 +1221,11 @@ namespace dfsSharp.Server.DataCollector
 						{
 							int iSnapshotInUseDbId = theTableInst.snapshotinuse_dbid;
 							strServerToUse = oNetworkNames.ResolveNetworkName(theTableInst.machine_name);
-							agentWrapper.IsSnapshotInUse(strServerToUse, SnapshotProvider.LVM, theTableInst.snapshotinuse_id.ToString(), out bInUse);
+							// A failed query (an unreachable machine) tells nothing of the snapshot's use,
+							// so only an answer of "not in use" lets it go.
+							iResult = agentWrapper.IsSnapshotInUse(strServerToUse, SnapshotProvider.LVM, theTableInst.snapshotinuse_id.ToString(), out bInUse);
 
-							if(bInUse == false)
+							if(iResult == 0 && bInUse == false)
 							{
 								sx_Delete_SnapshotInUse.Execute(iSnapshotInUseDbId);
 								agentWrapper.DestroySnapshot(strServerToUse, SnapshotProvider.LVM, theTableInst.snapshotinuse_sourcevolume,
@@ -1261,10 +1285,9 @@ namespace dfsSharp.Server.DataCollector
 			{
 				try
 				{
-					// This goes through the normal destroy logic. If the policy was never recorded
-					// for this snapshot, DestroySnapshot finds no match and only logs, leaving the
-					// snapshot in place.
-					DestroySnapshot(strCreatedSnapshotId, strPolicyUri);
+					// The snapshot was made by this call and is not yet in the list, so it is
+					// destroyed on the machine directly, even when it was marked as in use.
+					DestroySnapshotNoLogic(strSourceVolume, strCreatedSnapshotId, strMachineName);
 				}
 				catch(Exception ex2)
 				{

@@ -84,7 +84,9 @@ namespace renvaTix.Server.RemotingServices
                 BinaryClientFormatterSinkProvider BinaryClientSinkProvider = new BinaryClientFormatterSinkProvider();
                 BinaryClientSinkProvider.Next = ClientSinkProvider;
 
-                System.Runtime.Serialization.Formatters.TypeFilterLevel level = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
+                // Low: a caller's message may carry plain serializable values, never object references or
+                // delegates, since anyone who reaches the port can send one.
+                System.Runtime.Serialization.Formatters.TypeFilterLevel level = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low;
                 // create a new server channel, adding the compression sink
                 Hashtable ht = new Hashtable();
                 ht["port"]=m_iListenPort;
