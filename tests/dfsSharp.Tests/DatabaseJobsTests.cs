@@ -140,6 +140,24 @@ namespace dfsSharp.Tests
 			IMachinesConfigObject machines = (IMachinesConfigObject)Walk(ms_Server, "Server", "Infrastructure", "Machines Configuration");
 			Assert.True(machines.PurgeMachine(uri));
 			Assert.Null(Walk(Fresh(), "Server", "Infrastructure", "Machines Configuration", strStored));
+
+			// a machine without a record takes the configured defaults: the shell's password with its user, and the NFS ids
+			ObjectFactory factory = Fresh();
+			IConfigurationObject defaults = (IConfigurationObject)Walk(factory, "Server", "Configuration");
+			try
+			{
+				defaults.SetValue(ConfigurationObject.DefaultRSHUsername, typeof(string), "rsh-user");
+				defaults.SetValue(ConfigurationObject.DefaultRSHPassword, typeof(string), "rsh-password");
+				defaults.SetValue(ConfigurationObject.DefaultNFSUserId, typeof(int), 500);
+				defaults.SetValue(ConfigurationObject.DefaultNFSGroupId, typeof(int), 501);
+				IMachineConfigObject unknown = (IMachineConfigObject)factory.GetObject(new Uri(typeof(MachineConfigObject), Unique("machine-")));
+				Assert.Equal(new object[] { "rsh-user", "rsh-password", 500, 501 }, new object[] { unknown.ShellUser, unknown.ShellPassword, unknown.NfsUserId, unknown.NfsGroupId });
+			}
+			finally
+			{
+				Sql("DELETE FROM Configuration WHERE config_name IN (@p0, @p1, @p2, @p3)", ConfigurationObject.DefaultRSHUsername, ConfigurationObject.DefaultRSHPassword,
+					ConfigurationObject.DefaultNFSUserId, ConfigurationObject.DefaultNFSGroupId);
+			}
 		}
 
 		[Fact]

@@ -225,10 +225,9 @@ namespace dfsSharp.Server.DataCollector
 			{
 				CollectProperties();
 
-				// Only null falls back to the defaults. A loaded record always sets an empty
-				// string here, so an empty stored password is returned as empty and is not
-				// defaulted, unlike ShellUser.
-				if (m_ShellPassword == null)
+				// Both null and empty fall back to the configured default password for the
+				// effective shell type, as ShellUser does.
+				if (m_ShellPassword == null || m_ShellPassword == "")
 				{
 					ConfigurationObject config = (ConfigurationObject)Factory.GetObject(new Uri(typeof(ConfigurationObject), ConfigurationObject.ms_ObjectName));
 					Enums.ShellType type = m_ShellType;
@@ -378,8 +377,8 @@ namespace dfsSharp.Server.DataCollector
 			{
 				CollectProperties();
 
-				// -1 is the sentinel for using the configured default NFS user id. A machine with
-				// no record loads 0, not -1, so it gets no default.
+				// -1 is the sentinel for using the configured default NFS user id; a machine with
+				// no record loads it.
 				if (m_NfsUserId == -1)
 				{
 					ConfigurationObject config = (ConfigurationObject)Factory.GetObject(new Uri(typeof(ConfigurationObject), ConfigurationObject.ms_ObjectName));
@@ -786,8 +785,8 @@ namespace dfsSharp.Server.DataCollector
 								m_LastModification = System.DateTime.Now;
 								m_PPKFile = "";
 								m_ShellType = Enums.ShellType.Default;
-								m_NfsUserId = 0;
-								m_NfsGroupId = 0;
+								m_NfsUserId = -1;
+								m_NfsGroupId = -1;
 								m_SNMPCommunity = "";
 								m_ShellPassword = "";
 								m_ShellUser = "";
