@@ -208,7 +208,7 @@ namespace renvaTix.Server.DataCollector
 					{
 						MachineObject machine = (MachineObject)baseObject;
 						machine.ParentId = this.Id;
-						machine.DomainName = this.Name;
+						machine.DomainName = this.DomainName;
 
 						this.AddChildOfType(typeToCollect, baseObject);
 					}

@@ -265,35 +265,37 @@ namespace renvaTix.Server.DataCollector
                     try {
                         String ldapPath = GetLdapString();
 
-                        // bind to the specified domain
-                        DirectoryEntry entry = new DirectoryEntry(ldapPath);
-
+                        // bind to the specified domain; the entry, the searcher and the results hold
+                        // the search's directory connection, which the result entries share, until
+                        // they are disposed
+                        using (DirectoryEntry entry = new DirectoryEntry(ldapPath))
                         // create a searcher to find users
-                        DirectorySearcher mySearcher = 
-                            new DirectorySearcher(entry);
+                        using (DirectorySearcher mySearcher = 
+                            new DirectorySearcher(entry)) {
 
-                        // search for all objects of object class 'person'
-                        mySearcher.Filter = "(objectclass=person)";
+                            // search for all objects of object class 'person'
+                            mySearcher.Filter = "(objectclass=person)";
 
-                        // search only this single domain
-                        mySearcher.SearchScope = System.DirectoryServices.SearchScope.OneLevel;
+                            // search only this single domain
+                            mySearcher.SearchScope = System.DirectoryServices.SearchScope.OneLevel;
 
-                        // execute the search
-                        SearchResultCollection searchResults;
-                        // OneLevel returns only objects directly under the domain root, not
-                        // entries inside containers or organizational units below it. In the AD
-                        // schema, computer derives from user, which derives from person, so the
-                        // person filter also matches computer accounts.
-                        searchResults = mySearcher.FindAll();
+                            // execute the search
+                            // OneLevel returns only objects directly under the domain root, not
+                            // entries inside containers or organizational units below it. In the AD
+                            // schema, computer derives from user, which derives from person, so the
+                            // person filter also matches computer accounts.
+                            using (SearchResultCollection searchResults = mySearcher.FindAll()) {
 
-                        // enumerate the collection of SearchResult entries
-                        // & handle the result
-                        foreach (SearchResult matchingEntry in searchResults) {
-                            DirectoryEntry model = matchingEntry.GetDirectoryEntry();
+                                // enumerate the collection of SearchResult entries
+                                // & handle the result
+                                foreach (SearchResult matchingEntry in searchResults) {
+                                    DirectoryEntry model = matchingEntry.GetDirectoryEntry();
 
-                            // extract some values from the result
-                            String sAMAccountName = Name + "\\" + model.Properties["sAMAccountName"][0];
-                            outputArray.Add(sAMAccountName);
+                                    // extract some values from the result
+                                    String sAMAccountName = Name + "\\" + model.Properties["sAMAccountName"][0];
+                                    outputArray.Add(sAMAccountName);
+                                }
+                            }
                         }
                     
                         // signal where we are
@@ -359,31 +361,33 @@ namespace renvaTix.Server.DataCollector
                     try {
                         String ldapPath = GetLdapString();
 
-                        // bind to the specified domain
-                        DirectoryEntry entry = new DirectoryEntry(ldapPath);
-
+                        // bind to the specified domain; the entry, the searcher and the results hold
+                        // the search's directory connection, which the result entries share, until
+                        // they are disposed
+                        using (DirectoryEntry entry = new DirectoryEntry(ldapPath))
                         // create a searcher to find groups
-                        DirectorySearcher mySearcher = 
-                            new DirectorySearcher(entry);
+                        using (DirectorySearcher mySearcher = 
+                            new DirectorySearcher(entry)) {
 
-                        // search for all objects of object class 'group'
-                        mySearcher.Filter = "(objectclass=group)";
+                            // search for all objects of object class 'group'
+                            mySearcher.Filter = "(objectclass=group)";
 
-                        // search only this single domain
-                        mySearcher.SearchScope = System.DirectoryServices.SearchScope.OneLevel;
+                            // search only this single domain
+                            mySearcher.SearchScope = System.DirectoryServices.SearchScope.OneLevel;
 
-                        // execute the search
-                        SearchResultCollection searchResults;
-                        searchResults = mySearcher.FindAll();
+                            // execute the search
+                            using (SearchResultCollection searchResults = mySearcher.FindAll()) {
 
-                        // enumerate the collection of SearchResult entries
-                        // & handle the result
-                        foreach (SearchResult matchingEntry in searchResults) {
-                            DirectoryEntry model = matchingEntry.GetDirectoryEntry();
+                                // enumerate the collection of SearchResult entries
+                                // & handle the result
+                                foreach (SearchResult matchingEntry in searchResults) {
+                                    DirectoryEntry model = matchingEntry.GetDirectoryEntry();
 
-                            // extract some values from the result
-                            String sAMAccountName = Name + "\\" + model.Properties["sAMAccountName"][0];
-                            outputArray.Add(sAMAccountName);
+                                    // extract some values from the result
+                                    String sAMAccountName = Name + "\\" + model.Properties["sAMAccountName"][0];
+                                    outputArray.Add(sAMAccountName);
+                                }
+                            }
                         }
 
                         // signal where we are
@@ -448,39 +452,41 @@ namespace renvaTix.Server.DataCollector
                     try {
                         String ldapPath = GetLdapString();
 
-                        // bind to the specified domain
-                        DirectoryEntry entry = new DirectoryEntry(ldapPath);
-
+                        // bind to the specified domain; the entry, the searcher and the results hold
+                        // the search's directory connection, which the result entries share, until
+                        // they are disposed
+                        using (DirectoryEntry entry = new DirectoryEntry(ldapPath))
                         // create a searcher to find computers
-                        DirectorySearcher mySearcher = 
-                            new DirectorySearcher(entry);
+                        using (DirectorySearcher mySearcher = 
+                            new DirectorySearcher(entry)) {
 
-                        // search for all objects of object class 'computer'
-                        mySearcher.Filter = "(objectclass=computer)";
+                            // search for all objects of object class 'computer'
+                            mySearcher.Filter = "(objectclass=computer)";
 
-                        // search only this single domain
-                        mySearcher.SearchScope = System.DirectoryServices.SearchScope.OneLevel;
+                            // search only this single domain
+                            mySearcher.SearchScope = System.DirectoryServices.SearchScope.OneLevel;
 
-                        // execute the search
-                        SearchResultCollection searchResults;
-                        searchResults = mySearcher.FindAll();
+                            // execute the search
+                            using (SearchResultCollection searchResults = mySearcher.FindAll()) {
 
-                        // enumerate the collection of SearchResult entries
-                        // & handle the result
-                        foreach (SearchResult matchingEntry in searchResults) {
-                            DirectoryEntry model = matchingEntry.GetDirectoryEntry();
-                            // The name attribute is used rather than sAMAccountName, which for
-                            // computer accounts carries a trailing $.
-                            object name = model.Properties["name"][0];
-                            BaseObject oBase = factory.GetObject(new Uri(typeof(MachineObject), name));
-                            if(oBase != null) {
-                                // The factory is expected to return a MachineObject for a
-                                // MachineObject Uri. Any other type throws here, which ends the
-                                // directory pass and sends collection to the NetServerEnum path.
-                                MachineObject machineObject = (MachineObject)(oBase);
-                                machineObject.ParentId = Id;
-                                machineObject.DomainName = Name;
-                                AddChildOfType(typeToCollect, oBase);
+                                // enumerate the collection of SearchResult entries
+                                // & handle the result
+                                foreach (SearchResult matchingEntry in searchResults) {
+                                    DirectoryEntry model = matchingEntry.GetDirectoryEntry();
+                                    // The name attribute is used rather than sAMAccountName, which for
+                                    // computer accounts carries a trailing $.
+                                    object name = model.Properties["name"][0];
+                                    BaseObject oBase = factory.GetObject(new Uri(typeof(MachineObject), name));
+                                    if(oBase != null) {
+                                        // The factory is expected to return a MachineObject for a
+                                        // MachineObject Uri. Any other type throws here, which ends the
+                                        // directory pass and sends collection to the NetServerEnum path.
+                                        MachineObject machineObject = (MachineObject)(oBase);
+                                        machineObject.ParentId = Id;
+                                        machineObject.DomainName = Name;
+                                        AddChildOfType(typeToCollect, oBase);
+                                    }
+                                }
                             }
                         }
 
@@ -580,33 +586,35 @@ namespace renvaTix.Server.DataCollector
                 if(ActiveDirectory) {
                     String ldapPath = GetLdapString();
 
-                    // bind to the specified domain
-                    DirectoryEntry entry = new DirectoryEntry(ldapPath);
-
+                    // bind to the specified domain; the entry, the searcher and the results hold
+                    // the search's directory connection, which the result entries share, until
+                    // they are disposed
+                    using (DirectoryEntry entry = new DirectoryEntry(ldapPath))
                     // create a searcher to find the groups and OU's
-                    DirectorySearcher mySearcher = 
-                        new DirectorySearcher(entry);
+                    using (DirectorySearcher mySearcher = 
+                        new DirectorySearcher(entry)) {
 
-                    // search for all objects of object we want (any true object, not user, machine, group)
-                    mySearcher.Filter = "(|(objectclass=container)(objectclass=organizationalUnit)(objectclass=builtinDomain))";
+                        // search for all objects of object we want (any true object, not user, machine, group)
+                        mySearcher.Filter = "(|(objectclass=container)(objectclass=organizationalUnit)(objectclass=builtinDomain))";
 
-                    // search only this single domain
-                    mySearcher.SearchScope = System.DirectoryServices.SearchScope.OneLevel;
+                        // search only this single domain
+                        mySearcher.SearchScope = System.DirectoryServices.SearchScope.OneLevel;
 
-                    // execute the search
-                    SearchResultCollection searchResults;
-                    searchResults = mySearcher.FindAll();
+                        // execute the search
+                        using (SearchResultCollection searchResults = mySearcher.FindAll()) {
 
-                    // enumerate the collection of SearchResult
-                    // create the group and then add it to the collection
-                    foreach (SearchResult matchingEntry in searchResults) {
-                        // The entry's ADsPath serves as the child's identity.
-                        BaseObject oBase = factory.GetObject(new Uri(typeof(ActiveDirectoryGroupObject), matchingEntry.GetDirectoryEntry().Path));
-                        if(oBase != null) {
-                            oBase.ParentId = Id;
-                            AddChildOfType(typeToCollect, oBase);
+                            // enumerate the collection of SearchResult
+                            // create the group and then add it to the collection
+                            foreach (SearchResult matchingEntry in searchResults) {
+                                // The entry's ADsPath serves as the child's identity.
+                                BaseObject oBase = factory.GetObject(new Uri(typeof(ActiveDirectoryGroupObject), matchingEntry.GetDirectoryEntry().Path));
+                                if(oBase != null) {
+                                    oBase.ParentId = Id;
+                                    AddChildOfType(typeToCollect, oBase);
+                                }
+                            } // foreach SearchResult
                         }
-                    } // foreach SearchResult
+                    }
                 } // ActiveDirectory
             }
             catch(Exception e) {

@@ -123,6 +123,7 @@ namespace dfsSharp.Tests
 			string[] astrMachines = Array.FindAll( Names( domain.GetChildren( Only( typeof( IMachineObject ), true ) ) ), s => s.EndsWith( ".corp.example" ) );
 			Assert.Equal( new string[] { "filer1.corp.example", "fs1.corp.example", "nfs1.corp.example" }, astrMachines );
 
+			Machine( "ws1" );
 			ArrayList alContainers = domain.GetChildren( Only( typeof( IActiveDirectoryGroupObject ), true ) );
 			Assert.Equal( new string[] { "Builtin", "Computers", "Sales", "Users" }, Names( alContainers ) );
 			BaseObject sales = (BaseObject)Named( alContainers, "Sales" );
@@ -130,6 +131,8 @@ namespace dfsSharp.Tests
 			// An organisational unit lists what lies in it, and not itself.
 			Assert.Equal( new string[] { "Sales Team", "carol", "ws1$" }, Names( sales.GetChildren( Only( typeof( IWindowsDomainUserObject ), true ) ) ) );
 			Assert.Empty( sales.GetChildren( Only( typeof( IActiveDirectoryGroupObject ), true ) ) );
+			// a machine in it belongs to the container's domain
+			Assert.Equal( "corp.example", ( (MachineObject)Named( sales.GetChildren( Only( typeof( IMachineObject ), true ) ), "ws1.corp.example" ) ).DomainName );
 		}
 
 		/// <summary>The WinNT provider's listings (stubs/DirectoryServices): the network's domains, a machine's local
