@@ -114,5 +114,47 @@ namespace dfsSharp.Tests
 				sx_Delete_ScheduleGroup.Execute(iOtherGroupId);
 			}
 		}
+
+		[Fact]
+		public void WritableTableAddsRowsAlsoWhileItsRowsAreRead()
+		{
+			string strPrefix = "root-" + Guid.NewGuid().ToString("N");
+			string strCriteria = string.Format("{0} LIKE '{1}%'", renvaTix.Server.DataCollector.NamespaceRootsTable.ms_fld_namespaceroots_name, strPrefix);
+			try
+			{
+				using (renvaTix.Server.DataCollector.NamespaceRootsTable roots = new renvaTix.Server.DataCollector.NamespaceRootsTable())
+				{
+					roots.Criteria = strCriteria;
+					roots.Query();
+					foreach (string strName in new string[] { "-a", "-b" })
+					{
+						roots.AddNewRecord();
+						roots.Name = strPrefix + strName;
+					}
+					roots.Update();
+				}
+				// a row added after the first one read, and the reading goes on to the second
+				using (renvaTix.Server.DataCollector.NamespaceRootsTable roots = new renvaTix.Server.DataCollector.NamespaceRootsTable())
+				{
+					roots.Criteria = strCriteria;
+					roots.Query();
+					roots.AddNewRecord();
+					roots.Name = strPrefix + "-c";
+					Assert.True(roots.MoveNext());
+					Assert.False(roots.MoveNext());
+					roots.Update();
+				}
+				using (renvaTix.Server.DataCollector.NamespaceRootsTable roots = new renvaTix.Server.DataCollector.NamespaceRootsTable())
+				{
+					roots.Criteria = strCriteria;
+					roots.Query();
+					Assert.Equal(3, roots.RecordCount);
+				}
+			}
+			finally
+			{
+				NNonQuery.Execute(string.Format("DELETE FROM {0} WHERE {1}", renvaTix.Server.DataCollector.NamespaceRootsTable.TableName, strCriteria));
+			}
+		}
 	}
 }

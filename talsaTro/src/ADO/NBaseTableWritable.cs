@@ -59,9 +59,10 @@ public class NBaseTableWritable : NBaseTable, IDisposable
       m_oDataTable = m_oDataSet.Tables["tablename"];
 		  // Recorded only after a successful fill. Update rebuilds its adapter from this query.
 		  m_strLastQuery = strCommand;
-			// acquire the iterator
+			// acquire the iterator, over the rows read: a row that AddNewRecord puts into the
+			// table while they are read would end an iterator over the table's own rows
 			m_oIEnumerator = null;
-			m_oIEnumerator = m_oDataTable.Rows.GetEnumerator();
+			m_oIEnumerator = new System.Collections.ArrayList(m_oDataTable.Rows).GetEnumerator();
 
 			// clear all the read info if for first time
       ClearReadInfo();
