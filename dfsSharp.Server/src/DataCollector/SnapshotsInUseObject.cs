@@ -1141,9 +1141,10 @@ namespace dfsSharp.Server.DataCollector
 			Win32API.NetApiBufferFree(ptrShareInfo);
 
 
-			// Only PlatformIdNetAppFiler takes the offset-matching branch. PlatformIdNetAppVFiler gets the generic
-			// Subpath appending, even though other methods treat the two values alike.
-			if(PlatformType.PlatformIdNetAppFiler != ePlatformType)
+			// Both NetApp platforms take the offset-matching branch, as they are treated alike
+			// everywhere else.
+			if(PlatformType.PlatformIdNetAppFiler != ePlatformType &&
+				PlatformType.PlatformIdNetAppVFiler != ePlatformType)
 			{
 				Path pLocalPath = new Path(strLocalPathOfShare);
 
