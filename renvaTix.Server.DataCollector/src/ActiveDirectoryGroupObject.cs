@@ -100,22 +100,27 @@ namespace renvaTix.Server.DataCollector
 
 			try
 			{
-				// create the directory searcher
-				System.DirectoryServices.DirectoryEntry oLDAP = new DirectoryEntry(m_Uri.InstanceData);
-				System.DirectoryServices.DirectorySearcher oSearcher = new DirectorySearcher(oLDAP);
-
-				oSearcher.Filter = "(objectclass=person)";
-				oSearcher.SearchScope = SearchScope.Subtree;
-
-				// iterate through the Users returned from the search
-				foreach (System.DirectoryServices.SearchResult oResult in oSearcher.FindAll())
+				// create the directory searcher; it holds the search's directory connection, which the
+				// results share, until it is disposed
+				using (System.DirectoryServices.DirectoryEntry oLDAP = new DirectoryEntry(m_Uri.InstanceData))
+				using (System.DirectoryServices.DirectorySearcher oSearcher = new DirectorySearcher(oLDAP))
 				{
-					System.DirectoryServices.DirectoryEntry oEntry = oResult.GetDirectoryEntry();
+					oSearcher.Filter = "(objectclass=person)";
+					oSearcher.SearchScope = SearchScope.Subtree;
 
-					// Indexing [0] throws if an entry has no sAMAccountName. That aborts the whole
-					// search rather than skipping the one entry.
-					string strAccount = this.DomainName  + "\\" + oEntry.Properties["sAMAccountName"][0].ToString() ;
-					outputArray.Add(strAccount);
+					// iterate through the Users returned from the search
+					using (System.DirectoryServices.SearchResultCollection oResults = oSearcher.FindAll())
+					{
+						foreach (System.DirectoryServices.SearchResult oResult in oResults)
+						{
+							System.DirectoryServices.DirectoryEntry oEntry = oResult.GetDirectoryEntry();
+
+							// Indexing [0] throws if an entry has no sAMAccountName. That aborts the whole
+							// search rather than skipping the one entry.
+							string strAccount = this.DomainName  + "\\" + oEntry.Properties["sAMAccountName"][0].ToString() ;
+							outputArray.Add(strAccount);
+						}
+					}
 				}
 			}
 			catch(System.Exception e)
@@ -144,20 +149,25 @@ namespace renvaTix.Server.DataCollector
 
 			try
 			{
-				// create the directory searcher
-				System.DirectoryServices.DirectoryEntry oLDAP = new DirectoryEntry(m_Uri.InstanceData);
-				System.DirectoryServices.DirectorySearcher oSearcher = new DirectorySearcher(oLDAP);
-
-				oSearcher.Filter = "(objectclass=group)";
-				oSearcher.SearchScope = SearchScope.Subtree;
-
-				// iterate through the Groups returned from the search
-				foreach (System.DirectoryServices.SearchResult oResult in oSearcher.FindAll())
+				// create the directory searcher; it holds the search's directory connection, which the
+				// results share, until it is disposed
+				using (System.DirectoryServices.DirectoryEntry oLDAP = new DirectoryEntry(m_Uri.InstanceData))
+				using (System.DirectoryServices.DirectorySearcher oSearcher = new DirectorySearcher(oLDAP))
 				{
-					System.DirectoryServices.DirectoryEntry oEntry = oResult.GetDirectoryEntry();
+					oSearcher.Filter = "(objectclass=group)";
+					oSearcher.SearchScope = SearchScope.Subtree;
+
+					// iterate through the Groups returned from the search
+					using (System.DirectoryServices.SearchResultCollection oResults = oSearcher.FindAll())
+					{
+						foreach (System.DirectoryServices.SearchResult oResult in oResults)
+						{
+							System.DirectoryServices.DirectoryEntry oEntry = oResult.GetDirectoryEntry();
 					
-					string strAccount = this.DomainName  + "\\" + oEntry.Properties["sAMAccountName"][0].ToString() ;
-					outputArray.Add(strAccount);
+							string strAccount = this.DomainName  + "\\" + oEntry.Properties["sAMAccountName"][0].ToString() ;
+							outputArray.Add(strAccount);
+						}
+					}
 				}
 			}
 			catch(System.Exception e)
@@ -187,30 +197,39 @@ namespace renvaTix.Server.DataCollector
 
 			try
 			{
-				// create the directory searcher
-				System.DirectoryServices.DirectoryEntry oLDAP = new DirectoryEntry(m_Uri.InstanceData);
-				System.DirectoryServices.DirectorySearcher oSearcher = new DirectorySearcher(oLDAP);
-
-				oSearcher.Filter = "(objectclass=computer)";
-				oSearcher.SearchScope = SearchScope.Subtree;
-
-				// iterate through the computers returned from the search
-				foreach (System.DirectoryServices.SearchResult oResult in oSearcher.FindAll())
+				// create the directory searcher; it holds the search's directory connection, which the
+				// results share, until it is disposed
+				using (System.DirectoryServices.DirectoryEntry oLDAP = new DirectoryEntry(m_Uri.InstanceData))
+				using (System.DirectoryServices.DirectorySearcher oSearcher = new DirectorySearcher(oLDAP))
 				{
-					System.DirectoryServices.DirectoryEntry oEntry = oResult.GetDirectoryEntry();
+					oSearcher.Filter = "(objectclass=computer)";
+					oSearcher.SearchScope = SearchScope.Subtree;
 
-					// The computer's "name" attribute is its short host name, and that name is
-					// used as the machine key in the factory.
-					BaseObject baseObject = factory.GetObject(new Uri(typeof(MachineObject), 
-						oEntry.Properties["name"][0].ToString()));
-
-					if (baseObject != null)
+					// iterate through the computers returned from the search
+					using (System.DirectoryServices.SearchResultCollection oResults = oSearcher.FindAll())
 					{
-						MachineObject machine = (MachineObject)baseObject;
-						machine.ParentId = this.Id;
-						machine.DomainName = this.DomainName;
+						foreach (System.DirectoryServices.SearchResult oResult in oResults)
+						{
+							System.DirectoryServices.DirectoryEntry oEntry = oResult.GetDirectoryEntry();
 
-						this.AddChildOfType(typeToCollect, baseObject);
+							// The domain is found (up the directory) before the machine is taken, which
+							// a machine's canonical name may supersede at any time.
+							string strDomainName = this.DomainName;
+
+							// The computer's "name" attribute is its short host name, and that name is
+							// used as the machine key in the factory.
+							BaseObject baseObject = factory.GetObject(new Uri(typeof(MachineObject), 
+								oEntry.Properties["name"][0].ToString()));
+
+							if (baseObject != null)
+							{
+								MachineObject machine = (MachineObject)baseObject;
+								machine.ParentId = this.Id;
+								machine.DomainName = strDomainName;
+
+								this.AddChildOfType(typeToCollect, baseObject);
+							}
+						}
 					}
 				}
 			}
@@ -235,26 +254,31 @@ namespace renvaTix.Server.DataCollector
 
 			try
 			{
-				// create the directory searcher
-				System.DirectoryServices.DirectorySearcher groupSearcher = new DirectorySearcher(m_directoryEntry);
-
-				groupSearcher.Filter = "(|(objectclass=container)(objectclass=organizationalUnit)(objectclass=builtinDomain))";
-				groupSearcher.SearchScope = SearchScope.Subtree;
-
-				// iterate through the containers returned from the search
-				foreach (System.DirectoryServices.SearchResult searchResult in groupSearcher.FindAll())
+				// create the directory searcher; it holds the search's directory connection, which the
+				// results share, until it is disposed
+				using (System.DirectoryServices.DirectorySearcher groupSearcher = new DirectorySearcher(m_directoryEntry))
 				{
-					System.DirectoryServices.DirectoryEntry searchEntry = searchResult.GetDirectoryEntry();
+					groupSearcher.Filter = "(|(objectclass=container)(objectclass=organizationalUnit)(objectclass=builtinDomain))";
+					groupSearcher.SearchScope = SearchScope.Subtree;
 
-					// Children are keyed by full LDAP path, so the same container reached twice
-					// resolves to one cached object.
-					BaseObject baseObject = factory.GetObject(new Uri(typeof(ActiveDirectoryGroupObject), 
-						searchEntry.Path));
-					// The subtree search also returns the searched container itself, which is no child of its own.
-					if (baseObject != null && !baseObject.Id.Equals(this.Id))
+					// iterate through the containers returned from the search
+					using (System.DirectoryServices.SearchResultCollection oResults = groupSearcher.FindAll())
 					{
-						baseObject.ParentId = this.Id;
-						this.AddChildOfType(typeToCollect, baseObject);
+						foreach (System.DirectoryServices.SearchResult searchResult in oResults)
+						{
+							System.DirectoryServices.DirectoryEntry searchEntry = searchResult.GetDirectoryEntry();
+
+							// Children are keyed by full LDAP path, so the same container reached twice
+							// resolves to one cached object.
+							BaseObject baseObject = factory.GetObject(new Uri(typeof(ActiveDirectoryGroupObject), 
+								searchEntry.Path));
+							// The subtree search also returns the searched container itself, which is no child of its own.
+							if (baseObject != null && !baseObject.Id.Equals(this.Id))
+							{
+								baseObject.ParentId = this.Id;
+								this.AddChildOfType(typeToCollect, baseObject);
+							}
+						}
 					}
 				}
 			}
