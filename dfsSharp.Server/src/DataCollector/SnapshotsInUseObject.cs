@@ -612,7 +612,8 @@ namespace dfsSharp.Server.DataCollector
 		}
 
 		/// <summary>
-		/// Right now used only by the Data Collector public interface
+		/// Used by the Data Collector public interface, and by CleanUpCreation for a snapshot that
+		/// a failed GetSnapshot made
 		/// </summary>
 		/// <param name="strSourceVolume"></param>
 		/// <param name="strSnapshotId"></param>
