@@ -130,23 +130,13 @@ namespace dfsSharp.Tests
 
 			// a snapshot of a Windows share: its drive (C:) exposed on a free drive letter and shared, on a copy of
 			// the network table, which is as before once the snapshot is destroyed
-			string strStubs = Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "..", "stubs" );
-			string strTable = Path.Combine( strStubs, "network." + Guid.NewGuid().ToString( "N" ) + ".tbl" );
-			File.Copy( Path.Combine( strStubs, "network.tbl" ), strTable );
-			Environment.SetEnvironmentVariable( "DFSSHARP_NETWORK_TABLE", strTable );
-			try
+			OnCopyOfNetworkTable( () =>
 			{
 				snapshots.GetSnapshot( "fs1", @"\\fs1\data", strPolicy, false, 0, true, out strId, out strExposedPath );
 				Assert.Equal( @"\\fs1.corp.example\SxSnapshot_" + strId + @"\data", strExposedPath );
 				Assert.Equal( Directory.GetFileSystemEntries( @"\\fs1\data" ).Select( Path.GetFileName ), Directory.GetFileSystemEntries( strExposedPath ).Select( Path.GetFileName ) );
 				snapshots.DestroySnapshot( strId, strPolicy );
-				Assert.Equal( File.ReadAllText( Path.Combine( strStubs, "network.tbl" ) ), File.ReadAllText( strTable ) );
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable( "DFSSHARP_NETWORK_TABLE", null );
-				File.Delete( strTable );
-			}
+			} );
 		}
 
 		[Fact]
@@ -155,7 +145,8 @@ namespace dfsSharp.Tests
 			SxObjectFactoryServer server = AgentsTests.StartServer();
 			IBaseObject runtime = AgentsTests.Child( AgentsTests.Child( server.RootObject, "Server" ), "RuntimeObjects" );
 			ISnapshotsInUseObject snapshots = (ISnapshotsInUseObject)AgentsTests.Child( runtime, "SnapshotsInUse" );
-			string strMachine = ( (INetworkNamesObject)server.GetObject( new Uri( typeof( NetworkNamesObject ), NetworkNamesObject.ms_ObjectName ) ) ).ResolveNetworkName( "filer1" );
+			INetworkNamesObject names = (INetworkNamesObject)server.GetObject( new Uri( typeof( NetworkNamesObject ), NetworkNamesObject.ms_ObjectName ) );
+			string strMachine = names.ResolveNetworkName( "filer1" );
 			string strPolicy = "policy://" + Guid.NewGuid().ToString(), strOther = "policy://" + Guid.NewGuid().ToString();
 			string strId, strOtherId, strExposedPath;
 
@@ -198,18 +189,28 @@ namespace dfsSharp.Tests
 
 			// a snapshot made for a path that has no share to expose it under is destroyed again, and its share
 			// goes, on a copy of the network table
-			ArrayList arrBefore, arrAfter;
-			string strFs1 = ( (INetworkNamesObject)server.GetObject( new Uri( typeof( NetworkNamesObject ), NetworkNamesObject.ms_ObjectName ) ) ).ResolveNetworkName( "fs1" );
+			string strFs1 = names.ResolveNetworkName( "fs1" );
+			OnCopyOfNetworkTable( () =>
+			{
+				ArrayList arrBefore, arrAfter;
+				agent.GetSnapshotList( strFs1, Enums.SnapshotProvider.LVM, null, out arrBefore );
+				Assert.ThrowsAny<Exception>( () => snapshots.GetSnapshot( "fs1", @"C:\data", strPolicy, false, 0, true, out strId, out strExposedPath ) );
+				agent.GetSnapshotList( strFs1, Enums.SnapshotProvider.LVM, null, out arrAfter );
+				Assert.Equal( arrBefore.Count, arrAfter.Count );
+			} );
+		}
+
+		/// <summary>Runs the body on a copy of the shipped network table (shares that the snapshots make are written
+		/// into it), which must be as the shipped one afterwards.</summary>
+		static void OnCopyOfNetworkTable( Action body )
+		{
 			string strStubs = Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "..", "stubs" );
 			string strTable = Path.Combine( strStubs, "network." + Guid.NewGuid().ToString( "N" ) + ".tbl" );
 			File.Copy( Path.Combine( strStubs, "network.tbl" ), strTable );
 			Environment.SetEnvironmentVariable( "DFSSHARP_NETWORK_TABLE", strTable );
 			try
 			{
-				agent.GetSnapshotList( strFs1, Enums.SnapshotProvider.LVM, null, out arrBefore );
-				Assert.ThrowsAny<Exception>( () => snapshots.GetSnapshot( "fs1", @"C:\data", strPolicy, false, 0, true, out strId, out strExposedPath ) );
-				agent.GetSnapshotList( strFs1, Enums.SnapshotProvider.LVM, null, out arrAfter );
-				Assert.Equal( arrBefore.Count, arrAfter.Count );
+				body();
 				Assert.Equal( File.ReadAllText( Path.Combine( strStubs, "network.tbl" ) ), File.ReadAllText( strTable ) );
 			}
 			finally

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using dfsSharp.Server.ADO.StoredProcedures;
 using dfsSharp.Server.ADO.Tables;
+using renvaTix.Server.DataCollector;
 using Stubs.SqlClient;
 using talsaTro.ADO;
 using Xunit;
@@ -119,10 +120,10 @@ namespace dfsSharp.Tests
 		public void WritableTableAddsRowsAlsoWhileItsRowsAreRead()
 		{
 			string strPrefix = "root-" + Guid.NewGuid().ToString("N");
-			string strCriteria = string.Format("{0} LIKE '{1}%'", renvaTix.Server.DataCollector.NamespaceRootsTable.ms_fld_namespaceroots_name, strPrefix);
+			string strCriteria = string.Format("{0} LIKE '{1}%'", NamespaceRootsTable.ms_fld_namespaceroots_name, strPrefix);
 			try
 			{
-				using (renvaTix.Server.DataCollector.NamespaceRootsTable roots = new renvaTix.Server.DataCollector.NamespaceRootsTable())
+				using (NamespaceRootsTable roots = new NamespaceRootsTable())
 				{
 					roots.Criteria = strCriteria;
 					roots.Query();
@@ -134,7 +135,7 @@ namespace dfsSharp.Tests
 					roots.Update();
 				}
 				// a row added after the first one read, and the reading goes on to the second
-				using (renvaTix.Server.DataCollector.NamespaceRootsTable roots = new renvaTix.Server.DataCollector.NamespaceRootsTable())
+				using (NamespaceRootsTable roots = new NamespaceRootsTable())
 				{
 					roots.Criteria = strCriteria;
 					roots.Query();
@@ -144,7 +145,7 @@ namespace dfsSharp.Tests
 					Assert.False(roots.MoveNext());
 					roots.Update();
 				}
-				using (renvaTix.Server.DataCollector.NamespaceRootsTable roots = new renvaTix.Server.DataCollector.NamespaceRootsTable())
+				using (NamespaceRootsTable roots = new NamespaceRootsTable())
 				{
 					roots.Criteria = strCriteria;
 					roots.Query();
@@ -153,7 +154,7 @@ namespace dfsSharp.Tests
 			}
 			finally
 			{
-				NNonQuery.Execute(string.Format("DELETE FROM {0} WHERE {1}", renvaTix.Server.DataCollector.NamespaceRootsTable.TableName, strCriteria));
+				NNonQuery.Execute(string.Format("DELETE FROM {0} WHERE {1}", NamespaceRootsTable.TableName, strCriteria));
 			}
 		}
 	}

@@ -101,10 +101,7 @@ namespace dfsSharp.Tests
 		/// then the name of a machine opened by its short name, after the lease (a minute) of the superseded object ran out.</summary>
 		public string[] NamesAcrossLease( int iPort, string strServiceUri )
 		{
-			ObjectFactoryClient client = new ObjectFactoryClient();
-			client.ServerName = "127.0.0.1";
-			client.ServerPort = iPort;
-			client.RemoteServiceUri = strServiceUri;
+			ObjectFactoryClient client = EchoClientSide.Client( iPort, strServiceUri );
 			IBaseObject root = client.GetObject( null );
 			string strFirst = root.Name;
 			// superseded once its name resolves; its proxy then reaches the object of the resolved name
@@ -121,22 +118,24 @@ namespace dfsSharp.Tests
 	/// <summary>Runs ObjectFactoryClient in an application domain of its own, as a client program would.</summary>
 	public class EchoClientSide : MarshalByRefObject
 	{
-		public string NameOf( int iPort, string strServiceUri, string strName )
+		/// <summary>A client of the service on this machine's port.</summary>
+		internal static ObjectFactoryClient Client( int iPort, string strServiceUri )
 		{
 			ObjectFactoryClient client = new ObjectFactoryClient();
 			client.ServerName = "127.0.0.1";
 			client.ServerPort = iPort;
 			client.RemoteServiceUri = strServiceUri;
-			return client.GetObjectByName( strName ).Name;
+			return client;
+		}
+
+		public string NameOf( int iPort, string strServiceUri, string strName )
+		{
+			return Client( iPort, strServiceUri ).GetObjectByName( strName ).Name;
 		}
 
 		public void Subscribe( int iPort, string strServiceUri )
 		{
-			ObjectFactoryClient client = new ObjectFactoryClient();
-			client.ServerName = "127.0.0.1";
-			client.ServerPort = iPort;
-			client.RemoteServiceUri = strServiceUri;
-			client.MessageArrived += delegate( Message msg ) { };
+			Client( iPort, strServiceUri ).MessageArrived += delegate( Message msg ) { };
 		}
 	}
 
