@@ -205,16 +205,16 @@ namespace renvaTix.Server.DataCollector
 					oSearcher.Filter = "(objectclass=computer)";
 					oSearcher.SearchScope = SearchScope.Subtree;
 
+					// The domain is found (up the directory) once, and before any machine is taken,
+					// which a machine's canonical name may supersede at any time.
+					string strDomainName = this.DomainName;
+
 					// iterate through the computers returned from the search
 					using (System.DirectoryServices.SearchResultCollection oResults = oSearcher.FindAll())
 					{
 						foreach (System.DirectoryServices.SearchResult oResult in oResults)
 						{
 							System.DirectoryServices.DirectoryEntry oEntry = oResult.GetDirectoryEntry();
-
-							// The domain is found (up the directory) before the machine is taken, which
-							// a machine's canonical name may supersede at any time.
-							string strDomainName = this.DomainName;
 
 							// The computer's "name" attribute is its short host name, and that name is
 							// used as the machine key in the factory.
